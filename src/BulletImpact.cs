@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class BulletImpact : MonoBehaviour {
+    public List<ImpactSet> impactSets = new List<ImpactSet>();
+
+    /// <summary>
+    /// Plays the sound and spawns the effect matching the tag of the surface that was hit
+    /// </summary>
+    /// <param name="impactTag"></param>
+    /// <param name="impactPoint"></param>
+    public void Impact (string impactTag, Vector3 impactPoint) {
+        // Get the ImpactSet with the hitPoint's tag
+        ImpactSet impactSet = impactSets.Find ( s => s.surfaceTag == impactTag );
+        
+        // Only the first set whose surfaceTag matches is used; an unmatched tag plays nothing and
+        // spawns nothing.
+        if (impactSet != null)
+        {
+            // A set with no sound IDs still spawns its prefab.
+            if (impactSet.soundIDs.Count > 0 )
+            {
+                string soundID = Arrays.PickRandom (impactSet.soundIDs);
+                ManagedClip clip = ManagedAudio.GetClip( soundID );
+                // A sound ID that resolves to no clip is skipped silently.
+                if (clip != null)
+                {
+                    clip.PlayOnce (impactPoint);
+                }
+            }
+            
+            if (impactSet.impactPrefab != null)
+                Instantiate (impactSet.impactPrefab, impactPoint, Quaternion.identity);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so this component has no behaviour as shown.
+/// </summary>
+public class EnemyMeleeWeapon : MonoBehaviour
+{
+
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,119 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Activate a forcefield, opaque when active, transparent when player in it.
+/// </summary>
+public class TriggerForceField : TriggeredEvent {
+    public bool activated;
+    public float fadeInTime = 1f;
+    public float fadeOutTime = 1f;
+    /// <summary>
+    /// These are overwritten in Awake from the object's scale, so the initial values only matter
+    /// before Awake runs.
+    /// </summary>
+    private float textureScaleX = 10f;
+    private float textureScaleY = 10f;
+    public float scalingPerMeter = 3f;
+    protected bool fading;
+    protected Color fieldColor;
+    public List<Collider> triggerColliders = new List<Collider>();
+
+    void Awake()
+    {
+        // The renderer.material getter gives this object its own material instance, so changing
+        // its color here does not affect other force fields.
+        Material mattie = renderer.material;
+        fieldColor = mattie.color;
+        // The authored color is kept in fieldColor as the opaque target, and the field starts
+        // invisible until a player enters it.
+        mattie.color = Color.clear;
+        
+        // Scale the texture so that the uvmap/ texture stretches doesnt
+        textureScaleX = transform.localScale.x * scalingPerMeter;
+        textureScaleY = transform.localScale.y * scalingPerMeter;
+        mattie.mainTextureScale = new Vector2(textureScaleX, textureScaleY);
+        
+        // While the field is off its colliders are passthrough triggers on the Trigger layer; when
+        // it is on they are solid and sit on the CameraOccluder layer.
+        SetColliders(!activated);
+    }
+    public override void Activate()
+    {
+        StopAllCoroutines();
+    }
+    void OnTriggerEnter(Collider other)
+    {
+        if (activated)
+        {
+            // Both enter and exit pass fadeInTime; fadeOutTime is used only by the final fade in
+            // Deactivate.
+            StartCoroutine(Fade(fadeInTime, true, false));
+        }
+    }
+    void OnTriggerExit(Collider other)
+    {
+        if (activated)
+        {
+            StartCoroutine(Fade(fadeInTime, false, false));
+        }
+    }
+    public override void Deactivate()
+    {
+        StopAllCoroutines();
+        StartCoroutine(Fade(fadeOutTime, false, true));
+        activated = false;
+    }
+    private void SetColliders(bool to)
+    {
+        foreach (Collider c in triggerColliders)
+        {
+            c.isTrigger = to;
+            c.gameObject.layer = to ? LayerMask.NameToLayer("Trigger") : LayerMask.NameToLayer("CameraOccluder");
+        }
+    }
+    protected IEnumerator Fade(float time, bool fadeIn, bool final)
+    {
+        fading = true;
+        Material mattie = renderer.material;
+        Color startColor = mattie.color;
+        Color endColor = fadeIn ? fieldColor : Color.clear;
+
+        // On a fade out the flash runs first, going from the current color back to that same color
+        // over 0.2 seconds.
+        if(!fadeIn) yield return StartCoroutine(FlashWhite(mattie, startColor, startColor, final));
+        Timer timer = new Timer(time);
+        while (timer)
+        {
+            mattie.color = Color.Lerp(startColor, endColor, timer.progress);
+            yield return null;
+        }
+        mattie.color = endColor;
+        if(fadeIn) yield return StartCoroutine(FlashWhite(mattie, startColor, endColor, final));
+        
+        fading = false;
+
+        // A final fade hides the field and flips the active state of every child, so children that
+        // started hidden show up once the field is gone.
+        if (final) {
+            gameObject.active = false;
+            foreach (Transform child in transform) {
+                child.gameObject.active = !child.gameObject.active;
+            }
+        }
+    }
+    private IEnumerator FlashWhite(Material mattie, Color startColor, Color endColor, bool final)
+    {
+        Timer timer = new Timer(0.2f);
+        // The startColor argument is ignored and replaced by the live material color, so the flash
+        // always starts from wherever the previous lerp stopped.
+        startColor = mattie.color;
+        timer = new Timer(0.2f);
+        while (timer)
+        {
+            mattie.color = Color.Lerp(startColor, endColor, timer.progress);
+            yield return null;
+        }
+    }
+}
