@@ -114,7 +114,7 @@ public class AIMachineGunCombat : AICombat
 				{
 					// Such a hit deals no damage and draws no trail or sound; it only sets
 					// hitFriendly.
-					if (cs.interactorType == CharacterType.player)
+					if (cs.interactorType == InteractorType.enemy)
 					{
 						hitFriendly = true;
 						return;

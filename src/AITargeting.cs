@@ -95,12 +95,12 @@ public class AITargeting : MonoBehaviour, Targeting
 		AIObject target = aiInput.target;
 		
 		// Only bullet weapons aim; zero means no aim point.
-		if (currentWeapon == null || currentWeapon.weaponType != PlayerWeaponType.Bullet || target == null)
+		if (currentWeapon == null || currentWeapon.weaponType != WeaponType.firearm || target == null)
 			return Vector3.zero;
 
 		origin = currentWeapon.muzzle.position;
 
-        Vector3 targetPoint = target.position + Vector3.up*aimHeight;
+        Vector3 targetPoint = target.transform.position + Vector3.up*aimHeight;
 
         Vector3 targetVec = targetPoint - origin;
         

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class BulletImpact : MonoBehaviour {
-    public List<ImpactSet> impactSets = new List<ImpactSet>();
+    public List<SoundSet> impactSets = new List<SoundSet>();
 
     /// <summary>
     /// Plays the sound and spawns the effect matching the tag of the surface that was hit
@@ -10,8 +10,8 @@ public class BulletImpact : MonoBehaviour {
     /// <param name="impactTag"></param>
     /// <param name="impactPoint"></param>
     public void Impact (string impactTag, Vector3 impactPoint) {
-        // Get the ImpactSet with the hitPoint's tag
-        ImpactSet impactSet = impactSets.Find ( s => s.surfaceTag == impactTag );
+        // Get the SoundSet with the hitPoint's tag
+        SoundSet impactSet = impactSets.Find ( s => s.surfaceTag == impactTag );
         
         // Only the first set whose surfaceTag matches is used; an unmatched tag plays nothing and
         // spawns nothing.

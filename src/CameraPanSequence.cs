@@ -93,7 +93,7 @@ public class CameraPanSequence : MonoBehaviour
             // Keeps the cut within the shot, so a 3 s cut on a 2 s shot becomes 2 s.
             currentShot.cutDuration = Mathf.Clamp(currentShot.cutDuration, 0, currentShot.shotDuration);
 
-            if (currentShot.cutType == CameraShot.CutType.Crossfade)
+            if (currentShot.cutType == CameraCutType.crossfade)
                 yield return cameraControl.CrossFade(currentShot.cameraScript, currentShot.cutDuration, currentShot.layer, currentShot.easingType, true);
             else
                 cameraControl.HardCut(currentShot.cameraScript, currentShot.layer);
@@ -154,7 +154,7 @@ public class CameraPanSequence : MonoBehaviour
 
             currentShot.cutDuration = Mathf.Clamp(currentShot.cutDuration, 0, currentShot.shotDuration);
 
-            if (currentShot.cutType == CameraShot.CutType.Crossfade)
+            if (currentShot.cutType == CameraCutType.crossfade)
                 yield return cameraControl.CrossFade(currentShot.cameraScript, currentShot.cutDuration, currentShot.layer, currentShot.easingType, true);
             else
                 cameraControl.HardCut(currentShot.cameraScript, currentShot.layer);

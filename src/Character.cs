@@ -1,6 +1,4 @@
 using UnityEngine;
-using S2;
-using S2.Internal;
 
 // The general idea behind this is pretty simple.
 // This is an aggregate script, it represents one character.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using S2;
 
 /// <summary>
 /// Drives a companion character: follows the buddy, picks the nearest attacker of either character

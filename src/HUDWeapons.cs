@@ -83,8 +83,8 @@ public class HUDWeapons : MonoBehaviour
 
     public void SwitchWeapon(HUD.Character character, HUD.Weapon selected)
     {
-        // None is ignored, so the previous weapon stays selected.
-        if (selected == HUD.Weapon.None) return;
+        // Unknown is ignored, so the previous weapon stays selected.
+        if (selected == HUD.Weapon.Unknown) return;
         FindInfoForChar(character).selectedWeapon = selected;
         UpdateWeapons();
     }
@@ -107,7 +107,7 @@ public class HUDWeapons : MonoBehaviour
     /// </summary>
     void UpdateWeapons()
     {
-        if (!initialized || selectedChar == HUD.Character.None) return;
+        if (!initialized || selectedChar == HUD.Character.Unknown) return;
         var info = FindInfoForChar(selectedChar);
         // A holstered weapon hides the whole weapon panel and clears the icon.
         if (info.holstered)

@@ -36,7 +36,7 @@ public class HealthPickup : TriggeredEvent {
         TriggerEventOnTrigger tis = GetComponent<TriggerEventOnTrigger>();
         character = tis.triggerObject;
 		PlayerControl pc = character.GetComponentInChildren<PlayerControl>();
-		if(pc.playerControlMode == PlayerControlMode.manual && character.GetComponent<Medic>()) {
+		if(pc.playerControlMode == PlayerControlMode.player && character.GetComponent<Medic>()) {
             StartCoroutine(Notify("health_watson"));
             Medic medic = character.GetComponent<Medic>();
             medic.medKits++;
@@ -46,7 +46,7 @@ public class HealthPickup : TriggeredEvent {
 			StartCoroutine(PickedUp());
 		}
 		// A manual character without a Medic only gets a notice, and the kit stays in the world.
-		if (pc.playerControlMode == PlayerControlMode.manual && !character.GetComponent<Medic>()) {
+		if (pc.playerControlMode == PlayerControlMode.player && !character.GetComponent<Medic>()) {
             StartCoroutine(Notify("health_sherlock"));
 		}
     }

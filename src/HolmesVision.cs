@@ -349,7 +349,7 @@ public class HolmesVision : MonoBehaviour {
 			if((trans.position - target.position).sqrMagnitude <= distance*distance) {
 				if(trans.position.y - target.position.y < maxYDistance && !busy) {
 					
-					if(playerControl.playerControlMode == PlayerControlMode.input) {
+					if(playerControl.playerControlMode == PlayerControlMode.player) {
 						TriggerVision(target);	
 					}
 					

@@ -180,7 +180,7 @@ public class Ladder : MonoBehaviour {
         DisablePlayer(user);
 
         // Camera and aim changes apply only to the human player; AI users skip them.
-        if (user.playerControlMode == PlayerControlMode.manual) {
+        if (user.playerControlMode == PlayerControlMode.player) {
             cam.smoothCam = true;
             user.actionAxis.forward = forward;
         }
@@ -270,7 +270,7 @@ public class Ladder : MonoBehaviour {
     private void StopLadder() {
         busy = false;
 
-        if (user.playerControlMode == PlayerControlMode.manual) {
+        if (user.playerControlMode == PlayerControlMode.player) {
             cam.smoothCam = false;
         }
 
@@ -308,7 +308,7 @@ public class Ladder : MonoBehaviour {
     }
 
     private float GetInput() {
-        if (user.playerControlMode == PlayerControlMode.manual) {
+        if (user.playerControlMode == PlayerControlMode.player) {
             return GetPlayerInput();
         } else if (user.playerControlMode == PlayerControlMode.ai) {
             // AI users always climb away from the side they entered: down from the top, up
@@ -337,7 +337,7 @@ public class Ladder : MonoBehaviour {
     private void EnablePlayer(PlayerControl control) {
         control.allowControl.On(this);
 
-        if (control.playerControlMode == PlayerControlMode.manual) {
+        if (control.playerControlMode == PlayerControlMode.player) {
             axis.allowRotation = true;
             hud.SetCrosshair(cachedAlpha);
         }
@@ -348,7 +348,7 @@ public class Ladder : MonoBehaviour {
 
         control.allowControl.Off(this);
 
-        if (control.playerControlMode == PlayerControlMode.manual) {
+        if (control.playerControlMode == PlayerControlMode.player) {
             axis.allowRotation = false;
             // The crosshair alpha is stored here so that EnablePlayer can restore it later.
             cachedAlpha = hud.GetCrosshairAlpha(); 

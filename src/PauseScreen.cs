@@ -61,7 +61,7 @@ public class PauseScreen : IngameInterfaceScreen {
 	}
 	
 	private void OnGeneralEvent(EventHandler.EventType eventType, float timeStamp){
-		if(eventType == EventHandler.EventType.LEVEL_RESTART){
+		if(eventType == EventHandler.EventType.LEVEL_START){
 			inGame = true;
 		}
 		else if(eventType == EventHandler.EventType.LEVEL_COMPLETE){
@@ -169,7 +169,7 @@ public class PauseScreen : IngameInterfaceScreen {
 			GameSettings.ToggleFullScreen();
 		}
 		
-		string audioTextId = (GameSettings.audioMode == GameSettings.AudioMode.mute) ? "pause_audio_off" : "pause_audio_on";
+		string audioTextId = (GameSettings.audioMode == GameSettings.AudioMode.off) ? "pause_audio_off" : "pause_audio_on";
 		if(MenuButton.RenderButton(bm, "PAUSE_BUTTON_3", translator.Translate(audioTextId))){
 			GameSettings.ToggleAudio();
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using S2.Internal;
 
 /// <summary>
 /// Registers the player with the navigation mesh as a flock member that has no desired velocity and

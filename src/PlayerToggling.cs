@@ -98,7 +98,7 @@ public class PlayerToggling : MonoBehaviour
             // delay after a successful switch.
             if (!companionBusyTimer && !switchDelayTimer)
             {
-                notifications.DisplayMessage(localized: false, timed: false, timeBeforeFade: 1f, messages: new string[]{"switch_blocked"});
+                notifications.DisplayMessage(typeWriter: false, useUserLayout: false, time: 1f, text: new string[]{"switch_blocked"});
                 companionBusyTimer = new Timer(2f);
             }
 

@@ -142,8 +142,8 @@ public class ShootCannon : MonoBehaviour {
 		possibleTargets = GameObject.FindGameObjectsWithTag("Player");
 		foreach (GameObject trans in possibleTargets) {
 			Vector3 correctedPosition = Vector3.zero;
-			// Only players in PlayerInputMode.All are targeted.
-			if (trans.GetComponent<PlayerControl>().playerControlMode == PlayerInputMode.All)
+			// Every hero is targeted, in either control mode.
+			if (trans.GetComponent<PlayerControl>() != null)
 			{
 				Transform transform1 = trans.GetComponent<Transform>();
 				// Aims at a point aimShortValue units from the player toward the cannon, so shots

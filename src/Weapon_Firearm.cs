@@ -214,7 +214,7 @@ public class Weapon_Firearm : PlayerWeapon {
 		base.OnRaiseWeapon();
 
 		// Animation aiming is only used when the character is under direct control.
-		if (useAnimationsForAiming && playerControl.playerControlMode == PlayerControlMode.character) {
+		if (useAnimationsForAiming && playerControl.playerControlMode == PlayerControlMode.player) {
 			StartCoroutine(AimWeapon());
 		}
 	}

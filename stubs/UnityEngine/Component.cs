@@ -1,0 +1,108 @@
+// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke).
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		protected Component() { gameObject = GameObject.constructing; }
+
+		public GameObject gameObject { get; internal set; }
+		public Transform transform { get { return gameObject.transform; } }
+		internal override string GetName() { return gameObject != null ? gameObject.name : base.GetName(); }
+		internal override void SetName(string value) { if (gameObject != null) gameObject.name = value; else base.SetName(value); }
+		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public bool CompareTag(string tag) { return gameObject.tag == tag; }
+
+		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
+		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
+		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
+		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
+		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type, false); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+
+		public Renderer renderer { get { return gameObject.renderer; } }
+		public Collider collider { get { return gameObject.collider; } }
+		public Camera camera { get { return gameObject.camera; } }
+		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
+		public Animation animation { get { return gameObject.animation; } }
+		public AudioSource audio { get { return gameObject.audio; } }
+		public Light light { get { return gameObject.light; } }
+
+		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, parameter, options); }
+		public void SendMessageUpwards(string methodName) { gameObject.SendMessageUpwards(methodName); }
+		public void SendMessageUpwards(string methodName, object value) { gameObject.SendMessageUpwards(methodName, value); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { gameObject.SendMessageUpwards(methodName, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { gameObject.SendMessageUpwards(methodName, value, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool enabledFlag = true;
+
+		/// <summary>Gates Update, LateUpdate and OnGUI (not coroutines); toggling sends OnEnable/OnDisable.</summary>
+		public bool enabled
+		{
+			get { return enabledFlag; }
+			set
+			{
+				if (enabledFlag == value) return;
+				enabledFlag = value;
+				if (this is MonoBehaviour m) Loop.Sync(m);
+			}
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, enabledCalled, started, pendingFlag;
+		public bool useGUILayout = true;
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return Loop.StartRoutine(this, routine, null); }
+		public Coroutine StartCoroutine(string methodName) { return StartByName(methodName, null, false); }
+		public Coroutine StartCoroutine(string methodName, object value) { return StartByName(methodName, value, true); }
+
+		Coroutine StartByName(string methodName, object value, bool hasValue)
+		{
+			MethodInfo pick = null;
+			foreach (MethodInfo m in Loop.Methods(GetType(), methodName))
+				if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && (pick == null || (m.GetParameters().Length == 1) == hasValue)) pick = m;
+			if (pick == null)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			IEnumerator routine;
+			try { routine = (IEnumerator)pick.Invoke(this, Loop.Args(pick, value)); }
+			catch (TargetInvocationException e) { Loop.LogException(e.InnerException); return null; }
+			return Loop.StartRoutine(this, routine, methodName);
+		}
+
+		/// <summary>Stops the coroutines of this behaviour that were started by that name.</summary>
+		public void StopCoroutine(string methodName) { Loop.StopRoutines(this, methodName); }
+		public void StopAllCoroutines() { Loop.StopRoutines(this, null); }
+
+		public void Invoke(string methodName, float time) { Loop.AddInvoke(this, methodName, time, 0f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { Loop.AddInvoke(this, methodName, time, repeatRate); }
+		public void CancelInvoke() { Loop.CancelInvoke(this, null); }
+		public void CancelInvoke(string methodName) { Loop.CancelInvoke(this, methodName); }
+		public bool IsInvoking() { return Loop.IsInvoking(this, null); }
+		public bool IsInvoking(string methodName) { return Loop.IsInvoking(this, methodName); }
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine: LayerMask, a bit mask of layers, with the project's layer names.
+namespace UnityEngine
+{
+	public struct LayerMask
+	{
+		// The built-in layers and, from 8 up, the user layers the game's code names.
+		static readonly string[] names = new string[32];
+
+		static LayerMask()
+		{
+			names[0] = "Default";
+			names[1] = "TransparentFX";
+			names[2] = "Ignore Raycast";
+			names[4] = "Water";
+			names[8] = "Surface";
+			names[9] = "Obstacle";
+			names[10] = "CameraOccluder";
+			names[11] = "Trigger";
+			names[12] = "BuildingLighting";
+			names[13] = "InvisiWallAndRefraction";
+		}
+
+		int m_Mask;
+
+		public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
+
+		/// The layer number of a layer name, or -1 when there is no such layer.
+		public static int NameToLayer(string layerName)
+		{
+			for (int i = 0; i < names.Length; i++)
+				if (names[i] != null && names[i] == layerName) return i;
+			return -1;
+		}
+
+		/// The name of a layer number, or "" when the layer has no name.
+		public static string LayerToName(int layer)
+		{
+			if (layer < 0 || layer >= names.Length) return "";
+			return names[layer] ?? "";
+		}
+	}
+}

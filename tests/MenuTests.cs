@@ -1,0 +1,50 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	[Fact]
+	public void PlayLevelSelectionAndLoadingLeadIntoLondon()
+	{
+		Play.Start();
+		Play.Run("frames 60");
+		Assert.Contains(GUI.record, d => d.texture == "logo");
+		Assert.Contains(GUI.record, d => d.text == "In cinemas this December");
+
+		Play.Click(Play.Drawn("Play").rect);
+		Assert.Contains(GUI.record, d => d.text == "Select a level");
+
+		Play.Click(GUI.record.First(d => d.texture == "level_london").rect);
+		Assert.Contains(GUI.record, d => d.text == "Walk and run");
+		Assert.Contains(GUI.record, d => d.texture == "logo_alt");
+
+		Play.Click(Play.Drawn("Play").rect);
+		Play.Run("wait 3");
+		Assert.Equal(" Lv1 - London", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ClickingBesideTheButtonsChangesNothing()
+	{
+		Play.Start();
+		Play.Run("frames 60");
+		Play.Run("click 5 5", "wait 1");
+
+		Assert.Contains(GUI.record, d => d.text == "Play");
+		Assert.DoesNotContain(GUI.record, d => d.text == "Select a level");
+	}
+
+	[Fact]
+	public void BackOnTheLoadingScreenReturnsToTheLevelSelection()
+	{
+		Play.Start();
+		Play.Run("frames 60");
+		Play.Click(Play.Drawn("Play").rect);
+		Play.Click(GUI.record.First(d => d.texture == "level_woods").rect);
+		Play.Click(Play.Drawn("Back").rect);
+
+		Assert.Contains(GUI.record, d => d.text == "Select a level");
+		Assert.Equal("1_MainMenu", Application.loadedLevelName);
+	}
+}
