@@ -140,5 +140,6 @@ public static class Scenes
 	{
 		GameObject level = Make(name.Trim());
 		level.AddComponent<CheckForInit>();
+		Level.Build(level, name == buildOrder[2]);
 	}
 }
