@@ -25,6 +25,15 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheKeyboardSelectsAndPressesAButton()
+	{
+		Play.Start();
+		Play.Run("frames 60", "axis Vertical -1", "axis Vertical 0", "key Return down", "key Return up", "wait 1");
+
+		Assert.Contains(GUI.record, d => d.text == "Select a level");
+	}
+
+	[Fact]
 	public void ClickingBesideTheButtonsChangesNothing()
 	{
 		Play.Start();
