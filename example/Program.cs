@@ -37,7 +37,7 @@ public static class Program
 			case "wait": Host.Wait(float.Parse(w[1], inv)); break;
 			case "key": Host.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w[2] == "down"); Host.Step(); break;
 			case "button": Host.SetButton(w[1], w[2] == "down"); Host.Step(); break;
-			case "axis": Host.SetAxis(w[1], float.Parse(w[2], inv)); Host.Step(); break;
+			case "axis": Host.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), float.Parse(w[w.Length - 1], inv)); Host.Step(); break;
 			case "mouse": Host.SetMouse(float.Parse(w[1], inv), float.Parse(w[2], inv)); Host.Step(); break;
 			case "click":
 				Host.SetMouse(float.Parse(w[1], inv), float.Parse(w[2], inv));
@@ -79,15 +79,17 @@ public static class Program
 		{
 			sb.Append("  ").Append(c.GetType().Name).Append('\n');
 			Type t = c.GetType();
-			if (t.Assembly != typeof(Program).Assembly && t.Assembly.GetName().Name != "Game")
-				continue;
+			bool engine = t.Assembly == typeof(Component).Assembly;
 			foreach (MemberInfo m in t.GetMembers(BindingFlags.Public | BindingFlags.Instance))
 			{
+				// Of the engine's components only the state a job changes is shown.
+				if (engine && m.Name != "enabled" && m.Name != "clip" && m.Name != "isPlaying")
+					continue;
 				object value;
 				try
 				{
 					if (m is FieldInfo f) value = f.GetValue(c);
-					else if (m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly == t.Assembly) value = p.GetValue(c);
+					else if (m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0 && (engine || p.DeclaringType.Assembly == t.Assembly)) value = p.GetValue(c);
 					else continue;
 				}
 				catch (Exception) { continue; }

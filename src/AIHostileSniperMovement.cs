@@ -150,10 +150,10 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 	
 	private void FindSpot()
 	{
-		// Within 15 units the spot is dropped without clearing reserved, so that spot stays
-		// reserved.
+		// Within 15 units the spot is dropped and freed for others.
 		if (distanceToPlayer < 15.0f && currentSpot != null)
 		{
+			currentSpot.reserved = false;
 			currentSpot = null;
 			return;
 		}
@@ -304,6 +304,12 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 	public void Exit()
 	{
 		StopAllCoroutines();
+		ai.combat.StopFighting();
+		if (currentSpot != null)
+		{
+			currentSpot.reserved = false;
+			currentSpot = null;
+		}
 	}
 	
 	private void OnDrawGizmosSelected()

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Machine-gun combat: fires salvos of shotsPerSalvo shots with random pauses in between, and
-/// aborts a salvo when a shot would hit the player-type character.
+/// aborts a salvo when a shot would hit another enemy.
 /// </summary>
 public class AIMachineGunCombat : AICombat
 {

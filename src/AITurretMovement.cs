@@ -44,6 +44,7 @@ public class AITurretMovement : MonoBehaviour, AIStateScript {
             else
             {
                 ai.combat.StopFighting();
+                target = null;
             }
             prevTarget = target;
 			yield return null;
@@ -63,6 +64,7 @@ public class AITurretMovement : MonoBehaviour, AIStateScript {
 	public void Exit()
 	{
 		ai.combat.StopFighting();
+		prevTarget = null;
 
 		StopAllCoroutines();
 

@@ -182,6 +182,16 @@ public class CameraControl : MonoBehaviour
                 break;
         }
 
+        // The sums are weighted by each layer's share already, so they are divided by the total
+        // before the Lerps below weight them by it.
+        if (w > 0.0f)
+        {
+            scratchPos /= w;
+            scratchFwd /= w;
+            scratchUp /= w;
+            fov /= w;
+        }
+
         // Ensure that we don't do weird things to pos, fwd, etc.,
         // when there is zero weight somehow
         pos = Vector3.Lerp(mainCamera.transform.position, scratchPos, w);

@@ -33,8 +33,8 @@ public class CameraShot {
 
 		public GameObject target { get {return _target;}}
 		public void GetTarget() {
-			// Only these two tags are looked up; any other tag leaves target null.
-			if (targetTag == "Opponent" || targetTag=="Player") {
+			// Any tag is looked up; an empty tag leaves target null.
+			if (!string.IsNullOrEmpty(targetTag)) {
 				_target = GameObject.FindWithTag (targetTag);
 			}
 		}

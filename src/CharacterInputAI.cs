@@ -357,8 +357,8 @@ public class CharacterInputAI : CharacterInput {
 			
 			if ( underAttack ) {
 				primaryTarget = GetClosestAttacker();
-				// buddy is read without a null check here and in DetermineBestTarget.
-				secondaryTarget = buddy.GetClosestAttacker();
+				// Without a buddy (no companion allowed) there is no secondary target.
+				secondaryTarget = buddy != null ? buddy.GetClosestAttacker() : null;
 			}
 			else if ( buddyUnderAttack ) {
 				primaryTarget = buddy.GetClosestAttacker();
@@ -391,8 +391,10 @@ public class CharacterInputAI : CharacterInput {
 					// Neither one is in danger, lower their weapons and avoid.
 					Lower();
 					navigation.FocusOff();
-					navigation.FocusOn(buddy.gameObject);
-					navigation.targetNavigator = buddy.lastKnownLocation;
+					if ( buddy != null ) {
+						navigation.FocusOn(buddy.gameObject);
+						navigation.targetNavigator = buddy.lastKnownLocation;
+					}
 				}
 				else {
 					if ( lastTarget == null ) {
@@ -411,13 +413,13 @@ public class CharacterInputAI : CharacterInput {
 	
 	private AIObject DetermineBestTarget() {
 		if ( primaryTarget != null ) {
-			if ( TargetInRange(primaryTarget, trans.position) || TargetInRange(primaryTarget, buddy.trans.position)) {
+			if ( TargetInRange(primaryTarget, trans.position) || (buddy != null && TargetInRange(primaryTarget, buddy.trans.position))) {
 				return primaryTarget;
 			}
 		}
 		
 		if ( secondaryTarget != null ) {
-			if ( TargetInRange(secondaryTarget, trans.position) || TargetInRange(secondaryTarget, buddy.trans.position)) {
+			if ( TargetInRange(secondaryTarget, trans.position) || (buddy != null && TargetInRange(secondaryTarget, buddy.trans.position))) {
 				return secondaryTarget;
 			}
 		}

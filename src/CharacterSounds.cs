@@ -12,8 +12,8 @@ public class CharacterSoundCollection {
 	private List<string> used = new List<string>();
 	
 	public string GetClipName() {
-		// timer is never initialised here, so its expired value decides the first call's outcome.
-		if ( timer.expired == false ) {
+		// No clip while the cooldown runs; before the first clip there is no cooldown.
+		if ( timer ) {
 			return string.Empty;
 		}
 		// playOdds of 1 always plays; 0.3 plays roughly three calls in ten.

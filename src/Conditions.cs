@@ -39,8 +39,8 @@ using UnityEngine;
 			
 			set{
 				
-				// Setting the same type again keeps the current logic and its settings.
-				if (_type == value){
+				// Setting the same type again keeps the current logic and its settings, once it has one.
+				if (_type == value && conditionLogic != null){
 					return;
 				}
 				

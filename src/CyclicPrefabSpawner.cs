@@ -7,17 +7,24 @@ using UnityEngine;
 /// </summary>
 public class CyclicPrefabSpawner : MonoBehaviour {
 
-    public static CyclicPrefabSpawner instance;
+    static CyclicPrefabSpawner _instance;
 
-    static CyclicPrefabSpawner()
+    /// <summary>
+    /// Looked up (or made) again whenever there is none, so a new scene gets its own spawner.
+    /// </summary>
+    public static CyclicPrefabSpawner instance
     {
-        if ( instance == null )
+        get
         {
-            instance = FindObjectOfType( typeof(CyclicPrefabSpawner) ) as CyclicPrefabSpawner;
-            if ( instance == null ) {
-                GameObject creator = new GameObject("PrefabSpawner");
-                instance = creator.AddComponent<CyclicPrefabSpawner>();
+            if ( _instance == null )
+            {
+                _instance = FindObjectOfType( typeof(CyclicPrefabSpawner) ) as CyclicPrefabSpawner;
+                if ( _instance == null ) {
+                    GameObject creator = new GameObject("PrefabSpawner");
+                    _instance = creator.AddComponent<CyclicPrefabSpawner>();
+                }
             }
+            return _instance;
         }
     }
 
@@ -33,7 +40,7 @@ public class CyclicPrefabSpawner : MonoBehaviour {
 
     void OnDisable()
     {
-        instance = null;
+        _instance = null;
     }
 
     /// <summary>

@@ -250,14 +250,14 @@ public class HolmesVision : MonoBehaviour {
 			
 			// The first failed prompt ends the sequence and the enemy turns hostile.
 			if(!result.success) {
-				AudioSource piet = ManagedAudio.GetClip(sound_init).PlayOnce();
+				AudioSource piet = ManagedAudio.GetClip(sound_wrong_key).PlayOnce();
 				piet.pitch = Random.Range(0.9f,1.1f);
 				break;
 			} else {
 				
 				EventHandler.CharacterHit(InteractorType.player, InteractorType.enemy, WeaponType.melee);
 				
-				AudioSource piet = ManagedAudio.GetClip(sound_init).PlayOnce();
+				AudioSource piet = ManagedAudio.GetClip(sound_correct_key).PlayOnce();
 				piet.pitch = Random.Range(0.9f,1.1f);
 			}
 			
@@ -311,8 +311,8 @@ public class HolmesVision : MonoBehaviour {
 			
 			
 			
-			// Reported as a rifle enemy with player as the deceased, whatever the target's real
-			// type; Scoring adds points only for a deceased of player.
+			// Reported as the death of a rifle enemy, whatever the target's real type; Scoring adds
+			// that type's points.
 			EventHandler.CharacterDied(InteractorType.enemy, CharacterStatus.CharacterType.EnemyRifle);
 			
 			foc.offset = offset;

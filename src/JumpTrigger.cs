@@ -94,8 +94,11 @@ public class JumpTrigger : MonoBehaviour {
         Animation anim = player.GetComponentInChildren<Animation>();
         // The pre-jump animation plays almost to its end before the body leaves the ground.
         anim[prejump].normalizedTime = 0;
-        while (anim[prejump].normalizedTime < 0.95f)
+        // A forced animation lasts one frame, so it is forced again on each frame of the wait.
+        while (anim[prejump].normalizedTime < 0.95f) {
+            ani.ForceAnimation(prejump);
             yield return null;
+        }
 
         anim.Blend(prejump, 0);
 

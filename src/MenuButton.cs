@@ -16,7 +16,10 @@ public class MenuButton : MonoBehaviour{
 	}
 	
 	private void OnDestroy(){
-		instance = null;
+		// A duplicate destroyed on an additive _Init load leaves the live instance in place.
+		if(instance == this){
+			instance = null;
+		}
 	}
 	
 	public static bool RenderButton(ButtonManager manager, string element2D, string text){

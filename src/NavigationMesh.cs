@@ -507,9 +507,6 @@ public class NavigationMesh : MonoBehaviour {
                     }
                     if (!stayedSame) {
                         n.currentPolygon = FindQuadForPoint(pos);
-                        // This break leaves the whole foreach over navigators, so navigators later
-                        // in the list are not re-resolved this frame.
-                        if (n.currentPolygon != null) break;
                     }
 
                     if (n.currentPolygon == null && n.forceOnMesh) {

@@ -397,7 +397,7 @@ public class NavigationPolygon : AStarNode {
             f = LineIntersect2D(d, line, a, b, c);
             g = InverseLineIntersect2D(d, line, a, b);
             if (f >= 0 && f <= 1 && g >= 0 && g <= 1) {
-                point = l.origin + (l.destination - l.origin) * f;
+                point = l.origin + (l.destination - l.origin) * g;
                 return true;
             }
         }

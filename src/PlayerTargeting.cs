@@ -92,7 +92,7 @@ public class PlayerTargeting : MonoBehaviour, Targeting {
 	{
 		// hasTarget is true only when the final spread-affected ray hits something.
 		hasTarget = false;
-		if( currentWeapon == null || currentWeapon.weaponType != WeaponType.ranged ) return Vector3.zero;
+		if( currentWeapon == null || currentWeapon.weaponType != WeaponType.firearm ) return Vector3.zero;
 		if( cam == null ) return Vector3.zero;
 		
 		origin = camTrans.position;

@@ -108,10 +108,10 @@ public class Scoring : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Kill points are added only when deceased is player; hero deaths also subtract the penalty.
+	/// Kill points are added when the deceased is an enemy; hero deaths subtract the penalty.
 	/// </summary>
 	public void CharacterDied (InteractorType deceased, CharacterStatus.CharacterType deceasedType, float timeStamp) {
-		if(deceased == InteractorType.player) {
+		if(deceased == InteractorType.enemy) {
 			score += GetScoreForEnemy(deceasedType);
 		}
 		if(deceased == InteractorType.player || deceased == InteractorType.companion) {

@@ -155,10 +155,10 @@ public class ShootCannon : MonoBehaviour {
 				Vector3 castStartPos = correctedPosition;
 				castStartPos.y += 35.0f;
 				RaycastHit info;
-				// Casts down from 35 units above, reaching 100 units, for ground on useLayers. The
-				// height comes from the hit object's transform, not from the hit point.
+				// Casts down from 35 units above, reaching 100 units, for ground on useLayers; the
+				// height comes from the hit point.
 				if (Physics.Raycast(castStartPos, -Vector3.up, out info, 100.0f, useLayers.value)) {
-				    float calculatedYValue = info.transform.position.y;
+				    float calculatedYValue = info.point.y;
 					correctedPosition.y = calculatedYValue;
 					// If the ray misses, the start and end positions keep their values from the
 					// last hit.

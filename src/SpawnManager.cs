@@ -139,7 +139,7 @@ public class SpawnManager : MonoBehaviour
 		// as picked.
 		if (terrain != null && terrain.gameObject.active)
 		{
-			spawnpoint.position.y = terrain.terrainData.GetInterpolatedHeight(spawnpoint.position.x, spawnpoint.position.z);
+			spawnpoint.position.y = terrain.GetPosition().y + terrain.SampleHeight(spawnpoint.position);
 		}
 		GameObject g = (GameObject)Instantiate(prefab, spawnpoint.position, spawnpoint.rotation);
 		if (spawnParent != null)

@@ -144,7 +144,7 @@ public class ThirdPersonCamera : TargetedCameraScript
 
         RaycastHit hit;
         float distance = maxCamDistance - minCamDistance;
-        if (Physics.Raycast (targetPos, raycastEnd - nearestPos, out hit, distance, mask)) 
+        if (Physics.Raycast (nearestPos, raycastEnd - nearestPos, out hit, distance, mask)) 
 		{    
 			// Obstructed, move the camera to the position that it hit something at (plus padding)
             bestPos = hit.point + camPadding;

@@ -42,6 +42,8 @@ public class TriggerForceField : TriggeredEvent {
     public override void Activate()
     {
         StopAllCoroutines();
+        activated = true;
+        SetColliders(false);
     }
     void OnTriggerEnter(Collider other)
     {

@@ -221,12 +221,15 @@ public class Wave : ScriptableObject
 		wm.SendWaveCompletedMessages(this);
 	}
 
+	private bool starting;
+
 	/// <summary>
-	/// The state changes only once the coroutine resumes a frame or more later, so until then the
-	/// wave keeps reporting its waiting state.
+	/// The state changes only once the coroutine resumes a frame or more later; until then the
+	/// wave keeps reporting its waiting state, and starting keeps UpdateState from starting it again.
 	/// </summary>
 	protected void BeginRunning(WaveManager wm)
 	{
+		starting = true;
 		wm.StartCoroutine(RunImpl(wm));
 	}
 
@@ -244,6 +247,7 @@ public class Wave : ScriptableObject
 		// run.
 		Reset();
 		state = State.Running;
+		starting = false;
 		// With neither group set nothing spawns, and the run reports full progress at once.
 		SpawnGroup spawnFrom = spawnGroup != null ? spawnGroup : wm.defaultSpawnGroup;
 		if (spawnFrom != null)
@@ -308,7 +312,7 @@ public class Wave : ScriptableObject
 
 	public void UpdateState(WaveManager wm)
 	{
-		if (!enabled)
+		if (!enabled || starting)
 		{
 			return;
 		}

@@ -1,11 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Whether a hero's weapon is lowered or raised to fire; ready is the aiming state that
-/// Weapon_Firearm tests.
+/// Whether a hero's weapon is lowered or raised to fire.
 /// </summary>
 public enum WeaponReadyState {
 	lowered,
-	raised,
-	ready
+	raised
 }

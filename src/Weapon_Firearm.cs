@@ -229,7 +229,7 @@ public class Weapon_Firearm : PlayerWeapon {
 
 		// Weight 1 plays the up pose, 0 the down pose; the timer ramps both in over the fade-in
 		// time.
-		while (readyState == WeaponReadyState.ready) {
+		while (readyState == WeaponReadyState.raised) {
 			float weight = GetWeight(0.5f, -1f);
 
 			anim.Blend(aimUpAnimation, weight * t.progress, 0f);

@@ -212,8 +212,8 @@ public class Weapon_Fists : PlayerWeapon {
 		// Let the base finish this request
 		base.CeaseFire();
 
-		// Do we need to reset our attack index?
-		if (resetTimer.expired) {
+		// Do we need to reset our attack index? (No punch yet, or the reset time has passed.)
+		if (!resetTimer) {
 			attackAnimIndex = 0;
 		}
 

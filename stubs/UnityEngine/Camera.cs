@@ -131,7 +131,14 @@ namespace UnityEngine
 
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-		/// <summary>Nothing is drawn.</summary>
-		public void Render() { }
+		/// <summary>Nothing is drawn; a target texture takes as its name the texts of the GUITexts the camera sees.</summary>
+		public void Render()
+		{
+			if (targetTexture == null) return;
+			var texts = new System.Collections.Generic.List<string>();
+			foreach (GUIText t in Object.FindObjectsOfType(typeof(GUIText)))
+				if (t.enabled && (cullingMask & (1 << t.gameObject.layer)) != 0 && !texts.Contains(t.text)) texts.Add(t.text);
+			targetTexture.name = string.Join(" ", texts);
+		}
 	}
 }

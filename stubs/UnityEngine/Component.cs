@@ -83,6 +83,14 @@ namespace UnityEngine
 				if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && (pick == null || (m.GetParameters().Length == 1) == hasValue)) pick = m;
 			if (pick == null)
 			{
+				// As Unity: a method by that name that is no coroutine is just called.
+				foreach (MethodInfo m in Loop.Methods(GetType(), methodName))
+					if (m.GetParameters().Length == (hasValue ? 1 : 0))
+					{
+						try { m.Invoke(this, Loop.Args(m, value)); }
+						catch (TargetInvocationException e) { Loop.LogException(e.InnerException); }
+						return null;
+					}
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}

@@ -529,6 +529,7 @@ namespace UnityEngine
 			PlayerPrefs.Clear();
 			GUI.ClearRecord();
 			Event.current = null;
+			Random.seed = 0;
 		}
 	}
 }

@@ -110,8 +110,10 @@ namespace UnityEngine
 
 		/// <summary>Reads from the active render texture, which holds nothing: the area becomes clear.</summary>
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
+		/// <summary>Copies (as blank pixels) what the active render texture holds, and its name.</summary>
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
+			if (RenderTexture.active != null) name = RenderTexture.active.name;
 			for (int j = 0; j < (int)source.height; j++)
 				for (int i = 0; i < (int)source.width; i++)
 					SetPixel(destX + i, destY + j, Color.clear);

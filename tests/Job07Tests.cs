@@ -1,0 +1,142 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Into the London level with the intro skipped and no enemy but the body in front of Holmes; shared by the combat tests.</summary>
+static class Fight
+{
+	public static PlayerControl Ready()
+	{
+		Play.ToLevel();
+		PlayerControl holmes = Level.holmes.GetComponent<PlayerControl>();
+		for (int i = 0; i < 100 && !holmes.allowControl; i++)
+			Play.Run("key Return down", "key Return up");
+		Assert.True(holmes.allowControl);
+		// The waves stop and their enemies go, leaving the enemy body in front of Holmes alone.
+		foreach (WaveManager waves in Object.FindObjectsOfType(typeof(WaveManager)))
+			waves.enabled = false;
+		foreach (AIObject ai in Object.FindObjectsOfType(typeof(AIObject)))
+			if (ai.gameObject != Level.enemy)
+				Hierarchy.SafeDestroy(ai.gameObject);
+		Play.Run("frames 2");
+		// The same spread and choices whichever tests ran before.
+		Random.seed = 7;
+		return holmes;
+	}
+
+	public static Weapon_Firearm Revolver(GameObject hero)
+	{
+		return hero.GetComponentInChildren<Weapon_Firearm>();
+	}
+
+	public static Scoring scoring { get { return GameObject.FindWithTag("Scoring").GetComponent<Scoring>(); } }
+
+	/// <summary>Selects the revolver with its key; it is drawn and raised.</summary>
+	public static void RaiseRevolver()
+	{
+		WeaponControl control = Level.holmes.GetComponent<WeaponControl>();
+		// A key pressed while the weapon is still being raised or switched is ignored: press again.
+		for (int i = 0; i < 4 && (control.currentWeapon != Revolver(Level.holmes) || control.readyState != WeaponReadyState.raised); i++)
+			Play.Run("button Weapon2 down", "button Weapon2 up", "wait 1.5");
+		Assert.Same(Revolver(Level.holmes), control.currentWeapon);
+		Assert.Equal(WeaponReadyState.raised, control.readyState);
+	}
+
+	/// <summary>Switches to Watson (a switch is refused while a weapon is being raised: press again).</summary>
+	public static void ToWatson()
+	{
+		PlayerToggling toggling = Play.Toggling();
+		for (int i = 0; i < 4 && toggling.activePlayer != Level.watson.GetComponent<PlayerControl>(); i++)
+			Play.Run("button ToggleCharacter down", "button ToggleCharacter up", "wait 1");
+		Assert.Same(Level.watson.GetComponent<PlayerControl>(), toggling.activePlayer);
+	}
+
+	public static bool Threw(string where)
+	{
+		return Play.log.Any(l => l.Contains("at " + where));
+	}
+}
+
+/// <summary>Job 7: firearms - select, raise, aim, fire with spread and ammunition at the enemy in front.</summary>
+public class Job07Tests
+{
+	[Fact]
+	public void HoldingAttackWithTheRevolverRaisedSpendsAmmoAndKillsTheEnemyInFront()
+	{
+		Fight.Ready();
+		CharacterStatus enemy = Level.enemy.GetComponent<CharacterStatus>();
+		int score = Fight.scoring.score;
+		Fight.RaiseRevolver();
+
+		Play.Run("button Attack down", "wait 1");
+		Weapon_Firearm revolver = Fight.Revolver(Level.holmes);
+		Assert.True(revolver.weaponDeviation > revolver.minDeviation);	// the spread grows while firing
+		for (int i = 0; i < 8 && enemy.health > 0; i++)
+			Play.Run("wait 1");
+		Play.Run("button Attack up", "frames 2");
+
+		Assert.InRange(revolver.ammunition, 0, 11);
+		Assert.True(enemy.health <= 0);
+		Assert.True(Fight.scoring.score >= score + 150);
+		Assert.Contains(Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "Blood Impact(Clone)");
+	}
+
+	[Fact]
+	public void TheScrollWheelSelectsTheNextWeapon()
+	{
+		Fight.Ready();
+		WeaponControl control = Level.holmes.GetComponent<WeaponControl>();
+		for (int i = 0; i < 4 && control.currentWeapon is Weapon_Fists; i++)
+			Play.Run("axis Mouse ScrollWheel 1", "axis Mouse ScrollWheel 0", "wait 1.5");
+
+		Assert.Same(Fight.Revolver(Level.holmes), control.currentWeapon);
+	}
+
+	[Fact]
+	public void FiringAtNothingHitsNothing()
+	{
+		Fight.Ready();
+		Level.enemy.transform.position = new Vector3(20, 0, -20);
+		Fight.RaiseRevolver();
+		Play.Run("button Attack down", "wait 1", "button Attack up", "frames 2");
+
+		Assert.InRange(Fight.Revolver(Level.holmes).ammunition, 0, 11);
+		Assert.Equal(0f, Fight.scoring.playerAccuracy);
+		Assert.Equal(30f, Level.enemy.GetComponent<CharacterStatus>().health);
+	}
+
+	[Fact]
+	public void WithNoAmmoTheRevolverStopsAndTheFistsComeBack()
+	{
+		Fight.Ready();
+		Fight.RaiseRevolver();
+		Weapon_Firearm revolver = Fight.Revolver(Level.holmes);
+		revolver.ammunition = 1;
+
+		Play.Run("button Attack down", "wait 2", "button Attack up", "wait 1");
+
+		Assert.Equal(0, revolver.ammunition);
+		Assert.IsType<Weapon_Fists>(Level.holmes.GetComponent<WeaponControl>().currentWeapon);
+	}
+
+	[Fact]
+	public void AimingZoomsThroughTheShoulderCameraAndHalvesTheSpeed()
+	{
+		PlayerControl holmes = Fight.Ready();
+		ZoomMode zoom = Level.holmes.GetComponent<ZoomMode>();
+		float speed = holmes.moveSpeed;
+
+		Fight.RaiseRevolver();
+		// Zoom waits while a raise (the AI input raises for the player on a new target) holds it off.
+		for (int i = 0; i < 30 && !holmes.allowZoom; i++)
+			Play.Run("frames 1");
+		Play.Run("button Aim down", "frames 3");
+		Assert.True(zoom.zoomed);
+		Assert.Equal(speed / 2, holmes.moveSpeed);
+		Assert.Same(Level.holmes.transform, GameObject.FindWithTag("CameraSystem").GetComponent<ShoulderCamera>().target);
+
+		Play.Run("button Aim up", "frames 3");
+		Assert.False(zoom.zoomed);
+		Assert.Equal(speed, holmes.moveSpeed);
+	}
+}

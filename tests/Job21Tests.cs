@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 21: the walk mesh, A* paths around blocked polygons, navigators kept on the mesh.</summary>
+public class Job21Tests
+{
+	/// <summary>
+	/// A walk mesh of 3 x 3 welded quads of 10 x 10, centred on (10 i, 0, 10 j), grown from the
+	/// first with the mesh's own tools as an editor would.
+	/// </summary>
+	internal static NavigationMesh Grid(out NavigationPolygon[,] cells)
+	{
+		Host.Reset();
+		NavigationMesh mesh = new GameObject("Grid").AddComponent<NavigationMesh>();
+		cells = new NavigationPolygon[3, 3];
+		mesh.AddPolygon();
+		cells[0, 0] = mesh.selected;
+		for (int i = 0; i < 3; i++)
+		{
+			if (i > 0)
+			{
+				mesh.AddPolygon(cells[i - 1, 0], Facing(cells[i - 1, 0], Vector3.right));
+				cells[i, 0] = mesh.selected;
+			}
+			for (int j = 1; j < 3; j++)
+			{
+				mesh.AddPolygon(cells[i, j - 1], Facing(cells[i, j - 1], Vector3.forward));
+				cells[i, j] = mesh.selected;
+				if (i > 0)
+					NavigationPolygon.Weld(Facing(cells[i, j], -Vector3.right), Facing(cells[i - 1, j], Vector3.right));
+			}
+		}
+		foreach (NavigationPolygon p in mesh.polygons)
+			p.Initialize();
+		return mesh;
+	}
+
+	/// <summary>The edge of p on the side dir points to.</summary>
+	static PolygonEdge Facing(NavigationPolygon p, Vector3 dir)
+	{
+		return Enumerable.Range(0, p.privateEdges.Count).Select(p.GetEdge)
+			.OrderByDescending(e => Vector3.Dot((e.from.position + e.to.position) / 2 - p.editorPosition, dir)).First();
+	}
+
+	static NavigatorBase Walker(Vector3 at)
+	{
+		NavigatorBase n = new GameObject("Walker").AddComponent<NavigatorBase>();
+		n.transform.position = at;
+		NavigationMesh.RegisterNavigator(n);
+		return n;
+	}
+
+	[Fact]
+	public void NoPathLeadsIntoTheBlockedStripUntilAHeroWalksThroughTheGate()
+	{
+		Foes.ToLevelWith("Sleeper");
+		Foes.Put(new Vector3(-18, 0, 15));
+		AIObject sleeper = Foes.AI("Sleeper");
+		Vector3 start = sleeper.transform.position;
+		PatrolSpot spot = GameObject.Find("Patrol Spot").GetComponent<PatrolSpot>();
+		sleeper.movement.SetWaypoint(spot, AIMoveType.run);
+		Play.Run("wait 0.5");
+		Assert.True(sleeper.navigation.destinationBlocked);
+		Assert.Equal(start, sleeper.transform.position);
+
+		// The gate's trigger unblocks the strip; the walkers hear of it a second later.
+		Foes.Put(GameObject.Find("Gate").transform.position - Vector3.up);
+		Play.Run("wait 1.2");
+		sleeper.movement.SetWaypoint(spot, AIMoveType.run);
+		Play.Run("wait 1");
+		Assert.False(sleeper.navigation.destinationBlocked);
+		Assert.True(Vector3.Distance(sleeper.transform.position, spot.position) < Vector3.Distance(start, spot.position) - 3);
+	}
+
+	[Fact]
+	public void AnEnemyWalksAroundTheCrateByItsFaces()
+	{
+		Foes.ToLevelWith("Thug");
+		Foes.Put(new Vector3(-18, 0, 15));
+		GameObject thug = Foes.Get("Thug");
+		thug.transform.position = new Vector3(10, 0, -11);
+		Navigator goal = SimpleWaypoint.Create(new Vector3(10, 0, -4));
+		Host.Step();
+		thug.GetComponent<AIMovement>().SetWaypoint(goal, AIMoveType.run);
+		Bounds crate = Level.obstacle.GetComponent<Collider>().bounds;
+		for (int i = 0; i < 60; i++)
+		{
+			Host.Step();
+			Vector3 p = thug.transform.position;
+			Assert.False(crate.Contains(new Vector3(p.x, crate.center.y, p.z)), "inside the crate at " + p);
+		}
+		Assert.True(Vector3.Distance(thug.transform.position, goal.position) < 1.5f);
+	}
+
+	[Fact]
+	public void WeldedQuadsAreNeighboursAndAPathGoesAroundABlockedPolygon()
+	{
+		NavigationPolygon[,] c;
+		Grid(out c);
+		NavigatorBase walker = Walker(new Vector3(0, 0, 0));
+		Assert.Same(c[0, 0], walker.currentPolygon);
+		Assert.Equal(2, c[0, 0].neighbours.Count);
+		Assert.Equal(4, c[1, 1].neighbours.Count);
+
+		List<AStarNode> straight = new AStar().GetPath(c[0, 0], c[2, 0], walker);
+		Assert.Equal(new AStarNode[] { c[0, 0], c[1, 0], c[2, 0] }, straight);
+
+		BlockNavMeshPolygon block = new GameObject("Block").AddComponent<BlockNavMeshPolygon>();
+		block.transform.position = new Vector3(10, 0, 0);
+		Host.Step();
+		Assert.Equal(3, c[1, 0].blockLayers);
+
+		List<AStarNode> around = new AStar().GetPath(c[0, 0], c[2, 0], walker);
+		Assert.Equal(new AStarNode[] { c[0, 0], c[0, 1], c[1, 1], c[2, 1], c[2, 0] }, around);
+
+		// A traveller whose layers miss the block's goes straight through.
+		walker.travelLayers = 4;
+		Assert.Equal(3, new AStar().GetPath(c[0, 0], c[2, 0], walker).Count);
+	}
+
+	[Fact]
+	public void NoPathIsFoundIntoAWalledOffAreaUntilItIsUnblocked()
+	{
+		NavigationPolygon[,] c;
+		Grid(out c);
+		NavigatorBase walker = Walker(new Vector3(0, 0, 0));
+		GameObject area = new GameObject("Area");
+		BlockNavigationArea blocked = area.AddComponent<BlockNavigationArea>();
+		blocked.invisibleWalls = new TriggerForceField[0];
+		blocked.blockades = new[] { 0, 10, 20 }.Select(z =>
+		{
+			BlockNavMeshPolygon b = new GameObject("Block").AddComponent<BlockNavMeshPolygon>();
+			b.transform.position = new Vector3(10, 0, z);
+			return b;
+		}).ToArray();
+		Host.Step();
+
+		Assert.Null(new AStar().GetPath(c[0, 0], c[2, 2], walker));
+
+		blocked.Deactivate();
+		Assert.Equal(0, c[1, 1].blockLayers);
+		Assert.NotNull(new AStar().GetPath(c[0, 0], c[2, 2], walker));
+	}
+
+	[Fact]
+	public void TheMeshFollowsEveryNavigatorThatCrossesIntoAnotherPolygonInTheSameFrame()
+	{
+		NavigationPolygon[,] c;
+		Grid(out c);
+		NavigatorBase a = Walker(new Vector3(0, 0, 0));
+		NavigatorBase b = Walker(new Vector3(1, 0, 1));
+		a.position = new Vector3(20, 0, 20);
+		b.position = new Vector3(10, 0, 0);
+		Host.Step();
+
+		Assert.Same(c[2, 2], a.currentPolygon);
+		Assert.Same(c[1, 0], b.currentPolygon);
+	}
+
+	[Fact]
+	public void ANavigatorThatStraysOffTheMeshIsPutBackOnItsNearestEdge()
+	{
+		NavigationPolygon[,] c;
+		Grid(out c);
+		NavigatorBase stray = Walker(new Vector3(20, 0, 0));
+		stray.forceOnMesh = true;
+		stray.position = new Vector3(40, 0, 0);
+		Host.Step();
+
+		Assert.Equal(new Vector3(25, 0, 0), stray.position);
+		Assert.Same(c[2, 0], stray.currentPolygon);
+	}
+}
