@@ -61,6 +61,19 @@ static class Fight
 public class Job07Tests
 {
 	[Fact]
+	public void ToggleWeaponReadinessLowersARaisedRevolverAndRaisesItAgain()
+	{
+		Fight.Ready();
+		Fight.RaiseRevolver();
+		WeaponControl control = Level.holmes.GetComponent<WeaponControl>();
+
+		Play.Run("button ToggleWeaponReadiness down", "button ToggleWeaponReadiness up", "wait 1.5");
+		Assert.Equal(WeaponReadyState.lowered, control.readyState);
+		Play.Run("button ToggleWeaponReadiness down", "button ToggleWeaponReadiness up", "wait 1.5");
+		Assert.Equal(WeaponReadyState.raised, control.readyState);
+	}
+
+	[Fact]
 	public void HoldingAttackWithTheRevolverRaisedSpendsAmmoAndKillsTheEnemyInFront()
 	{
 		Fight.Ready();
