@@ -9,8 +9,6 @@ static class Fight
 	{
 		Play.ToLevel();
 		PlayerControl holmes = Level.holmes.GetComponent<PlayerControl>();
-		for (int i = 0; i < 100 && !holmes.allowControl; i++)
-			Play.Run("key Return down", "key Return up");
 		Assert.True(holmes.allowControl);
 		// The waves stop and their enemies go, leaving the enemy body in front of Holmes alone.
 		foreach (WaveManager waves in Object.FindObjectsOfType(typeof(WaveManager)))
