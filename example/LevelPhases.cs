@@ -30,7 +30,7 @@ public static partial class Level
 		ScreenEffects();
 		CameraPans(t);
 		LevelPhases(t, london);
-		Waves(t);
+		Waves(t, london);
 		Roadblock(t);
 		UnlockArea(t);
 		Screens(t);
@@ -295,11 +295,14 @@ public static partial class Level
 	/// Timer), beyond the wall. Each is done when all its enemies are dead (complete PercentKilled).
 	/// The wall across the street closes when wave 1 starts and opens when it is done (WaveEvents).
 	/// </summary>
-	static void Waves(Transform root)
+	static void Waves(Transform root, bool london)
 	{
 		GameObject go = Thing("WaveManager", root, new Vector3(0, 0, 8), "WaveManager");
 		Transform w = go.transform;
 		waveManager = go.AddComponent<WaveManager>();
+		// The Forest has no waves: its heroes meet the enemies that stand in the level.
+		if (!london)
+			return;
 		SpawnManager spawner = go.AddComponent<SpawnManager>();
 		waveManager.spawnManager = spawner;
 		waveManager.startSounds = new[] { "music_level" };
