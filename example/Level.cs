@@ -33,7 +33,10 @@ public static partial class Level
 		Extras(level, london);
 	}
 
-	/// <summary>A box with a collider (and a renderer) on the named layer; size is its scale.</summary>
+	/// <summary>
+	/// A box with a collider (and a renderer) on the named layer; size is its scale. On the Obstacle
+	/// layer it is an Obstacle, whose faces the enemies steer round.
+	/// </summary>
 	public static GameObject Box(string name, Vector3 pos, Vector3 size, string layer)
 	{
 		GameObject go = new GameObject(name);
@@ -42,6 +45,8 @@ public static partial class Level
 		go.transform.localScale = size;
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+		if (layer == "Obstacle")
+			go.AddComponent<Obstacle>();
 		return go;
 	}
 
