@@ -35,6 +35,17 @@ public class MainMenu : GUIScreen {
         ready = true;
     }
     /// <summary>
+    /// Subscribes the menu's buttons again, this time with its hover and click sounds.
+    /// </summary>
+    public override void OnEnableScreen()
+    {
+        foreach (string string2D in buttons)
+        {
+            buttonManager.UnsubscribeButton(string2D);
+            buttonManager.SubscribeButton(string2D, mouseOver, clickSound);
+        }
+    }
+    /// <summary>
     /// Renders the GUI! :)
     /// </summary>
     public override void RenderGUI()

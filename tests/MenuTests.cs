@@ -25,6 +25,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheMenuButtonPlaysItsHoverAndClickSounds()
+	{
+		Play.Start();
+		Play.Run("frames 60");
+		Rect r = Play.Drawn("Play").rect;
+		string at = (r.x + r.width / 2) + " " + (Screen.height - (r.y + r.height / 2));
+
+		Play.Run("mouse " + at);
+		Assert.Equal("button_over", GameObject.Find("Sound button_over").GetComponent<AudioSource>().clip.name);
+		Play.Run("click " + at);
+		Assert.Equal("button_click", GameObject.Find("Sound button_click").GetComponent<AudioSource>().clip.name);
+	}
+
+	[Fact]
 	public void TheKeyboardSelectsAndPressesAButton()
 	{
 		Play.Start();
