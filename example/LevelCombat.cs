@@ -182,6 +182,7 @@ public static partial class Level
 		body.radius = 0.4f;
 		body.height = 2f;
 		go.AddComponent<MeshRenderer>();
+		HitFlashOn(go);
 
 		Animation anim = go.AddComponent<Animation>();
 		CombatClip(anim, "stand", 2f, WrapMode.Loop);
@@ -272,6 +273,15 @@ public static partial class Level
 		CombatCollider fist = go.AddComponent<CombatCollider>();
 		fist.weapon = weapon;
 		return fist;
+	}
+
+	/// <summary>The white flash a body shows over its own look when it is hit.</summary>
+	public static void HitFlashOn(GameObject body)
+	{
+		Material flash = new Material(Shader.Find("Unlit/Transparent"));
+		flash.name = "hit flash";
+		flash.color = Color.white;
+		body.AddComponent<HitFlash>().flashMaterial = flash;
 	}
 
 	static Transform CombatChild(GameObject parent, string name, Vector3 localPosition)

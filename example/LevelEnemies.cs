@@ -212,6 +212,7 @@ public static class LevelEnemies
 		body.height = 2;
 		body.radius = 0.4f;
 		go.AddComponent<MeshRenderer>();
+		Level.HitFlashOn(go);
 
 		Animation anim = go.AddComponent<Animation>();
 		AddClips(anim,

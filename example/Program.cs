@@ -83,7 +83,7 @@ public static class Program
 			foreach (MemberInfo m in t.GetMembers(BindingFlags.Public | BindingFlags.Instance))
 			{
 				// Of the engine's components only the state a job changes is shown.
-				if (engine && m.Name != "enabled" && m.Name != "clip" && m.Name != "isPlaying")
+				if (engine && m.Name != "enabled" && m.Name != "clip" && m.Name != "isPlaying" && m.Name != "sharedMaterials")
 					continue;
 				object value;
 				try
@@ -93,6 +93,8 @@ public static class Program
 					else continue;
 				}
 				catch (Exception) { continue; }
+				if (value is Material[] materials)
+					value = string.Join(", ", materials.Select(x => x.name));
 				sb.Append("    ").Append(m.Name).Append(" = ").Append(Convert.ToString(value, inv)).Append('\n');
 			}
 		}

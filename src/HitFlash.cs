@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class HitFlash : MonoBehaviour
 {
@@ -23,16 +24,41 @@ public class HitFlash : MonoBehaviour
 		}
 	}
 	
+	// This body's own copy of flashMaterial, so each body fades its flash alone.
+	private Material flash;
+	
 	/// <summary>
-	/// Message receiver for hits; a body is needed before any flash shows.
+	/// Message receiver for hits; a hit during a flash starts it again.
 	/// </summary>
 	void OnHit()
 	{
+		StopCoroutine("Flash");
+		StartCoroutine("Flash");
 	}
 	
+	/// <summary>
+	/// The flash is one more material drawn over the body's own. It fades from targetAlpha to
+	/// clear over flashDuration and is then taken off.
+	/// </summary>
 	System.Collections.IEnumerator Flash()
 	{
-		yield break;
+		if (flash == null)
+			flash = new Material(flashMaterial);
+		List<Material> materials = new List<Material>(ren.sharedMaterials);
+		materials.Remove(flash);
+		materials.Add(flash);
+		ren.sharedMaterials = materials.ToArray();
+		
+		Color c = flash.color;
+		for (Timer t = new Timer(flashDuration); t; )
+		{
+			c.a = Mathf.Lerp(targetAlpha, 0f, t.progress);
+			flash.color = c;
+			yield return null;
+		}
+		
+		materials.Remove(flash);
+		ren.sharedMaterials = materials.ToArray();
 	}
 	               
 }

@@ -65,4 +65,21 @@ public class Job29Tests
 		Play.Run("frames 2");
 		Assert.True(Effect<BlurEffect>().enabled);
 	}
+
+	[Fact]
+	public void AHitBodyFlashesOnceForAMomentEvenWhenHitAgain()
+	{
+		Play.ToLevel();
+		Renderer body = Level.enemy.GetComponent<Renderer>();
+		CharacterStatus status = Level.enemy.GetComponent<CharacterStatus>();
+
+		status.Damage(1, WeaponType.firearm, Play.Hero(true));
+		Play.Run("frames 2");
+		status.Damage(1, WeaponType.firearm, Play.Hero(true));
+		Play.Run("frames 1");
+		Assert.Equal(new[] { "hit flash" }, body.sharedMaterials.Select(m => m.name));
+
+		Play.Run("wait 0.3");
+		Assert.Empty(body.sharedMaterials);
+	}
 }
