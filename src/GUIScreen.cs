@@ -52,6 +52,9 @@ public class GUIScreen : MonoBehaviour {
         }
     }
     public string[] buttons;
+    // The hover and click sounds of this screen's buttons (none when left empty).
+    public string mouseOver;
+    public string clickSound;
 
     void Start()
     {
@@ -64,7 +67,7 @@ public class GUIScreen : MonoBehaviour {
         // paired, or the buttons remain subscribed or never get subscribed.
         foreach (string string2D in buttons)
         {
-            buttonManager.SubscribeButton(string2D);
+            buttonManager.SubscribeButton(string2D, mouseOver, clickSound);
         }
         OnEnableScreen();
     }

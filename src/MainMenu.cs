@@ -5,9 +5,6 @@ using System.Collections;
 /// GUI component of the mainmenu - allows start of the game.
 /// </summary>
 public class MainMenu : GUIScreen {
-    public string mouseOver;
-    public string clickSound;
-    
     /// <summary>
     /// Logo texture - loaded from the external images
     /// </summary>
@@ -33,17 +30,6 @@ public class MainMenu : GUIScreen {
         releaseDateStyle.alignment = TextAnchor.MiddleCenter;
         releaseDateStyle.fontSize = 14;
         ready = true;
-    }
-    /// <summary>
-    /// Subscribes the menu's buttons again, this time with its hover and click sounds.
-    /// </summary>
-    public override void OnEnableScreen()
-    {
-        foreach (string string2D in buttons)
-        {
-            buttonManager.UnsubscribeButton(string2D);
-            buttonManager.SubscribeButton(string2D, mouseOver, clickSound);
-        }
     }
     /// <summary>
     /// Renders the GUI! :)
