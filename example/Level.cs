@@ -147,6 +147,7 @@ public static partial class Level
 		bool main = type == CharacterStatus.CharacterType.Sherlock;
 		GameObject hero = new GameObject(name);
 		hero.tag = "Player";
+		hero.layer = LayerMask.NameToLayer("Player");
 		hero.transform.parent = level.transform;
 		hero.transform.position = pos;
 
@@ -267,7 +268,7 @@ public static partial class Level
 		GameObject sys = Scenes.Make("CameraSystem", "CameraSystem");
 		sys.transform.parent = level.transform;
 		// The camera rays pass through the characters, triggers and the occluders (these fade instead).
-		LayerMask ignore = Physical.GetLayer("Default") | Physical.GetLayer("Ignore Raycast") | Physical.GetLayer("Trigger") | Physical.GetLayer("CameraOccluder");
+		LayerMask ignore = Physical.GetLayer("Default") | Physical.GetLayer("Player") | Physical.GetLayer("Enemy") | Physical.GetLayer("Ignore Raycast") | Physical.GetLayer("Trigger") | Physical.GetLayer("CameraOccluder");
 
 		ThirdPersonCamera third = sys.AddComponent<ThirdPersonCamera>();
 		third.ignoreLayers = ignore;

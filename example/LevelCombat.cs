@@ -174,6 +174,7 @@ public static partial class Level
 	public static GameObject EnemyBody(string name, Vector3 position)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = LayerMask.NameToLayer("Enemy");
 		go.transform.position = position;
 		go.transform.rotation = Quaternion.LookRotation(Vector3.back);
 
@@ -266,6 +267,7 @@ public static partial class Level
 	static CombatCollider CombatFist(Transform hand, Weapon weapon)
 	{
 		GameObject go = CombatChild(hand.gameObject, "Fist", new Vector3(0, 0, 0.5f)).gameObject;
+		go.layer = LayerMask.NameToLayer(weapon is AIMeleeWeapon ? "EnemyWeapon" : "PlayerWeapon");
 		SphereCollider sphere = go.AddComponent<SphereCollider>();
 		sphere.radius = 0.35f;
 		sphere.isTrigger = true;

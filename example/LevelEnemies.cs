@@ -205,6 +205,7 @@ public static class LevelEnemies
 	static GameObject EnemyBase(Transform parent, string name, CharacterStatus.CharacterType type, float health, params AnimationClip[] extraClips)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = LayerMask.NameToLayer("Enemy");
 		go.transform.parent = parent;
 
 		CapsuleCollider body = go.AddComponent<CapsuleCollider>();
@@ -276,6 +277,7 @@ public static class LevelEnemies
 	static CombatCollider Fist(GameObject enemy, Weapon weapon, string name, Vector3 at)
 	{
 		Transform t = Child(enemy, name, at);
+		t.gameObject.layer = LayerMask.NameToLayer("EnemyWeapon");
 		SphereCollider sphere = t.gameObject.AddComponent<SphereCollider>();
 		sphere.radius = 0.5f;
 		sphere.isTrigger = true;

@@ -299,7 +299,7 @@ public static partial class Level
 		cb.decal = ExtrasPrefab("CannonScorch");
 		cb.shadow = shadow.transform;
 		cb.useLayers = Physical.GetLayer("Surface");
-		cb.targetLayers = Physical.GetLayer("Default");
+		cb.targetLayers = Physical.GetLayer("Player") | Physical.GetLayer("Enemy");
 		cb.dropTime = 1f;
 		cb.shadowDropTime = 1f;
 		CannonWeapon weapon = shell.AddComponent<CannonWeapon>();

@@ -16,6 +16,9 @@ public static class Scenes
 	{
 		Host.Reset();
 		Host.prefsFile = prefsFile;
+		// The project's layer collision matrix: a hero's fists pass through the heroes, an enemy's through the enemies.
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerWeapon"), LayerMask.NameToLayer("Player"));
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("EnemyWeapon"), LayerMask.NameToLayer("Enemy"));
 		WebPage.Install(new Uri(Path.Combine(AppContext.BaseDirectory, "www") + "/").AbsoluteUri);
 		Host.RegisterScene(buildOrder[0], BuildInit);
 		Host.RegisterScene(buildOrder[1], BuildMainMenu);

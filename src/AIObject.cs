@@ -416,7 +416,11 @@ public class AIObject : RangeBase , Targeter
 		
 		public override void OnExitRange(RangeEntity other)
 		{
-			AttemptStateSwitch(AIState.asleep);
+			// A dead enemy stays dead until it is removed.
+			if (!dead)
+			{
+				AttemptStateSwitch(AIState.asleep);
+			}
 		}
 		
 		public void OnTargetAcquired(Eyes target)

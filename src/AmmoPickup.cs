@@ -36,6 +36,8 @@ public class AmmoPickup : TriggeredEvent {
 	}
 	
 	private IEnumerator PickedUp(){
+		// Taken: its trigger is off while it rises and spins away, so it is taken once.
+		collider.enabled = false;
 		//switch to new material and do outro
 		outline.active = false;
 		renderer.material = fadeMaterial;

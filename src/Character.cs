@@ -106,10 +106,9 @@ public class Character : MonoBehaviour {
 				_falling = false;
 				return false;
 			}
-			// leniencyTimer is only created on a grounded read, so this needs at least one
-			// grounded frame first.
-			_falling = leniencyTimer.expired;
-			return leniencyTimer.expired;
+			// Before any grounded read there is no timer, which counts as expired.
+			_falling = !leniencyTimer;
+			return _falling;
 		}
 	}
 	

@@ -53,7 +53,7 @@ public class HUDHitIndicator : MonoBehaviour {
 	}
 
 	void OnGUI() {
-		if (Event.current.type != EventType.Repaint || texture == null) return;
+		if (Event.current.type != EventType.Repaint || texture == null || !HUDIcon.hudShown) return;
 		UpdateAngle();
 
 		float radians = angle * Mathf.Deg2Rad;

@@ -72,9 +72,19 @@ public class HUDIcon : MonoBehaviour {
 	/// </summary>
 	private int cell = 0;
 
+	/// <summary>
+	/// The HUD is seen through the HUD camera (tag HUDCam): while that camera is off, no icon is drawn.
+	/// </summary>
+	public static bool hudShown {
+		get {
+			Camera cam = Hierarchy.GetComponentWithTag<Camera>("HUDCam");
+			return cam != null && cam.enabled;
+		}
+	}
+
 	void OnGUI() {
 		if (Event.current.type != EventType.Repaint) return;
-		if (texture == null || alpha <= 0f || cell < 0) return;
+		if (texture == null || alpha <= 0f || cell < 0 || !hudShown) return;
 
 		GUI.depth = guiDepthBase - Mathf.RoundToInt(depth * 100f);
 		GUI.color = new Color(mainColor.r, mainColor.g, mainColor.b, mainColor.a * alpha);

@@ -64,6 +64,8 @@ public class HealthPickup : TriggeredEvent {
     /// </summary>
     private IEnumerator PickedUp()
     {
+        // Taken: its trigger is off while it rises and spins away, so it is taken once.
+        collider.enabled = false;
         outline.active = false;
         renderer.material = fadeMaterial;
         Timer timer = new Timer(0.3f);

@@ -56,6 +56,7 @@ public class Job03Tests
 			Pause();
 			Play.Click(Play.Drawn("Audio on").rect);
 			Assert.Contains(GUI.record, d => d.text == "Audio off");
+			Assert.Contains(GUI.record, d => d.texture == "icon_audio_off");
 			Assert.Equal(0f, Channels.GetChannel("music").volume);
 
 			// The next start of the example, with the same prefs file.

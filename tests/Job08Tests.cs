@@ -35,9 +35,12 @@ public class Job08Tests
 		Weapon_Fists fists = Level.holmes.GetComponentInChildren<Weapon_Fists>();
 
 		Level.enemy.transform.position = new Vector3(20, 0, -20);
+		// Watson beside Holmes, in reach of his right fist: a hero's fists pass through the heroes.
+		Level.watson.transform.position = Level.holmes.transform.TransformPoint(new Vector3(0.9f, 0, 0.7f));
 		Punch(enemy, 4);
 		Play.Run("wait 1");
 
+		Assert.Equal(100f, Level.watson.GetComponent<CharacterStatus>().health);
 		Assert.Equal(0f, Fight.scoring.playerAccuracy);
 		Assert.False(fists.fistRight.lethal || fists.fistLeft.lethal);
 	}

@@ -30,8 +30,9 @@ public class Job10Tests
 		Assert.NotNull(GameObject.Find("HealthPickup"));
 
 		Fight.ToWatson();
-		Level.watson.transform.position = new Vector3(4, 0, -2);
-		Play.Run("axis Vertical 1", "wait 0.5", "axis Vertical 0", "wait 0.5");
+		// Past the kit's edge at a walk: the kit spins in and out of his reach as it goes, and is taken once.
+		Level.watson.transform.position = new Vector3(3.4f, 0, -2);
+		Play.Run("axis Vertical 0.3", "wait 2", "axis Vertical 0", "wait 0.5");
 		Assert.Equal(kits + 1, medic.medKits);
 		Assert.Null(GameObject.Find("HealthPickup"));
 	}

@@ -18,6 +18,10 @@ public class Job19Tests
 		Animation anim = sleeper.GetComponent<Animation>();
 		Assert.True(anim.IsPlaying("fall") || anim.IsPlaying("death"));
 		Assert.False(sleeper.GetComponent<AINavigation>().enabled);
+		// The heroes leave its range: it stays dead.
+		Foes.Put(new Vector3(12, 0, 12), Vector3.left);
+		Play.Run("frames 3");
+		Assert.Equal(AIState.dead, ai.state);
 
 		Assert.True(Foes.Until(() => sleeper.GetComponentsInChildren<Collider>().Length == 0, 1.5f));
 		Assert.NotNull(sleeper);

@@ -63,11 +63,19 @@ public class Job23Tests
 		Assert.True(Level.introPhase.running);
 		Assert.False(Course.holmes.allowControl);
 		Assert.False(GameObject.FindWithTag("HUDCam").GetComponent<Camera>().enabled);
+		Assert.DoesNotContain(GUI.record, d => d.texture == "portrait_holmes");
+		// A pause during the pan leaves the heroes' movement animation running.
+		Play.Run("key Escape down", "key Escape up", "frames 5", "key Escape down", "key Escape up");
+		Assert.DoesNotContain(Play.log, l => l.StartsWith("[exception]"));
 
 		Course.Until(() => Level.introPhase.completed);
 		Assert.True(Course.holmes.allowControl);
 		Assert.True(Level.gamePhase.running);
 		Assert.True(GameObject.FindWithTag("HUDCam").GetComponent<Camera>().enabled);
+		Assert.Contains(GUI.record, d => d.texture == "portrait_holmes");
+		Play.Run("axis Vertical 1", "wait 0.5");
+		Assert.Equal(CharacterMovementAnimation.MovementType.run, Level.holmes.GetComponent<CharacterMovementAnimation>().movementType);
+		Play.Run("axis Vertical 0");
 
 		foreach (Wave wave in Level.waveManager.waves)
 		{

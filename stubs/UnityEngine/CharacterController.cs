@@ -2,7 +2,8 @@
 // The controller is an upright capsule (center, radius, height; radius scaled by the larger of the
 // x/z scales, height by the y scale). Move goes in substeps of at most half the radius; after each
 // substep the capsule is pushed out of every enabled, non-trigger collider it overlaps (exact
-// shapes; its own object and children are skipped, as are pairs set by Physics.IgnoreCollision):
+// shapes; its own object and children are skipped, as are pairs set by Physics.IgnoreCollision
+// or IgnoreLayerCollision):
 //  - ground: a contact whose slope is within slopeLimit, or a contact below the capsule's lower
 //    centre no higher than stepOffset above its foot (a step), lifts the capsule straight up (so
 //    it does not slide down walkable slopes and climbs small steps) and sets Below;

@@ -3,7 +3,8 @@ namespace UnityEngine
 {
 	public struct LayerMask
 	{
-		// The built-in layers and, from 8 up, the user layers the game's code names.
+		// The built-in layers and, from 8 up, the project's user layers: those the game's code names,
+		// then those of the heroes, the enemies and their melee weapons.
 		static readonly string[] names = new string[32];
 
 		static LayerMask()
@@ -18,6 +19,10 @@ namespace UnityEngine
 			names[11] = "Trigger";
 			names[12] = "BuildingLighting";
 			names[13] = "InvisiWallAndRefraction";
+			names[14] = "Player";
+			names[15] = "Enemy";
+			names[16] = "PlayerWeapon";
+			names[17] = "EnemyWeapon";
 		}
 
 		int m_Mask;

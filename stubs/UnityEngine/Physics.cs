@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Physics queries (Raycast, RaycastAll, Linecast, OverlapSphere),
-// IgnoreCollision, gravity, the per-frame trigger step, RaycastHit and Rigidbody.
+// IgnoreCollision, IgnoreLayerCollision, gravity, the per-frame trigger step, RaycastHit and Rigidbody.
 // Queries test enabled, non-trigger colliders of active objects whose layer is in the mask,
 // nearest first, with exact shapes (see Colliders.cs). A ray that starts inside a collider does
 // not hit it, as in Unity.
@@ -12,8 +12,10 @@
 //  - then sends OnTriggerEnter/OnTriggerExit(Collider other) for each pair of touching colliders of
 //    which one is a trigger and one is a CharacterController or has an attachedRigidbody. Both sides
 //    get the message with the other collider (and the Rigidbody's object too when it is another
-//    object). Pairs set to ignore by IgnoreCollision never trigger. A collider that is destroyed,
-//    disabled, deactivated or no longer a trigger pair is DROPPED without an Exit, as Unity does.
+//    object). Pairs set to ignore by IgnoreCollision, or on layers set to ignore each other by
+//    IgnoreLayerCollision (the project's layer collision matrix), never trigger. A collider that
+//    is destroyed, disabled, deactivated or no longer a trigger pair is DROPPED without an Exit,
+//    as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -114,6 +116,13 @@ namespace UnityEngine
 			else ignored.Remove(p);
 		}
 
+		/// <summary>The project's layer collision matrix: colliders on the two layers never meet (moves and triggers).</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2)
+		{
+			ignoredLayers[layer1] |= 1 << layer2;
+			ignoredLayers[layer2] |= 1 << layer1;
+		}
+
 		static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float distance, int layerMask, bool all)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
@@ -157,7 +166,7 @@ namespace UnityEngine
 
 		internal static bool IsIgnored(Collider a, Collider b)
 		{
-			return ignored.Count > 0 && ignored.Contains(new Pair(a, b));
+			return (ignoredLayers[a.gameObject.layer] & (1 << b.gameObject.layer)) != 0 || (ignored.Count > 0 && ignored.Contains(new Pair(a, b)));
 		}
 
 		internal static bool BoundsTouch(Bounds a, Bounds b)
@@ -177,6 +186,7 @@ namespace UnityEngine
 		// ---- the frame step ----
 
 		static HashSet<Pair> ignored = new HashSet<Pair>();
+		static readonly int[] ignoredLayers = new int[32];
 		static HashSet<Pair> touching = new HashSet<Pair>();
 
 		internal static void StepTriggers()
