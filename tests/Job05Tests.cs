@@ -81,11 +81,18 @@ public class Job05Tests
 		GameObject holmes = Play.Hero(true);
 
 		Play.Run("button Jump down", "button Jump up", "wait 0.4");
-		float high = holmes.transform.position.y;
-		Play.Run("button Jump down", "button Jump up", "wait 1.5");
+		Assert.True(holmes.transform.position.y > 0.4f);
+		Play.Run("button Jump down", "button Jump up");
+		// A second jump in the air would carry the hero on up to about 1.5.
+		float peak = holmes.transform.position.y;
+		for (int i = 0; i < 45; i++)
+		{
+			Host.Step();
+			peak = Mathf.Max(peak, holmes.transform.position.y);
+		}
+		Assert.InRange(peak, 0.4f, 1f);
 		Assert.True(holmes.GetComponent<CharacterController>().isGrounded);
 		Assert.InRange(holmes.transform.position.y, -0.05f, 0.05f);
-		Assert.True(high > 0.4f);
 	}
 
 	[Fact]

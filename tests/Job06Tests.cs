@@ -35,7 +35,7 @@ public class Job06Tests
 			// The enemies come for Holmes; with no buddy the companion AI has no one to share them with.
 			Play.Run("button ToggleCharacter down", "button ToggleCharacter up", "wait 5");
 
-			Assert.False(Level.watson.activeSelf);
+			Assert.False(Level.watson.active);
 			Assert.Equal(Play.Hero(true).GetComponent<PlayerControl>(), Play.Toggling().activePlayer);
 			Assert.DoesNotContain(Play.log, l => l.Contains("CharacterInputAI"));
 		}

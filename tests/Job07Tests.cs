@@ -78,6 +78,8 @@ public class Job07Tests
 		CharacterStatus enemy = Level.enemy.GetComponent<CharacterStatus>();
 		int score = Fight.scoring.score;
 		Fight.RaiseRevolver();
+		HUD hud = Hierarchy.GetComponentWithTag<HUD>();
+		Assert.Equal(12, hud.weapons.ammo.number);
 
 		Play.Run("button Attack down", "wait 1");
 		Weapon_Firearm revolver = Fight.Revolver(Level.holmes);
@@ -90,6 +92,10 @@ public class Job07Tests
 		Assert.True(enemy.health <= 0);
 		Assert.True(Fight.scoring.score >= score + 150);
 		Assert.Contains(Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "Blood Impact(Clone)");
+		Assert.Equal(revolver.ammunition, hud.weapons.ammo.number);
+		Assert.Equal(Fight.scoring.score, hud.scoring.scoreNumbers.number);
+		Assert.Equal(Mathf.RoundToInt(Fight.scoring.playerAccuracy * 100), hud.scoring.accuracyNumbers.number);
+		Assert.InRange(Fight.scoring.playerAccuracy, 0.01f, 1f);
 	}
 
 	[Fact]

@@ -12,14 +12,17 @@ public class Job09Tests
 		CharacterStatus status = Level.holmes.GetComponent<CharacterStatus>();
 		Vector3 start = holmes.startPos;
 
-		Play.Run("axis Vertical -1", "wait 1.6", "axis Vertical 0");
+		Play.Run("axis Vertical -1", "wait 1.6", "axis Vertical 0", "wait 0.5");
 		Assert.True(status.health <= 0);
 		Assert.False(holmes.allowControl);
+		Assert.Contains(GUI.record, d => d.text == "Keep away from the water: it knocks you out.");
 
 		Play.Run("wait 4");
 		Assert.Equal(status.maxHealth, status.health);
 		Assert.True(holmes.allowControl);
 		Assert.True(Vector3.Distance(start, Level.holmes.transform.position) < 0.5f);
+		Assert.Contains(GUI.record, d => d.text == "You were knocked out. 500 points were taken from your score.");
+		Assert.Equal(0, Fight.scoring.score);
 	}
 
 	[Fact]

@@ -48,7 +48,7 @@ public class Job13Tests
 		Assert.Equal(Vector3.right * 3, spawned[3].transform.position);
 		// A copy handed back is hidden and handed out next.
 		spawner.Destroy(spawned[1]);
-		Assert.False(spawned[1].activeSelf);
+		Assert.False(spawned[1].active);
 		Assert.Same(spawned[1], spawner.SpawnPrefab(mark, Vector3.zero, Quaternion.identity));
 
 		Application.LoadLevel(Application.loadedLevelName);

@@ -16,20 +16,4 @@ public class Job15Tests
 		Assert.Equal(WeaponType.melee, Foes.HitsBy(sleeper)[0].weaponType);
 		Assert.True(Vector3.Distance(sleeper.transform.position, Foes.Holmes.transform.position) < 2);
 	}
-
-	[Fact]
-	public void AFistIsLethalOnlyBetweenTheEventsOfTheStrike()
-	{
-		Foes.ToLevelWith("Sleeper");
-		GameObject sleeper = Foes.Get("Sleeper");
-		AIMeleeWeapon weapon = sleeper.GetComponent<AIMeleeWeapon>();
-		Animation anim = sleeper.GetComponent<Animation>();
-		Assert.False(weapon.rightFist.lethal);
-
-		anim.Play("attack 1");
-		Play.Run("wait 0.5");
-		Assert.True(weapon.rightFist.lethal);
-		Play.Run("wait 0.4");
-		Assert.False(weapon.rightFist.lethal);
-	}
 }

@@ -5,18 +5,6 @@ using Xunit;
 public class Job18Tests
 {
 	[Fact]
-	public void ATurretTurnsToTheHeroAndItsBurstsLowerHisHealth()
-	{
-		Foes.ToLevelWith("Turret");
-		AIObject turret = Foes.AI("Turret");
-		Foes.Put(new Vector3(10, 0, -4), Vector3.right);
-		Foes.Watch();
-
-		Assert.True(Foes.Until(() => Foes.HitsBy(turret.gameObject).Count > 0, 4));
-		Assert.Equal(AIState.hostile, turret.state);
-	}
-
-	[Fact]
 	public void ATurretThatLeftTheFightFiresAgainWhenItComesBack()
 	{
 		Foes.ToLevelWith("Turret");
@@ -24,6 +12,7 @@ public class Job18Tests
 		Foes.Put(new Vector3(10, 0, -4), Vector3.right);
 		Foes.Watch();
 		Assert.True(Foes.Until(() => Foes.HitsBy(turret.gameObject).Count > 0, 4));
+		Assert.Equal(AIState.hostile, turret.state);
 
 		turret.AttemptStateSwitch(AIState.idle);
 		Play.Run("wait 1");

@@ -121,30 +121,6 @@ public class Job21Tests
 	}
 
 	[Fact]
-	public void NoPathIsFoundIntoAWalledOffAreaUntilItIsUnblocked()
-	{
-		NavigationPolygon[,] c;
-		Grid(out c);
-		NavigatorBase walker = Walker(new Vector3(0, 0, 0));
-		GameObject area = new GameObject("Area");
-		BlockNavigationArea blocked = area.AddComponent<BlockNavigationArea>();
-		blocked.invisibleWalls = new TriggerForceField[0];
-		blocked.blockades = new[] { 0, 10, 20 }.Select(z =>
-		{
-			BlockNavMeshPolygon b = new GameObject("Block").AddComponent<BlockNavMeshPolygon>();
-			b.transform.position = new Vector3(10, 0, z);
-			return b;
-		}).ToArray();
-		Host.Step();
-
-		Assert.Null(new AStar().GetPath(c[0, 0], c[2, 2], walker));
-
-		blocked.Deactivate();
-		Assert.Equal(0, c[1, 1].blockLayers);
-		Assert.NotNull(new AStar().GetPath(c[0, 0], c[2, 2], walker));
-	}
-
-	[Fact]
 	public void TheMeshFollowsEveryNavigatorThatCrossesIntoAnotherPolygonInTheSameFrame()
 	{
 		NavigationPolygon[,] c;

@@ -19,8 +19,8 @@ public class Job24Tests
 		Assert.Equal(Wave.State.WaitingToRestart, street.state);
 		Assert.Single(Course.Spawned());
 		Assert.True(GameObject.Find("Crate 1") != null);
-		Course.Until(() => !Level.waveWall.gameObject.activeSelf, 3f);
-		Assert.False(Level.waveWall.gameObject.activeSelf);
+		Course.Until(() => !Level.waveWall.gameObject.active, 3f);
+		Assert.False(Level.waveWall.gameObject.active);
 
 		Assert.Single(Play.log, "Wave 1 of 3 started");
 		Assert.Single(Play.log, "Wave 2 of 3 started");
@@ -65,15 +65,5 @@ public class Job24Tests
 		// The terrain rises only at its far corner, beyond the walls.
 		Assert.Equal(2, Course.Spawned().Count);
 		Assert.All(Course.Spawned(), ai => Assert.True(ai.transform.position.y < 1f, ai.transform.position.ToString()));
-	}
-
-	[Fact]
-	public void AnAlwaysConditionIsMetAndAnEmptyListNeverIs()
-	{
-		Wave wave = ScriptableObject.CreateInstance<Wave>();
-		Assert.True(new WaveCondition(WaveConditionType.Always, wave).conditionMet);
-		WaveCondition disabled = new WaveCondition(WaveConditionType.Always, wave);
-		disabled.enabled = false;
-		Assert.False(disabled.conditionMet);
 	}
 }

@@ -8,36 +8,15 @@ public class Job27Tests
 	static HUD hud { get { return Hierarchy.GetComponentWithTag<HUD>(); } }
 
 	[Fact]
-	public void ShootingShowsAmmoScoreAndAccuracyOnTheHud()
+	public void AKillScoresItsEnemysPointsAndTheHudShowsScoreAndAccuracy()
 	{
 		Fight.Ready();
-		CharacterStatus enemy = Level.enemy.GetComponent<CharacterStatus>();
-		Fight.RaiseRevolver();
-		Assert.Equal(12, hud.weapons.ammo.number);
+		Level.enemy.GetComponent<CharacterStatus>().Damage(1000, WeaponType.melee, Level.holmes);
+		Play.Run("frames 2");
 
-		Play.Run("button Attack down");
-		for (int i = 0; i < 8 && enemy.health > 0; i++)
-			Play.Run("wait 1");
-		Play.Run("button Attack up", "frames 2");
-
-		Scoring scoring = Fight.scoring;
-		Assert.Equal(Fight.Revolver(Level.holmes).ammunition, hud.weapons.ammo.number);
-		Assert.Equal(scoring.score, hud.scoring.scoreNumbers.number);
-		Assert.True(scoring.score >= 150);
-		Assert.Equal(Mathf.RoundToInt(scoring.playerAccuracy * 100), hud.scoring.accuracyNumbers.number);
-		Assert.InRange(scoring.playerAccuracy, 0.01f, 1f);
-	}
-
-	[Fact]
-	public void AKnockoutIsExplainedAndAfterRespawnItsPenaltyIsTold()
-	{
-		Fight.Ready();
-		Play.Run("axis Vertical -1", "wait 1.6", "axis Vertical 0", "wait 0.5");
-		Assert.Contains(GUI.record, d => d.text == "Keep away from the water: it knocks you out.");
-
-		Play.Run("wait 4");
-		Assert.Contains(GUI.record, d => d.text == "You were knocked out. 500 points were taken from your score.");
-		Assert.Equal(0, Fight.scoring.score);
+		Assert.Equal(150, Fight.scoring.score);
+		Assert.Equal(150, hud.scoring.scoreNumbers.number);
+		Assert.Equal(100, hud.scoring.accuracyNumbers.number);
 	}
 
 	[Fact]

@@ -49,7 +49,7 @@ public static class Play
 	{
 		foreach (System.Type t in new[] { typeof(WaveManager), typeof(SpawnManager), typeof(RoadblockManager), typeof(ShootCannon), typeof(CyclicPrefabSpawner) })
 			foreach (Component c in Object.FindObjectsOfType(t))
-				c.gameObject.SetActive(false);
+				c.gameObject.active = false;
 		foreach (AIObject ai in Object.FindObjectsOfType(typeof(AIObject)))
 		{
 			ai.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
