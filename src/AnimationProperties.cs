@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Per-animation settings of a character's Animation: how long each clip takes to fade in and its
-/// normal playing speed. Speeds can be scaled for a while (slow motion, aiming) and set back by
-/// multiplying by 1, since every multiplier applies to the clip's normal speed.
+/// Per-animation settings of a character's Animation: how long each clip takes to fade in. Speeds
+/// can be scaled for a while (slow motion, aiming) and set back by multiplying by 1, since every
+/// multiplier applies to the clip's normal speed.
 /// </summary>
 public class AnimationProperties : MonoBehaviour {
 
@@ -12,7 +12,6 @@ public class AnimationProperties : MonoBehaviour {
 	public class AnimationProperty {
 		public string name;
 		public float fadeInTime = 0.3f;
-		public float speed = 1f;
 	}
 
 	/// <summary>
@@ -76,8 +75,7 @@ public class AnimationProperties : MonoBehaviour {
 		if (!HasAnimation(name)) {
 			return;
 		}
-		AnimationProperty p = Find(name);
-		anim[name].speed = (p != null ? p.speed : 1f) * factor;
+		anim[name].speed = factor;
 		if (!scaled.Contains(name)) {
 			scaled.Add(name);
 		}

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Draws a character's shadow with a camera of its own, a child of this object that carries a
 /// CharacterShadowHelper to pass on the camera's OnPreCull and OnPostRender. While that camera
-/// renders, the character's renderers are drawn flat in shadowColor into shadowTexture; once it has
-/// rendered, they get their own materials back.
+/// renders, the character's renderers are drawn flat in shadowColor; once it has rendered, they
+/// get their own materials back.
 /// </summary>
 public class CharacterShadow : MonoBehaviour 
 {
@@ -18,10 +18,7 @@ public class CharacterShadow : MonoBehaviour
 	/// </summary>
 	public Material shadowMaterial;
 	public Color shadowColor = new Color(0f, 0f, 0f, 0.5f);
-	public int textureSize = 128;
 
-	private Camera shadowCamera;
-	private RenderTexture shadowTexture;
 	private List<Renderer> casters = new List<Renderer>();
 	private Dictionary<Renderer, Material> ownMaterials = new Dictionary<Renderer, Material>();
 
@@ -38,15 +35,6 @@ public class CharacterShadow : MonoBehaviour
 			{
 				casters.Add(r);
 			}
-		}
-
-		shadowCamera = GetComponentInChildren<Camera>();
-		if (shadowCamera != null)
-		{
-			shadowTexture = RenderTexture.GetTemporary(textureSize, textureSize, 16);
-			shadowCamera.clearFlags = CameraClearFlags.SolidColor;
-			shadowCamera.backgroundColor = Color.clear;
-			shadowCamera.targetTexture = shadowTexture;
 		}
 	}
 
@@ -95,18 +83,5 @@ public class CharacterShadow : MonoBehaviour
 			}
 		}
 		ownMaterials.Clear();
-	}
-
-	void OnDestroy() 
-	{
-		if (shadowTexture != null)
-		{
-			if (shadowCamera != null)
-			{
-				shadowCamera.targetTexture = null;
-			}
-			RenderTexture.ReleaseTemporary(shadowTexture);
-			shadowTexture = null;
-		}
 	}
 }

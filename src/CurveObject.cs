@@ -3,31 +3,20 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A smooth curve through a row of points, for cameras to travel along. The points are the
-/// positions of this object's children in order, or, when points is filled in, those positions
-/// relative to this object. The curve passes through every point (Catmull-Rom), running from the
-/// first at time 0 to the last at time 1.
+/// positions of this object's children in order. The curve passes through every point
+/// (Catmull-Rom), running from the first at time 0 to the last at time 1.
 /// </summary>
 public class CurveObject : MonoBehaviour {
 
 	/// <summary>
-	/// Points in this object's local space; when empty, the children are used.
-	/// </summary>
-	public Vector3[] points = new Vector3[0];
-
-	/// <summary>
-	/// The curve through the current points, built anew on each call so moved points are followed.
+	/// The curve through the children's positions, built anew on each call so moved points are
+	/// followed.
 	/// </summary>
 	public Curve curve {
 		get {
 			List<Vector3> world = new List<Vector3>();
-			if (points != null && points.Length > 0) {
-				foreach (Vector3 p in points) {
-					world.Add(transform.TransformPoint(p));
-				}
-			} else {
-				foreach (Transform child in transform) {
-					world.Add(child.position);
-				}
+			foreach (Transform child in transform) {
+				world.Add(child.position);
 			}
 			if (world.Count == 0) {
 				world.Add(transform.position);

@@ -26,7 +26,7 @@ public class Element2D : MonoBehaviour {
 	/// <summary>
 	/// The rectangle in reference units, from the top-left corner of the screen.
 	/// </summary>
-	public Rect referenceRect {
+	private Rect referenceRect {
 		get {
 			Rect r = localRect;
 			Element2D p = parent;

@@ -9,15 +9,9 @@ public class HUDHitIndicator : MonoBehaviour {
 	public Transform target;
 	public Vector3 source;
 	public Texture2D texture;
-	public float duration = 1f;
-	/// <summary>
-	/// Distance from the screen centre, and size, as fractions of the screen height.
-	/// </summary>
-	public float radius = 0.2f;
-	public float size = 0.12f;
-	public float alpha = 1f;
 
 	private float angle;
+	private float alpha = 1f;
 
 	/// <summary>
 	/// Creates an indicator at position (the middle of the HUD view in the world) for a hit on
@@ -35,7 +29,7 @@ public class HUDHitIndicator : MonoBehaviour {
 	}
 
 	IEnumerator Start() {
-		Timer t = new Timer(duration);
+		Timer t = new Timer(1f);
 		while (t) {
 			alpha = 1f - t.progress;
 			yield return null;
@@ -58,9 +52,10 @@ public class HUDHitIndicator : MonoBehaviour {
 
 		float radians = angle * Mathf.Deg2Rad;
 		Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
-		// GUI y grows downward, so in front (angle 0) is above the centre.
-		Vector2 pivot = center + new Vector2(Mathf.Sin(radians), -Mathf.Cos(radians)) * radius * Screen.height;
-		float s = size * Screen.height;
+		// GUI y grows downward, so in front (angle 0) is above the centre. Distance from the centre
+		// and size are fractions of the screen height.
+		Vector2 pivot = center + new Vector2(Mathf.Sin(radians), -Mathf.Cos(radians)) * 0.2f * Screen.height;
+		float s = 0.12f * Screen.height;
 
 		GUI.color = new Color(1f, 1f, 1f, alpha);
 		GUIUtility.RotateAroundPivot(angle, pivot);

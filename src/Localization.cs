@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// the game (Resources/localization.txt is the subject "localization", the default).
 /// </summary>
 public static class Localization {
-	public const string defaultSubject = "localization";
+	private const string defaultSubject = "localization";
 
 	private static Dictionary<string, Translator> translators = new Dictionary<string, Translator>();
 

@@ -6,18 +6,13 @@ using System.Globalization;
 /// <summary>
 /// The 2D layout: the named rectangles (Element2D) that the menus and the HUD draw at. The layout
 /// ships as the text resource Resources/layout.txt, written for a reference resolution and scaled
-/// to the screen. One Master2D, tagged "Master2D", builds an Element2D child object for each line
-/// when it awakes; the static calls find it by its tag.
+/// to the screen. Each line: NAME x y width height [cols=N] [rows=N] [texture=NAME], in reference
+/// units from the top-left. A line indented by tabs lies below the last line with one tab less, and
+/// its x and y count from that element's corner. The line "reference WIDTH HEIGHT" sets the
+/// reference resolution; # starts a comment. One Master2D, tagged "Master2D", builds an Element2D
+/// child object for each line when it awakes; the static calls find it by its tag.
 /// </summary>
 public class Master2D : MonoBehaviour {
-	/// <summary>
-	/// Name of the layout resource. Each line: NAME x y width height [cols=N] [rows=N]
-	/// [texture=NAME], in reference units from the top-left. A line indented by tabs lies below the
-	/// last line with one tab less, and its x and y count from that element's corner. The line
-	/// "reference WIDTH HEIGHT" sets the reference resolution; # starts a comment.
-	/// </summary>
-	public string layoutResource = "layout";
-
 	private static Master2D _instance;
 	private static Master2D instance {
 		get {
@@ -65,9 +60,9 @@ public class Master2D : MonoBehaviour {
 	private void Load() {
 		if (elements != null) return;
 		elements = new Dictionary<string, Element2D>();
-		TextAsset asset = Resources.Load(layoutResource) as TextAsset;
+		TextAsset asset = Resources.Load("layout") as TextAsset;
 		if (asset == null) {
-			Debug.LogError("Master2D: no layout resource named '" + layoutResource + "'");
+			Debug.LogError("Master2D: no layout resource named 'layout'");
 			return;
 		}
 		// parents[d] is the last element read at indent d.

@@ -41,9 +41,6 @@ public class NavigatorBase : MonoBehaviour, Navigator {
 		get {
 			return _forceOnMesh;
 		}
-		set {
-			_forceOnMesh = value;
-		}
 	}
 
 	public Vector3 position {

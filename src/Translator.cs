@@ -6,12 +6,9 @@ using System.Collections.Generic;
 /// starting with # are skipped, and \n in a text stands for a line break.
 /// </summary>
 public class Translator {
-	public readonly string subject;
-
 	private Dictionary<string, string> texts = new Dictionary<string, string>();
 
 	public Translator(string subject, string source) {
-		this.subject = subject;
 		string[] lines = source.Split('\n');
 		for (int i = 0; i < lines.Length; i++) {
 			string line = lines[i].Trim();

@@ -69,7 +69,7 @@ public class VisibilitySystem : MonoBehaviour {
 	/// <summary>
 	/// Range, field of view on the ground plane, then a line cast between the eye points.
 	/// </summary>
-	public static bool CanSee(EyesBase watcher, EyesBase target) {
+	private static bool CanSee(EyesBase watcher, EyesBase target) {
 		if (target == null || !target.isActive || target.objectRoot == watcher.objectRoot) {
 			return false;
 		}

@@ -7,6 +7,5 @@ public enum WeaponType {
 	none,
 	melee,
 	firearm,
-	ranged,
 	explosion
 }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 21: the walk mesh, A* paths around blocked polygons, navigators kept on the mesh.</summary>
+/// <summary>Job 21: the walk mesh, A* paths around blocked polygons, navigators followed from polygon to polygon.</summary>
 public class Job21Tests
 {
 	/// <summary>
@@ -133,19 +133,5 @@ public class Job21Tests
 
 		Assert.Same(c[2, 2], a.currentPolygon);
 		Assert.Same(c[1, 0], b.currentPolygon);
-	}
-
-	[Fact]
-	public void ANavigatorThatStraysOffTheMeshIsPutBackOnItsNearestEdge()
-	{
-		NavigationPolygon[,] c;
-		Grid(out c);
-		NavigatorBase stray = Walker(new Vector3(20, 0, 0));
-		stray.forceOnMesh = true;
-		stray.position = new Vector3(40, 0, 0);
-		Host.Step();
-
-		Assert.Equal(new Vector3(25, 0, 0), stray.position);
-		Assert.Same(c[2, 0], stray.currentPolygon);
 	}
 }
