@@ -40,14 +40,6 @@ public static partial class Level
 		sniperEnemy = LevelEnemies.SniperPrefab(prefabs.transform);
 		turretEnemy = LevelEnemies.TurretPrefab(prefabs.transform);
 
-		// A communicator passes sightings and noises on to its own eyes and ears; link those of
-		// enemies already in the scene that lack them.
-		foreach (AICommunicator comm in Object.FindObjectsOfType(typeof(AICommunicator)))
-		{
-			if (comm.eyes == null) comm.eyes = comm.GetComponent<AIEyes>();
-			if (comm.ears == null) comm.ears = comm.GetComponent<AIEars>();
-		}
-
 		// The enemies stand on the walk mesh; without one there is nowhere to put them.
 		if (Object.FindObjectOfType(typeof(NavigationMesh)) == null)
 			return;

@@ -7,7 +7,7 @@ using UnityEngine;
 public static class WebPage
 {
 	/// <summary>The parameters the page hands to the game, in its query form.</summary>
-	public static readonly Dictionary<string, string> parameters = new Dictionary<string, string>();
+	private static readonly Dictionary<string, string> parameters = new Dictionary<string, string>();
 
 	/// <summary>Answers the game's calls from now on; address is where the game's files lie (this machine).</summary>
 	public static void Install(string address)
