@@ -7,22 +7,15 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	internal enum PlayMode { StopSameLayer = 0 }
 
 	public class AnimationEvent
 	{
 		public float time;
 		public string functionName = "";
 		public string stringParameter = "";
-		public float floatParameter;
-		public int intParameter;
-		public Object objectReferenceParameter;
 		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
-		/// <summary>The state that sent the event (while it is being sent).</summary>
-		public AnimationState animationState { get; internal set; }
 	}
 
 	public class AnimationClip : Object
@@ -30,11 +23,9 @@ namespace UnityEngine
 		List<AnimationEvent> eventList = new List<AnimationEvent>();
 
 		/// <summary>Seconds (settable here, as a host has no curves to give it a length).</summary>
-		public float length;
-		public float frameRate = 60f;
+		internal float length;
 		public WrapMode wrapMode;
 
-		public AnimationClip() { }
 		/// <summary>The stand-in's own shorthand for a host: a clip with a name and a length.</summary>
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 
@@ -49,21 +40,18 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		internal Animation owner;
 		float _time;
 		internal bool fresh = true;		// events at the start time fire on the next step
 		internal bool fading, stopAtZero;
 		internal float targetWeight, fadeRate;
-		List<Transform> mixing = new List<Transform>();
 
 		public string name;
 		public AnimationClip clip { get; internal set; }
 		public bool enabled;
 		public float speed = 1f;
 		public float weight;
-		public WrapMode wrapMode;
+		internal WrapMode wrapMode;
 		public int layer;
-		public AnimationBlendMode blendMode;
 
 		public float time { get { return _time; } set { _time = value; fresh = true; } }
 		public float length { get { return clip != null ? clip.length : 0f; } }
@@ -77,10 +65,6 @@ namespace UnityEngine
 			get { return length > 0f ? speed / length : 0f; }
 			set { speed = value * length; }
 		}
-
-		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
-		public void AddMixingTransform(Transform mix, bool recursive) { if (!mixing.Contains(mix)) mixing.Add(mix); }
-		public void RemoveMixingTransform(Transform mix) { mixing.Remove(mix); }
 
 		internal WrapMode mode { get { return wrapMode == WrapMode.Default ? WrapMode.Once : wrapMode; } }
 		internal bool once { get { return mode == WrapMode.Once; } }
@@ -115,18 +99,10 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> states = new List<AnimationState>();
-		WrapMode _wrapMode;
 		[System.NonSerialized] bool woken;
 
 		public AnimationClip clip;
-		public bool playAutomatically = true;
-		public bool animatePhysics;
-
-		public WrapMode wrapMode
-		{
-			get { return _wrapMode; }
-			set { _wrapMode = value; foreach (AnimationState s in states) s.wrapMode = value; }
-		}
+		private bool playAutomatically = true;
 
 		public bool isPlaying { get { foreach (AnimationState s in states) if (s.enabled) return true; return false; } }
 
@@ -138,21 +114,14 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(states).GetEnumerator(); }
 
-		public int GetClipCount() { return states.Count; }
-
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
-
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			if (clip == null) return;
 			AnimationState s = this[newName];
-			if (s == null) { s = new AnimationState { owner = this, name = newName }; states.Add(s); }
+			if (s == null) { s = new AnimationState { name = newName }; states.Add(s); }
 			s.clip = clip;
-			s.wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : _wrapMode;
+			s.wrapMode = clip.wrapMode;
 		}
-
-		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
 
 		AnimationState Find(string name)
 		{
@@ -191,16 +160,13 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Play() { woken = true; return Play(DefaultState(), PlayMode.StopSameLayer); }
-		public bool Play(PlayMode mode) { woken = true; return Play(DefaultState(), mode); }
+		private bool Play() { woken = true; return Play(DefaultState(), PlayMode.StopSameLayer); }
 		public bool Play(string animation) { return Play(Find(animation), PlayMode.StopSameLayer); }
-		public bool Play(string animation, PlayMode mode) { return Play(Find(animation), mode); }
 
-		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
 
 		/// <summary>Fades the state in and the others (of its layer, or all) out over fadeLength seconds.</summary>
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
+		private void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
 			AnimationState s = Find(animation);
 			if (s == null) return;
@@ -210,7 +176,6 @@ namespace UnityEngine
 			StopOthers(s, mode, fadeLength);
 		}
 
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
 		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 
 		/// <summary>Fades the state's weight to targetWeight, leaving the others; at weight 0 it stops.</summary>
@@ -228,12 +193,6 @@ namespace UnityEngine
 		public void Stop(string name) { woken = true; AnimationState s = this[name]; if (s != null) s.StopNow(); }
 
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-
-		public void Sample() { }
-		public void SyncLayer(int layer) { }
 
 		void Wake()
 		{
@@ -310,9 +269,7 @@ namespace UnityEngine
 		void Send(AnimationState s, AnimationEvent e)
 		{
 			if (string.IsNullOrEmpty(e.functionName) || gameObject == null) return;
-			e.animationState = s;
 			gameObject.SendMessage(e.functionName, Argument(e), e.messageOptions);
-			e.animationState = null;
 		}
 
 		/// <summary>The parameter of the event that the receiving method takes (by its parameter type).</summary>
@@ -330,18 +287,12 @@ namespace UnityEngine
 						if (ps.Length == 0) return null;
 						System.Type p = ps[0].ParameterType;
 						if (p == typeof(string)) return e.stringParameter;
-						if (p == typeof(float)) return e.floatParameter;
-						if (p == typeof(int)) return e.intParameter;
-						if (p.IsEnum) return System.Enum.ToObject(p, e.intParameter);
 						if (p == typeof(AnimationEvent)) return e;
-						return e.objectReferenceParameter;
+						return null;
 					}
 				}
 			}
-			if (e.objectReferenceParameter != null) return e.objectReferenceParameter;
 			if (!string.IsNullOrEmpty(e.stringParameter)) return e.stringParameter;
-			if (e.floatParameter != 0f) return e.floatParameter;
-			if (e.intParameter != 0) return e.intParameter;
 			return null;
 		}
 

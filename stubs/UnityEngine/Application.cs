@@ -2,7 +2,6 @@
 // Resources and TextAsset.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -11,30 +10,26 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13,
+		OSXEditor = 0, OSXPlayer = 1, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
+		WindowsWebPlayer = 5,
 	}
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsWebPlayer; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isWebPlayer { get { return true; } }
 		public static string unityVersion { get { return "3.5.7f6"; } }
 
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int levelCount { get { return Loop.scenes.Count; } }
+		private static int levelCount { get { return Loop.scenes.Count; } }
 
 		public static void LoadLevel(string name) { Load(IndexOf(name), name, false); }
 		public static void LoadLevel(int index) { Load(index, "#" + index, false); }
 		public static void LoadLevelAdditive(string name) { Load(IndexOf(name), name, true); }
-		public static void LoadLevelAdditive(int index) { Load(index, "#" + index, true); }
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return IndexOf(levelName) >= 0; }
 		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < levelCount; }
 		public static float GetStreamProgressForLevel(string levelName) { return CanStreamedLevelBeLoaded(levelName) ? 1f : 0f; }
-		public static float GetStreamProgressForLevel(int levelIndex) { return CanStreamedLevelBeLoaded(levelIndex) ? 1f : 0f; }
 
 		static int IndexOf(string name) { return Loop.scenes.FindIndex(s => s.Key == name); }
 		static void Load(int index, string name, bool additive)
@@ -47,24 +42,20 @@ namespace UnityEngine
 		/// <summary>Calls a function of the page that hosts the player (handed to Host.externalCall).</summary>
 		public static void ExternalCall(string functionName, params object[] args) { Host.externalCall?.Invoke(functionName, args ?? new object[0]); }
 		public static void ExternalEval(string script) { Host.externalEval?.Invoke(script); }
-		public static void Quit() { }
 	}
 
 	public struct Resolution
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
-		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
 	}
 
 	public static class Screen
 	{
 		public static int width { get; private set; } = 950;
 		public static int height { get; private set; } = 500;
-		public static bool fullScreen { get; set; }
+		public static bool fullScreen { get; private set; }
 		public static bool lockCursor { get; set; }
-		public static bool showCursor { get; set; } = true;
 
 		/// <summary>The display's modes, smallest first; the last is the desktop's.</summary>
 		public static Resolution[] resolutions
@@ -73,11 +64,10 @@ namespace UnityEngine
 			{
 				int[] wh = { 640, 480, 800, 600, 1024, 768, 1280, 720, 1280, 1024, 1920, 1080 };
 				var list = new Resolution[wh.Length / 2];
-				for (int i = 0; i < list.Length; i++) list[i] = new Resolution { width = wh[2 * i], height = wh[2 * i + 1], refreshRate = 60 };
+				for (int i = 0; i < list.Length; i++) list[i] = new Resolution { width = wh[2 * i], height = wh[2 * i + 1] };
 				return list;
 			}
 		}
-		public static Resolution currentResolution { get { Resolution[] r = resolutions; return r[r.Length - 1]; } }
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
@@ -85,13 +75,12 @@ namespace UnityEngine
 			Screen.height = height;
 			fullScreen = fullscreen;
 		}
-		internal static void Reset() { width = 950; height = 500; fullScreen = lockCursor = false; showCursor = true; }
+		internal static void Reset() { width = 950; height = 500; fullScreen = lockCursor = false; }
 	}
 
 	public static class SystemInfo
 	{
 		public static bool supportsImageEffects { get { return true; } }
-		public static bool supportsRenderTextures { get { return true; } }
 	}
 
 	public static class Debug
@@ -101,15 +90,10 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Host.log?.Invoke("[warning] " + Text(message)); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Host.log?.Invoke("[error] " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 
 	/// <summary>Kept in memory and written to Host.prefsFile (when set) on every change.</summary>
@@ -129,37 +113,23 @@ namespace UnityEngine
 						string[] p = line.Split('\t');
 						if (p.Length != 3) continue;
 						string key = Unescape(p[1]), v = Unescape(p[2]);
-						if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) prefs[key] = i;
-						else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) prefs[key] = f;
-						else if (p[0] == "s") prefs[key] = v;
+						if (p[0] == "s") prefs[key] = v;
 					}
 				return prefs;
 			}
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return All.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return All.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return All.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-		public static void SetInt(string key, int value) { All[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { All[key] = value; Save(); }
+		private static string GetString(string key, string defaultValue) { return All.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetString(string key, string value) { All[key] = value ?? ""; Save(); }
 		public static bool HasKey(string key) { return All.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (All.Remove(key)) Save(); }
-		public static void DeleteAll() { All.Clear(); Save(); }
 
 		public static void Save()
 		{
 			if (Host.prefsFile == null || prefs == null) return;
 			var sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> p in prefs)
-			{
-				string kind = p.Value is int ? "i" : p.Value is float ? "f" : "s";
-				string v = p.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(p.Value, CultureInfo.InvariantCulture);
-				sb.Append(kind).Append('\t').Append(Escape(p.Key)).Append('\t').Append(Escape(v)).Append('\n');
-			}
+				sb.Append("s\t").Append(Escape(p.Key)).Append('\t').Append(Escape((string)p.Value)).Append('\n');
 			File.WriteAllText(Host.prefsFile, sb.ToString());
 		}
 
@@ -183,11 +153,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		byte[] data;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; data = bytes; }
 
-		public byte[] bytes { get { return data; } }
 		public string text
 		{
 			get
@@ -196,22 +163,19 @@ namespace UnityEngine
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
 		}
-		public override string ToString() { return text; }
 	}
 
 	public static class Resources
 	{
-		internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		static readonly Dictionary<string, TextAsset> embedded = new Dictionary<string, TextAsset>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		/// <summary>
-		/// An asset the host added (Host.AddAsset) by that name, else an embedded resource of a loaded
-		/// assembly whose logical name is the path plus an extension (as a TextAsset).
+		/// An embedded resource of a loaded assembly whose logical name is the path plus an extension
+		/// (as a TextAsset).
 		/// </summary>
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (assets.TryGetValue(path, out Object a)) return systemTypeInstance.IsInstanceOfType(a) ? a : null;
 			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
 			if (embedded.TryGetValue(path, out TextAsset t)) return t;
 			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())

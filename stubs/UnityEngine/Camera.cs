@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Camera, with real projection maths (nothing is rendered).
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
 	/// <summary>
 	/// Unity conventions: the camera looks down its +Z, screen and viewport origins are bottom-left,
@@ -12,15 +12,12 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
-		public float depth;
+		private bool orthographic;
+		private float orthographicSize = 5f;
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public RenderTexture targetTexture;
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		float _aspect = -1f;
 
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
 
@@ -41,47 +38,25 @@ namespace UnityEngine
 		/// <summary>The camera rendering now: nothing renders here, so the main camera.</summary>
 		public static Camera current { get { return main; } }
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				System.Collections.Generic.List<Camera> list = new System.Collections.Generic.List<Camera>();
-				foreach (Object o in Object.FindObjectsOfType(typeof(Camera)))
-					if (((Camera)o).enabled) list.Add((Camera)o);
-				return list.ToArray();
-			}
-		}
-
 		/// <summary>The viewport in pixels: the target texture's size, or the screen's.</summary>
-		public Rect pixelRect
+		internal Rect pixelRect
 		{
 			get
 			{
 				float w = targetTexture != null ? targetTexture.width : Screen.width;
 				float h = targetTexture != null ? targetTexture.height : Screen.height;
-				return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
-			}
-			set
-			{
-				float w = targetTexture != null ? targetTexture.width : Screen.width;
-				float h = targetTexture != null ? targetTexture.height : Screen.height;
-				rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+				return new Rect(0f, 0f, w, h);
 			}
 		}
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 
-		public float aspect
+		private float aspect
 		{
 			get
 			{
-				if (_aspect > 0f) return _aspect;
 				Rect r = pixelRect;
 				return r.height > 0f ? r.width / r.height : 1f;
 			}
-			set { _aspect = value; }
 		}
-		public void ResetAspect() { _aspect = -1f; }
 
 		/// <summary>Half the size of the view at distance 1 (perspective) or in all (orthographic).</summary>
 		Vector2 HalfExtent(float distance)
@@ -90,7 +65,7 @@ namespace UnityEngine
 			return new Vector2(hh * aspect, hh);
 		}
 
-		public Vector3 WorldToViewportPoint(Vector3 position)
+		private Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			Vector2 half = HalfExtent(orthographic ? 1f : local.z);
@@ -106,30 +81,13 @@ namespace UnityEngine
 			return transform.position + transform.rotation * local;
 		}
 
-		public Vector3 ViewportToScreenPoint(Vector3 position)
+		private Vector3 ViewportToScreenPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 position)
-		{
-			Rect r = pixelRect;
-			return new Vector3(r.width != 0f ? (position.x - r.x) / r.width : 0f, r.height != 0f ? (position.y - r.y) / r.height : 0f, position.z);
-		}
-
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-
-		/// <summary>A ray from the near plane through the viewport point.</summary>
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 dir = orthographic ? transform.rotation * Vector3.forward : (origin - transform.position).normalized;
-			return new Ray(origin, dir);
-		}
-
-		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
 		/// <summary>Nothing is drawn; a target texture takes as its name the texts of the GUITexts the camera sees.</summary>
 		public void Render()

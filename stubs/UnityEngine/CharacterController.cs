@@ -22,23 +22,13 @@ namespace UnityEngine
 		None = 0,
 		Sides = 1,
 		Above = 2,
-		Below = 4,
-		CollidedSides = 1,
-		CollidedAbove = 2,
-		CollidedBelow = 4
+		Below = 4
 	}
 
 	public class ControllerColliderHit
 	{
-		public CharacterController controller { get; internal set; }
-		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public Vector3 moveDirection { get; internal set; }
-		public float moveLength { get; internal set; }
+		internal Collider collider { get; set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public class CharacterController : Collider
@@ -46,13 +36,11 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 		public float height = 2f;
-		public float slopeLimit = 45f;
-		public float stepOffset = 0.3f;
+		private float slopeLimit = 45f;
+		private float stepOffset = 0.3f;
 
-		public CollisionFlags collisionFlags { get; private set; }
+		private CollisionFlags collisionFlags { get; set; }
 		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
-		/// <summary>The speed of the last Move: how far it really went, per second.</summary>
-		public Vector3 velocity { get; private set; }
 
 		internal override Shape GetShape()
 		{
@@ -79,7 +67,6 @@ namespace UnityEngine
 		{
 			if (!enabled) return CollisionFlags.None;
 			Transform t = transform;
-			Vector3 start = t.position;
 			CollisionFlags flags = CollisionFlags.None;
 
 			// Colliders near the path.
@@ -131,16 +118,13 @@ namespace UnityEngine
 						}
 						pushed = true;
 						if (!hits.Exists(h => ReferenceEquals(h.collider, c)))
-							hits.Add(new ControllerColliderHit { controller = this, collider = c, point = surf, normal = n,
-								moveDirection = motion.normalized, moveLength = motion.magnitude });
+							hits.Add(new ControllerColliderHit { collider = c });
 					}
 					if (!pushed) break;
 				}
 			}
 
 			collisionFlags = flags;
-			float dt = Time.deltaTime;
-			velocity = dt > 0f ? (t.position - start) / dt : Vector3.zero;
 			foreach (ControllerColliderHit h in hits)
 				if (h.collider != null)
 					gameObject.SendMessage("OnControllerColliderHit", h, SendMessageOptions.DontRequireReceiver);

@@ -16,7 +16,7 @@ namespace UnityEngine
 		public Bounds bounds { get { return GetShape().Bounds(); } }
 
 		/// <summary>The Rigidbody on this object or on the nearest parent that has one.</summary>
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -27,19 +27,6 @@ namespace UnityEngine
 				}
 				return null;
 			}
-		}
-
-		/// <summary>Casts a ray against this collider only (its layer and trigger flag are not looked at).</summary>
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = default(RaycastHit);
-			Vector3 dir = ray.direction.normalized;
-			float t;
-			Vector3 n;
-			if (!enabled || dir.sqrMagnitude == 0f || !GetShape().Raycast(ray.origin, dir, distance, out t, out n))
-				return false;
-			hitInfo = new RaycastHit { point = ray.origin + dir * t, normal = n, distance = t, collider = this };
-			return true;
 		}
 
 		/// <summary>The world shape; the bare base class is a point at the transform.</summary>
@@ -69,7 +56,7 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
+		private Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 
 		internal override Shape GetShape()
@@ -87,7 +74,7 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		/// <summary>The axis of the capsule: 0 = x, 1 = y, 2 = z (local).</summary>
-		public int direction = 1;
+		private int direction = 1;
 
 		internal override Shape GetShape()
 		{

@@ -13,40 +13,25 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		internal override string GetName() { return gameObject != null ? gameObject.name : base.GetName(); }
 		internal override void SetName(string value) { if (gameObject != null) gameObject.name = value; else base.SetName(value); }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string tag) { return gameObject.tag == tag; }
+		public string tag { get { return gameObject.tag; } }
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Collider collider { get { return gameObject.collider; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
-		public Animation animation { get { return gameObject.animation; } }
-		public AudioSource audio { get { return gameObject.audio; } }
-		public Light light { get { return gameObject.light; } }
 
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName) { gameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { gameObject.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { gameObject.SendMessageUpwards(methodName, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { gameObject.SendMessageUpwards(methodName, value, options); }
 	}
 
@@ -70,7 +55,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, enabledCalled, started, pendingFlag;
-		public bool useGUILayout = true;
+		internal bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Loop.StartRoutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartByName(methodName, null, false); }
@@ -104,13 +89,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Loop.StopRoutines(this, methodName); }
 		public void StopAllCoroutines() { Loop.StopRoutines(this, null); }
 
-		public void Invoke(string methodName, float time) { Loop.AddInvoke(this, methodName, time, 0f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Loop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Loop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Loop.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Loop.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Loop.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -17,16 +17,11 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public GameObject gameObject { get { return this; } }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
 			Loop.objects.Add(this);
 			transform = (Transform)AddComponentRaw(typeof(Transform));
-		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		/// <summary>Active, not destroyed and not part of a prefab: the object runs.</summary>
@@ -42,9 +37,8 @@ namespace UnityEngine
 		}
 
 		public bool active { get { return activeFlag; } set { SetActive(value); } }
-		public bool activeSelf { get { return activeFlag; } }
 		public bool activeInHierarchy { get { return live; } }
-		public void SetActive(bool value)
+		private void SetActive(bool value)
 		{
 			if (activeFlag == value) return;
 			activeFlag = value;
@@ -56,15 +50,12 @@ namespace UnityEngine
 			foreach (GameObject g in Loop.Tree(this)) g.SetActive(state);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		// Components ---------------------------------------------------------------------------
 
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			return AddComponentRaw(componentType);
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -109,10 +100,8 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return Typed<T>(Collect(typeof(T), false, false)); }
 		public Component GetComponentInChildren(Type type) { List<Component> l = Collect(type, true, false); return l.Count > 0 ? l[0] : null; }
 		public T GetComponentInChildren<T>() { List<Component> l = Collect(typeof(T), true, false); return l.Count > 0 ? (T)(object)l[0] : default(T); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Typed(Collect(type, true, includeInactive), type); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Typed<T>(Collect(typeof(T), true, includeInactive)); }
+		internal T[] GetComponentsInChildren<T>(bool includeInactive) { return Typed<T>(Collect(typeof(T), true, includeInactive)); }
 
 		/// <summary>Components of the type on this object (and, with children, on the active objects below it, depth first).</summary>
 		List<Component> Collect(Type type, bool children, bool includeInactive)
@@ -140,13 +129,10 @@ namespace UnityEngine
 		}
 
 		// Shortcuts to the usual components.
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
+		internal Renderer renderer { get { return GetComponent<Renderer>(); } }
+		internal Collider collider { get { return GetComponent<Collider>(); } }
+		internal Camera camera { get { return GetComponent<Camera>(); } }
+		internal Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		// Finding ------------------------------------------------------------------------------
 
@@ -182,7 +168,6 @@ namespace UnityEngine
 
 		// Messages -----------------------------------------------------------------------------
 
-		public void SendMessage(string methodName) { Loop.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, 0); }
 		public void SendMessage(string methodName, object value) { Loop.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, 0); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Loop.Send(this, methodName, null, false, options, 0); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Loop.Send(this, methodName, value, true, options, 0); }
@@ -190,9 +175,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter) { Loop.Send(this, methodName, parameter, true, SendMessageOptions.RequireReceiver, 1); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { Loop.Send(this, methodName, null, false, options, 1); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Loop.Send(this, methodName, parameter, true, options, 1); }
-		public void SendMessageUpwards(string methodName) { Loop.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, -1); }
-		public void SendMessageUpwards(string methodName, object value) { Loop.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, -1); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { Loop.Send(this, methodName, null, false, options, -1); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Loop.Send(this, methodName, value, true, options, -1); }
+		internal void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Loop.Send(this, methodName, value, true, options, -1); }
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Input (set by the host through Host.SetKey and the like) and KeyCode.
 // The Down and Up forms are true for the one frame after the change.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,9 +15,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static bool GetKey(string name) { return keys.Contains(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return keysDown.Contains(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return keysUp.Contains(KeyFromName(name)); }
 
 		public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
@@ -27,38 +23,12 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
-		public static bool GetMouseButton(int button) { return keys.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return keysDown.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return keysUp.Contains(KeyCode.Mouse0 + button); }
 
 		/// <summary>Screen pixels, origin bottom left.</summary>
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool anyKey { get { return keys.Count > 0; } }
 		public static bool anyKeyDown { get { return keysDown.Count > 0; } }
-
-		/// <summary>Unity's key names: "a", "1", "space", "escape", "return", "enter", "up", "left shift", "[1]", "f1", "mouse 0"...</summary>
-		static KeyCode KeyFromName(string name)
-		{
-			string n = name.Trim().ToLowerInvariant();
-			switch (n)
-			{
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				case "enter": return KeyCode.KeypadEnter;
-				case "left ctrl": return KeyCode.LeftControl;
-				case "right ctrl": return KeyCode.RightControl;
-			}
-			if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-			if (n.Length == 3 && n[0] == '[' && n[1] >= '0' && n[1] <= '9') return KeyCode.Keypad0 + (n[1] - '0');
-			if (n.StartsWith("mouse ") && int.TryParse(n.Substring(6), out int b)) return KeyCode.Mouse0 + b;
-			if (Enum.TryParse(n.Replace(" ", ""), true, out KeyCode k)) return k;
-			Debug.LogError("Input Key named: " + name + " is unknown");
-			return KeyCode.None;
-		}
-
-		internal static Vector2 guiMouse { get { return new Vector2(mouse.x, Screen.height - mouse.y); } }
 
 		internal static void SetKey(KeyCode key, bool down)
 		{
@@ -66,9 +36,9 @@ namespace UnityEngine
 			if (down) { keys.Add(key); keysDown.Add(key); }
 			else { keys.Remove(key); keysUp.Add(key); }
 			if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6)
-				events.Add(new Event(down ? EventType.MouseDown : EventType.MouseUp) { mousePosition = guiMouse, button = key - KeyCode.Mouse0 });
+				events.Add(new Event(down ? EventType.MouseDown : EventType.MouseUp));
 			else
-				events.Add(new Event(down ? EventType.KeyDown : EventType.KeyUp) { mousePosition = guiMouse, keyCode = key });
+				events.Add(new Event(down ? EventType.KeyDown : EventType.KeyUp));
 		}
 		internal static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
 		internal static void SetButton(string name, bool down)

@@ -22,7 +22,7 @@ namespace UnityEngine
 
 		int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
+		public int value { get { return m_Mask; } }
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
@@ -33,13 +33,6 @@ namespace UnityEngine
 			for (int i = 0; i < names.Length; i++)
 				if (names[i] != null && names[i] == layerName) return i;
 			return -1;
-		}
-
-		/// The name of a layer number, or "" when the layer has no name.
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= names.Length) return "";
-			return names[layer] ?? "";
 		}
 	}
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
 			go.activeFlag = false;
 			Loop.StopTree(go, true);
 		}
-		public static void AddAsset(string name, Object asset) { Resources.assets[name] = asset; }
 	}
 
 	public static class Time
@@ -56,8 +55,7 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; } = step;
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 		public static float realtimeSinceStartup { get { return (float)real; } }
-		public static int frameCount { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		internal static int frameCount { get; private set; }
 
 		internal static void Advance()
 		{
@@ -66,7 +64,7 @@ namespace UnityEngine
 			t += deltaTime;
 			real += step;
 		}
-		internal static void Reset() { t = real = 0; scale = 1f; frameCount = 0; deltaTime = step; fixedDeltaTime = 0.02f; }
+		internal static void Reset() { t = real = 0; scale = 1f; frameCount = 0; deltaTime = step; }
 	}
 
 	internal static class Loop
@@ -136,11 +134,10 @@ namespace UnityEngine
 		static void RunGUI()
 		{
 			var guis = behaviours.FindAll(m => Method(m.GetType(), "OnGUI", 0) != null);
-			Vector2 mouse = Input.guiMouse;
-			GuiPass(guis, new Event(EventType.Layout) { mousePosition = mouse }, true);
+			GuiPass(guis, new Event(EventType.Layout), true);
 			foreach (Event e in Input.TakeEvents()) GuiPass(guis, e, false);
 			GUI.ClearRecord();
-			GuiPass(guis, new Event(EventType.Repaint) { mousePosition = mouse }, false);
+			GuiPass(guis, new Event(EventType.Repaint), false);
 		}
 
 		static void GuiPass(List<MonoBehaviour> guis, Event e, bool layout)
@@ -436,14 +433,6 @@ namespace UnityEngine
 		{
 			invokes.Add(new Invocation { owner = owner, name = name, due = Time.time + time, rate = rate });
 		}
-		internal static void CancelInvoke(MonoBehaviour owner, string name)
-		{
-			foreach (Invocation i in invokes) if (i.owner == (object)owner && (name == null || i.name == name)) i.over = true;
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return invokes.Exists(i => !i.over && i.owner == (object)owner && (name == null || i.name == name));
-		}
 
 		static void RunInvokes()
 		{
@@ -518,7 +507,6 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			loadQueue.Clear();
 			scenes.Clear();
-			Resources.assets.Clear();
 			Host.building = inFrame = atEndOfFrame = false;
 			loading = 0;
 			Application.loadedLevel = -1;

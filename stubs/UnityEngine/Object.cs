@@ -19,7 +19,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return _name; }
 		internal virtual void SetName(string value) { _name = value ?? ""; }
 
-		public int GetInstanceID() { return id; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -38,7 +37,7 @@ namespace UnityEngine
 
 		/// <summary>Destroys at the end of the frame, or t seconds (game time) later.</summary>
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
+		internal static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj)) return;
 			Loop.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0f, t)));
@@ -76,9 +75,7 @@ namespace UnityEngine
 
 		// Instantiate --------------------------------------------------------------------------
 
-		public static Object Instantiate(Object original) { return Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
 
 		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{

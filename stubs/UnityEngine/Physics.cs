@@ -4,7 +4,7 @@
 // nearest first, with exact shapes (see Colliders.cs). A ray that starts inside a collider does
 // not hit it, as in Unity.
 // StepTriggers (called by the frame loop once a frame):
-//  - first moves every non-kinematic Rigidbody: gravity (if useGravity) and drag change its
+//  - first moves every non-kinematic Rigidbody: gravity (if useGravity) changes its
 //    velocity, and its transform moves by velocity * deltaTime; if the move would bring one of its
 //    own non-trigger colliders into another non-trigger collider, it stops just before touching and
 //    its velocity is set to zero (it rests; no bounce, no rotation). A body without colliders just
@@ -22,30 +22,28 @@ namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; set; }
+		public Vector3 point { get; internal set; }
+		public Vector3 normal { get; internal set; }
+		public float distance { get; internal set; }
+		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float drag;
-		public bool useGravity = true;
+		internal bool useGravity = true;
 		public bool isKinematic;
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
+		private const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
+		private const int AllLayers = ~0;
 
 		static Vector3 _gravity = new Vector3(0f, -9.81f, 0f);
-		public static Vector3 gravity { get { return _gravity; } set { _gravity = value; } }
+		public static Vector3 gravity { get { return _gravity; } }
 
 		// ---- queries ----
 
@@ -62,12 +60,6 @@ namespace UnityEngine
 			return hits.Count > 0;
 		}
 
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
-		}
-
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
@@ -78,18 +70,13 @@ namespace UnityEngine
 			return Cast(origin, direction, distance, layerMask, true).ToArray();
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return RaycastAll(ray.origin, ray.direction, distance, layerMask);
-		}
-
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit hit;
 			return Linecast(start, end, out hit, layerMask);
 		}
 
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
+		private static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
 		{
 			Vector3 d = end - start;
 			return Raycast(start, d, out hitInfo, d.magnitude, layerMask);
@@ -252,7 +239,6 @@ namespace UnityEngine
 				Rigidbody rb = o as Rigidbody;
 				if (rb == null || rb.isKinematic || !rb.gameObject.activeInHierarchy) continue;
 				if (rb.useGravity) rb.velocity += gravity * dt;
-				if (rb.drag > 0f) rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
 				Vector3 move = rb.velocity * dt;
 				if (move.sqrMagnitude == 0f) continue;
 

@@ -37,30 +37,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = insideUnitSphere;
-					float sqr = v.sqrMagnitude;
-					if (sqr > 1e-4f) return v / Mathf.Sqrt(sqr);
-				}
-			}
-		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
 	}
 }

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: Rect, a 2D rectangle (GUI rects have y growing downwards).
-using System;
 using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Rect : IEquatable<Rect>
+	public struct Rect
 	{
 		float m_XMin, m_YMin, m_Width, m_Height;
 
@@ -15,7 +14,7 @@ namespace UnityEngine
 
 		public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
 
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
+		internal static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
 		{
 			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 		}
@@ -25,39 +24,15 @@ namespace UnityEngine
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
 
-		public float xMin { get { return m_XMin; } set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; } }
-		public float yMin { get { return m_YMin; } set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
-		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
-		public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
-
-		public Vector2 center
-		{
-			get { return new Vector2(x + m_Width / 2f, y + m_Height / 2f); }
-			set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-		}
+		internal float xMin { get { return m_XMin; } }
+		internal float yMin { get { return m_YMin; } }
+		internal float xMax { get { return m_XMin + m_Width; } }
+		internal float yMax { get { return m_YMin + m_Height; } }
 
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}
-
-		public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
-		public static bool operator ==(Rect a, Rect b)
-		{
-			return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
-		}
-
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-
-		public bool Equals(Rect other) { return this == other; }
-		public override bool Equals(object other) { return other is Rect r && this == r; }
-		public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
 
 		public override string ToString()
 		{

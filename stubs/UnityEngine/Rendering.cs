@@ -5,28 +5,20 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
+	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
 	public enum TextureWrapMode { Repeat, Clamp }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 
 	public class Font : Object
 	{
-		public int fontSize;	// the stand-in's own: the size text is estimated at (0: 13)
-		public Material material;
-
-		public Font() { }
 		public Font(string name) { this.name = name; }
 	}
 
 	public class Texture : Object
 	{
 		internal int w, h;
-		public virtual int width { get { return w; } set { w = value; } }
-		public virtual int height { get { return h; } set { h = value; } }
+		public virtual int width { get { return w; } }
+		public virtual int height { get { return h; } }
 		public TextureWrapMode wrapMode;
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public int anisoLevel = 1;
-		public float mipMapBias;
 	}
 
 	/// <summary>A texture whose pixels are kept (bottom row first, as Unity).</summary>
@@ -34,7 +26,6 @@ namespace UnityEngine
 	{
 		Color[] pixels;
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get { return 1; } }
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
@@ -45,47 +36,18 @@ namespace UnityEngine
 			pixels = new Color[w * h];
 		}
 
-		public override int width { get { return w; } set { Resize(value, h); } }
-		public override int height { get { return h; } set { Resize(w, value); } }
+		public override int width { get { return w; } }
+		public override int height { get { return h; } }
 
-		int Index(int x, int y)
-		{
-			if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, w - 1); y = Mathf.Clamp(y, 0, h - 1); }
-			else { x = ((x % w) + w) % w; y = ((y % h) + h) % h; }
-			return y * w + x;
-		}
-
-		public Color GetPixel(int x, int y) { return w == 0 || h == 0 ? Color.clear : pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color;
 		}
 
-		public Color GetPixelBilinear(float u, float v)
-		{
-			if (w == 0 || h == 0) return Color.clear;
-			float fx = u * w - 0.5f, fy = v * h - 0.5f;
-			int x = Mathf.FloorToInt(fx), y = Mathf.FloorToInt(fy);
-			float tx = fx - x, ty = fy - y;
-			Color a = Color.Lerp(pixels[Index(x, y)], pixels[Index(x + 1, y)], tx);
-			Color b = Color.Lerp(pixels[Index(x, y + 1)], pixels[Index(x + 1, y + 1)], tx);
-			return Color.Lerp(a, b, ty);
-		}
-
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public Color[] GetPixels(int miplevel) { return GetPixels(); }
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] result = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					result[j * blockWidth + i] = GetPixel(x + i, y + j);
-			return result;
-		}
 
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
-		public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		private void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
 			if (colors == null || colors.Length < blockWidth * blockHeight)
 				throw new System.ArgumentException("SetPixels: the array holds " + (colors == null ? 0 : colors.Length) + " colours, " + blockWidth * blockHeight + " are needed");
@@ -96,20 +58,7 @@ namespace UnityEngine
 
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
-		/// <summary>Changes the size; the pixels are cleared.</summary>
-		public bool Resize(int width, int height)
-		{
-			w = Mathf.Max(0, width);
-			h = Mathf.Max(0, height);
-			pixels = new Color[w * h];
-			return true;
-		}
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
-
-		/// <summary>Reads from the active render texture, which holds nothing: the area becomes clear.</summary>
-		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 		/// <summary>Copies (as blank pixels) what the active render texture holds, and its name.</summary>
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
@@ -123,26 +72,17 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active;
-		public int depth;
-		public bool isPowerOfTwo;
-		bool created;
 
-		public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
+		private RenderTexture(int width, int height) { w = width; h = height; }
 
-		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-		public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.created = false; }
-
-		public bool Create() { created = true; return true; }
-		public void Release() { created = false; }
-		public bool IsCreated() { return created; }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public class Shader : Object
 	{
 		internal List<string> properties = new List<string>();
 		public bool isSupported { get { return true; } }
-		public int maximumLOD = -1;
 
 		Shader(string name) { this.name = name; }
 
@@ -175,7 +115,6 @@ namespace UnityEngine
 		Dictionary<string, object> values = new Dictionary<string, object>();
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-		public int renderQueue = 2000;
 
 		public Material(Shader shader) { _shader = shader; name = shader != null ? shader.name : ""; }
 		public Material(string contents) { _shader = Shader.FromSource(contents); name = _shader.name; }
@@ -183,14 +122,12 @@ namespace UnityEngine
 		{
 			name = source.name;
 			_shader = source._shader;
-			renderQueue = source.renderQueue;
 			CopyPropertiesFromMaterial(source);
 		}
 
-		public Shader shader { get { return _shader; } set { _shader = value; } }
+		public Shader shader { get { return _shader; } }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
@@ -208,15 +145,11 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { values[propertyName] = color; }
 		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
 		public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
-		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-		public void SetVector(string propertyName, Vector4 vector) { values[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName) { return Get(propertyName, new Vector4()); }
 		public void SetTexture(string propertyName, Texture texture) { values[propertyName] = texture; }
-		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
-		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
+		private void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
+		private Vector2 GetTextureOffset(string propertyName) { Vector2 v; return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
-		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
+		private Vector2 GetTextureScale(string propertyName) { Vector2 v; return scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
 
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
@@ -227,35 +160,21 @@ namespace UnityEngine
 		}
 
 		public bool SetPass(int pass) { return true; }
-		public int passCount { get { return 1; } }
 	}
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0];
-		public int[] triangles = new int[0];
 		public Bounds bounds;
-
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-			Vector3 min = vertices[0], max = vertices[0];
-			foreach (Vector3 v in vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
-			bounds = new Bounds((min + max) * 0.5f, max - min);
-		}
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool castShadows = true;
-		public bool receiveShadows = true;
 		public Material[] sharedMaterials = new Material[0];
 		[System.NonSerialized] bool instanced;	// a clone makes its own copies
 
@@ -271,7 +190,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>This renderer's own copy of its materials, made on first use (as Unity).</summary>
-		public Material[] materials
+		private Material[] materials
 		{
 			get
 			{
@@ -284,7 +203,6 @@ namespace UnityEngine
 				}
 				return sharedMaterials;
 			}
-			set { sharedMaterials = value ?? new Material[0]; instanced = true; }
 		}
 
 		public Material material
@@ -297,106 +215,52 @@ namespace UnityEngine
 				instanced = false;
 			}
 		}
-
-		/// <summary>A box at the object's position, sized by its scale.</summary>
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-
-		public bool isVisible { get { return enabled && gameObject.active; } }
 	}
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh;
-		public bool updateWhenOffscreen;
-	}
+	public class SkinnedMeshRenderer : Renderer { }
 
-	/// <summary>Keeps its points, widths and colours.</summary>
+	/// <summary>Keeps its points.</summary>
 	public class LineRenderer : Renderer
 	{
 		Vector3[] positions = new Vector3[2];
-		public bool useWorldSpace = true;
-		public float startWidth = 1f, endWidth = 1f;
-		public Color startColor = Color.white, endColor = Color.white;
 
-		public int positionCount { get { return positions.Length; } }
 		public void SetVertexCount(int count) { System.Array.Resize(ref positions, Mathf.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
-	public class Light : Behaviour
-	{
-		public float intensity = 1f;
-		public Color color = Color.white;
-		public float range = 10f;
-		public float spotAngle = 30f;
-		public int cullingMask = -1;
-	}
+	public class Light : Behaviour { }
 
-	/// <summary>Particles are counted, not simulated.</summary>
+	/// <summary>Particles are not simulated.</summary>
 	public class ParticleEmitter : Component
 	{
-		public bool enabled = true;
 		public bool emit = true;
-		public float minSize = 0.1f, maxSize = 0.1f;
-		public float minEnergy = 3f, maxEnergy = 3f;
-		public float minEmission = 50f, maxEmission = 50f;
-		public Vector3 worldVelocity, localVelocity, rndVelocity;
-		public bool useWorldSpace = true;
-		int count;
-
-		public int particleCount { get { return count; } }
-
-		public void Emit() { Emit(Mathf.RoundToInt(Random.Range(minEmission, maxEmission))); }
-		public void Emit(int count) { this.count += Mathf.Max(0, count); }
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { count++; }
-		public void ClearParticles() { count = 0; }
 	}
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
-		public static void Blit(Texture source, Material mat) { }
-		public static void DrawTexture(Rect screenRect, Texture texture) { }
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
 	}
 
 	public static class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
+		public const int QUADS = 7;
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
-		public static void LoadPixelMatrix() { }
-		public static void MultMatrix(Matrix4x4 mat) { }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
-		public static void TexCoord2(float x, float y) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color = Color.white;
-		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawRay(Ray r) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawIcon(Vector3 center, string name) { }
 	}
 
 	/// <summary>Needed on a camera for GUIText and GUITexture to show; does nothing here.</summary>
@@ -408,44 +272,27 @@ namespace UnityEngine
 		public string text = "";
 		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
 		public Vector2 pixelOffset;
-		public TextAnchor anchor;
-		public TextAnchor alignment;
-		public float lineSpacing = 1f;
-		public float tabSize = 4f;
-		public Color color = Color.white;
 		Material _material;
 
 		public Material material
 		{
 			get { if (_material == null) _material = new Material(Shader.Find("GUI/Text Shader")); return _material; }
-			set { _material = value; }
 		}
 
-		/// <summary>The text's rect in screen pixels (origin bottom-left), at about 0.6 of the font size a character.</summary>
-		public Rect GetScreenRect() { return GetScreenRect(null); }
 		public Rect GetScreenRect(Camera camera)
 		{
-			float size = fontSize > 0 ? fontSize : (font != null && font.fontSize > 0 ? font.fontSize : 16);
+			float size = fontSize > 0 ? fontSize : 16;
 			string[] lines = (text ?? "").Split('\n');
 			float w = 0f;
 			foreach (string line in lines) w = Mathf.Max(w, line.Length * size * 0.6f);
-			float h = lines.Length * size * 1.3f * lineSpacing;
+			float h = lines.Length * size * 1.3f;
 			Rect view = camera != null ? camera.pixelRect : new Rect(0, 0, Screen.width, Screen.height);
 			Vector3 p = transform.position;
 			float x = view.x + p.x * view.width + pixelOffset.x;
 			float y = view.y + p.y * view.height + pixelOffset.y;
-			int col = (int)anchor % 3, row = (int)anchor / 3;
-			x -= col * w * 0.5f;
-			y -= (2 - row) * h * 0.5f;
+			y -= h;
 			return new Rect(x, y, w, h);
-		}
-
-		public bool HitTest(Vector3 screenPosition) { return HitTest(screenPosition, null); }
-		public bool HitTest(Vector3 screenPosition, Camera camera)
-		{
-			return GetScreenRect(camera).Contains(new Vector2(screenPosition.x, screenPosition.y));
 		}
 	}
 
@@ -455,15 +302,10 @@ namespace UnityEngine
 		float[,] heights = new float[33, 33];
 		public Vector3 size = new Vector3(1000f, 600f, 1000f);
 
-		public int heightmapResolution
-		{
-			get { return heights.GetLength(0); }
-			set { heights = new float[Mathf.Max(1, value), Mathf.Max(1, value)]; }
-		}
-		public int heightmapWidth { get { return heights.GetLength(1); } }
-		public int heightmapHeight { get { return heights.GetLength(0); } }
+		private int heightmapWidth { get { return heights.GetLength(1); } }
+		private int heightmapHeight { get { return heights.GetLength(0); } }
 
-		public float GetHeight(int x, int y)
+		private float GetHeight(int x, int y)
 		{
 			x = Mathf.Clamp(x, 0, heightmapWidth - 1);
 			y = Mathf.Clamp(y, 0, heightmapHeight - 1);
@@ -471,7 +313,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The height at a normalized position (0..1 on each side), bilinear between samples.</summary>
-		public float GetInterpolatedHeight(float x, float y)
+		internal float GetInterpolatedHeight(float x, float y)
 		{
 			float fx = Mathf.Clamp01(x) * (heightmapWidth - 1), fy = Mathf.Clamp01(y) * (heightmapHeight - 1);
 			int ix = Mathf.FloorToInt(fx), iy = Mathf.FloorToInt(fy);
@@ -479,15 +321,6 @@ namespace UnityEngine
 			float a = Mathf.Lerp(GetHeight(ix, iy), GetHeight(ix + 1, iy), tx);
 			float b = Mathf.Lerp(GetHeight(ix, iy + 1), GetHeight(ix + 1, iy + 1), tx);
 			return Mathf.Lerp(a, b, ty);
-		}
-
-		public float[,] GetHeights(int xBase, int yBase, int width, int height)
-		{
-			float[,] result = new float[height, width];
-			for (int j = 0; j < height; j++)
-				for (int i = 0; i < width; i++)
-					result[j, i] = heights[yBase + j, xBase + i];
-			return result;
 		}
 
 		public void SetHeights(int xBase, int yBase, float[,] values)
@@ -502,17 +335,6 @@ namespace UnityEngine
 	{
 		public TerrainData terrainData;
 
-		/// <summary>The first enabled terrain on an active object.</summary>
-		public static Terrain activeTerrain
-		{
-			get
-			{
-				foreach (Object o in Object.FindObjectsOfType(typeof(Terrain)))
-					if (((Terrain)o).enabled) return (Terrain)o;
-				return null;
-			}
-		}
-
 		public Vector3 GetPosition() { return transform.position; }
 
 		/// <summary>The terrain's height below a world position, relative to the terrain's own position.</summary>
@@ -525,13 +347,5 @@ namespace UnityEngine
 		}
 	}
 
-	public class SkinnedCloth : Component
-	{
-		public bool enabled = true;
-		public float bendingStiffness = 1f, stretchingStiffness = 1f, damping;
-		public bool useGravity = true;
-		public Vector3 externalAcceleration, randomAcceleration;
-		public float worldVelocityScale = 0.5f, worldAccelerationScale = 1f;
-		public void ClearTransformMotion() { }
-	}
+	public class SkinnedCloth : Component { }
 }

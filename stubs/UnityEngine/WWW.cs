@@ -9,19 +9,18 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 		readonly Task task;
 		byte[] data;
 		string err;
-		Texture2D tex;
 
 		public string url { get; private set; }
 
 		public WWW(string url) : this(url, (byte[])null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data) { }
-		public WWW(string url, byte[] postData)
+		private WWW(string url, byte[] postData)
 		{
 			this.url = url;
 			task = Task.Run(() => Fetch(postData));
@@ -51,25 +50,15 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
+		private bool isDone { get { return task.IsCompleted; } }
 		public string error { get { return isDone ? err : null; } }
-		public byte[] bytes { get { return isDone && data != null ? data : new byte[0]; } }
+		private byte[] bytes { get { return isDone && data != null ? data : new byte[0]; } }
 		public string text
 		{
 			get
 			{
 				string s = Encoding.UTF8.GetString(bytes);
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-			}
-		}
-		/// <summary>A blank texture named after the file (images are not decoded).</summary>
-		public Texture2D texture
-		{
-			get
-			{
-				if (tex == null) { tex = new Texture2D(1, 1, TextureFormat.ARGB32, false); tex.name = FileName(); }
-				return tex;
 			}
 		}
 		public void LoadImageIntoTexture(Texture2D tex) { if (tex != null) tex.name = FileName(); }
@@ -81,8 +70,6 @@ namespace UnityEngine
 			if (!task.IsCompleted) task.Wait(TimeSpan.FromSeconds(20));
 			return task.IsCompleted;
 		}
-
-		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
@@ -96,7 +83,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		/// <summary>The fields url-encoded ("a=1&amp;b=2").</summary>
-		public byte[] data
+		internal byte[] data
 		{
 			get
 			{
