@@ -63,7 +63,10 @@ public static partial class Level
 		Box("Pillar", new Vector3(-8, 2, -8), new Vector3(1, 4, 1), "CameraOccluder").transform.parent = level.transform;
 	}
 
-	/// <summary>The walk mesh: a 40 by 40 centre polygon with a 10 unit polygon grown off each side.</summary>
+	/// <summary>
+	/// The walk mesh: a 40 by 40 centre polygon with a 10 unit polygon grown off each side, and one
+	/// in the north-west corner.
+	/// </summary>
 	static void WalkMesh(GameObject level)
 	{
 		GameObject go = new GameObject("NavigationMesh");
@@ -79,6 +82,9 @@ public static partial class Level
 			mesh.AddPolygon(centre, centre.GetEdge(i));
 			mesh.selected.name = "side " + i;
 		}
+		// The north-west corner, grown off the west end of the north strip (side 3): the roadblock's.
+		mesh.AddPolygon(mesh.selected, mesh.selected.GetEdge(1));
+		mesh.selected.name = "corner";
 		mesh.selected = null;
 	}
 

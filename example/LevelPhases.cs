@@ -379,8 +379,8 @@ public static partial class Level
 
 	/// <summary>
 	/// The wall across the street (a force field that is a passable trigger while off), the
-	/// blocked area behind it, and the wave events: wave 1's start closes the wall, its end opens
-	/// the area.
+	/// blocked area behind it (the walk mesh's north strip), and the wave events: wave 1's start
+	/// closes the wall, its end opens the area.
 	/// </summary>
 	static void Wall(Transform root, Wave first)
 	{
@@ -392,13 +392,7 @@ public static partial class Level
 
 		GameObject area = Thing("Yard area", root, new Vector3(0, 0, 21));
 		BlockNavigationArea blocked = area.AddComponent<BlockNavigationArea>();
-		blocked.blockades = new BlockNavMeshPolygon[0];
-		NavigationPolygon poly = NavigationMesh.FindPolygonForPoint(area.transform.position);
-		if (poly != null)
-		{
-			BlockNavMeshPolygon block = area.AddComponent<BlockNavMeshPolygon>();
-			blocked.blockades = new[] { block };
-		}
+		blocked.blockades = new[] { area.AddComponent<BlockNavMeshPolygon>() };
 		blocked.invisibleWalls = new[] { waveWall };
 		blocked.notify = true;
 
@@ -420,7 +414,8 @@ public static partial class Level
 	// Roadblock ------------------------------------------------------------------------------------
 
 	/// <summary>
-	/// A roadblock to the left of the street: a segment that the intro raises, and a manager with
+	/// A roadblock to the left of the street: a segment in the north-west corner (a walk polygon of
+	/// its own, which it blocks while it stands) that the intro raises, and a manager with
 	/// two waves of spawn sets at its spawn group (two guards, then one), spawned when Spawn is
 	/// called (by the intro's shot event).
 	/// </summary>
@@ -429,7 +424,7 @@ public static partial class Level
 		if (GameObject.FindWithTag("FlockManager") == null)
 			Scenes.Make("FlockManager", "FlockManager").AddComponent<FlockManager>();
 
-		GameObject segment = Box("RoadBlockSegment", new Vector3(-14, 1, 12), new Vector3(4, 2, 1), "Obstacle");
+		GameObject segment = Box("RoadBlockSegment", new Vector3(-22, 1, 22), new Vector3(4, 2, 1), "Obstacle");
 		segment.transform.parent = root;
 		segment.tag = "RoadBlockSegment";
 		roadBlockSegment = segment.AddComponent<RoadBlockSegment>();
@@ -450,7 +445,10 @@ public static partial class Level
 		Thing("Roadblock point 1", group.transform, new Vector3(-15, 0, 14)).AddComponent<SpawnPoint>();
 		Thing("Roadblock point 2", group.transform, new Vector3(-13, 0, 14)).AddComponent<SpawnPoint>();
 
-		GameObject enemy = WaveEnemy();
+		// Its guards hold their post: asleep until a hero comes within 12 units.
+		GameObject enemy = WaveEnemy() != null ? LevelEnemies.MeleePrefab(root) : null;
+		if (enemy != null)
+			enemy.GetComponent<AIObject>().sleepRange = 12;
 		GameObject[] two = enemy != null ? new[] { enemy, enemy } : new GameObject[0];
 		GameObject[] one = enemy != null ? new[] { enemy } : new GameObject[0];
 		roadblock.waves = new[] {
@@ -461,7 +459,10 @@ public static partial class Level
 
 	// Unlock area ----------------------------------------------------------------------------------
 
-	/// <summary>A guard in the yard; the yard's gate condition is met once he is dead.</summary>
+	/// <summary>
+	/// A guard in the yard, asleep at his post until a hero comes within 12 units; the yard's gate
+	/// condition is met once he is dead.
+	/// </summary>
 	static void UnlockArea(Transform root)
 	{
 		GameObject area = Thing("Yard gate", root, new Vector3(10, 0, 22));
@@ -475,6 +476,7 @@ public static partial class Level
 		GameObject guard = (GameObject)Object.Instantiate(enemy, new Vector3(10, 0, 21), Quaternion.identity);
 		guard.name = "Yard guard";
 		guard.transform.parent = area.transform;
+		guard.GetComponent<AIObject>().sleepRange = 12;
 		unlockArea.enemies = new[] { guard.GetComponent<AIObject>() };
 	}
 
