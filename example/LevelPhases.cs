@@ -185,8 +185,8 @@ public static partial class Level
 
 	/// <summary>
 	/// London opens with the intro pan, the Forest with the cannon intro; either gives way to the
-	/// game phase, which ends with the last wave (or at the exit trigger beyond the wall) in the
-	/// heroes' closing run and the results.
+	/// game phase, which ends with the last wave (or, in London, at the exit trigger beyond the
+	/// wall) in the heroes' closing run and the results.
 	/// </summary>
 	static void LevelPhases(Transform root, bool london)
 	{
@@ -242,7 +242,10 @@ public static partial class Level
 			}
 		}
 
-		// The exit beyond the wall, left of the yard, also ends the level.
+		// The exit beyond the wall, left of the yard, also ends the level (the Forest's ends its wave,
+		// see Waves).
+		if (!london)
+			return;
 		GameObject exit = Thing("Exit", m, new Vector3(-16, 1, 22));
 		exit.layer = LayerMask.NameToLayer("Trigger");
 		exit.AddComponent<BoxCollider>().size = new Vector3(4, 2, 4);
@@ -289,20 +292,34 @@ public static partial class Level
 	}
 
 	/// <summary>
-	/// Three waves. 1 "Street" stands ahead from the start (start Always) and comes again when a
-	/// hero walks back behind the start (restart Triggers); 2 "Square" comes when 1 is done (start
-	/// WavesCompleted) and goes for the heroes; 3 "Yard" comes 2 seconds after 2 is done (start
-	/// Timer), beyond the wall. Each is done when all its enemies are dead (complete PercentKilled).
-	/// The wall across the street closes when wave 1 starts and opens when it is done (WaveEvents).
+	/// London's three waves (the Forest's one is below). 1 "Street" stands ahead from the start
+	/// (start Always) and comes again when a hero walks back behind the start (restart Triggers);
+	/// 2 "Square" comes when 1 is done (start WavesCompleted) and goes for the heroes; 3 "Yard"
+	/// comes 2 seconds after 2 is done (start Timer), beyond the wall. Each is done when all its
+	/// enemies are dead (complete PercentKilled). The wall across the street closes when wave 1
+	/// starts and opens when it is done (WaveEvents).
 	/// </summary>
 	static void Waves(Transform root, bool london)
 	{
 		GameObject go = Thing("WaveManager", root, new Vector3(0, 0, 8), "WaveManager");
 		Transform w = go.transform;
 		waveManager = go.AddComponent<WaveManager>();
-		// The Forest has no waves: its heroes meet the enemies that stand in the level.
+		// The Forest's heroes meet the enemies that stand in the level: its one wave spawns none,
+		// starts the level music and is done when a hero reaches the exit.
 		if (!london)
+		{
+			waveManager.startSounds = new[] { "music_level" };
+			Wave forest = MakeWave("Forest", null, 0, false);
+			forest.startConditions.Add(Condition(WaveConditionType.Always, forest));
+			WaveCondition atExit = Condition(WaveConditionType.Triggers, forest);
+			GameObject exit = Thing("Exit", w, new Vector3(-16, 1, 22));
+			exit.layer = LayerMask.NameToLayer("Trigger");
+			exit.AddComponent<BoxCollider>().size = new Vector3(4, 2, 4);
+			atExit.triggers.triggers.Add(exit.AddComponent<WaveTrigger>());
+			forest.completeConditions.Add(atExit);
+			waveManager.waves.Add(forest);
 			return;
+		}
 		SpawnManager spawner = go.AddComponent<SpawnManager>();
 		waveManager.spawnManager = spawner;
 		waveManager.startSounds = new[] { "music_level" };

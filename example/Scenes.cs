@@ -60,7 +60,8 @@ public static class Scenes
 		{
 			ManagedClip c = new ManagedClip();
 			c.id = id;
-			c.clip = AudioClip.Create(id, 1f);
+			// The music plays for three minutes.
+			c.clip = AudioClip.Create(id, id.StartsWith("music") ? 180f : 1f);
 			c.channel = id.StartsWith("music") ? "music" : "sfx";
 			clips.Add(c);
 		}

@@ -47,6 +47,19 @@ public class Channel {
 	}
 
 	/// <summary>
+	/// Plays the sources at their own volume times the channel volume times factor (the music's
+	/// overall level, see Music.Fade).
+	/// </summary>
+	public void Scale(float factor)
+	{
+		Forget();
+		foreach (KeyValuePair<AudioSource, float> pair in sources)
+		{
+			pair.Key.volume = pair.Value * volume * factor;
+		}
+	}
+
+	/// <summary>
 	/// Drops the sources that have been destroyed.
 	/// </summary>
 	void Forget()

@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Plays the music, on the object tagged "Music": looping tracks taken from ManagedAudio by id,
 /// each faded in and out on its own, under an overall level that Fade sets. The volume also
-/// follows the "music" channel.
+/// follows the "music" channel; the overall level also holds for the channel's other sounds
+/// (the level music, which the waves start).
 /// </summary>
 public class Music : MonoBehaviour {
 
@@ -127,5 +128,6 @@ public class Music : MonoBehaviour {
 				t.source.volume = t.clip.volume * t.level * level * channel;
 			}
 		}
+		Channels.GetChannel("music").Scale(level);
 	}
 }
