@@ -131,7 +131,13 @@ public static partial class Level
 		gun.raisedAnimation = "gun_up";
 		gun.loweredAnimation = "gun_down";
 		gun.attackAnimations = new[] { "fire_gun" };
-		gun.alignedBones = new AlignBoneWithWorldVector[0];
+		// Raised, the revolver turns its bone (whose forward is the barrel's) to the aim; the torso
+		// reads from it where the arm points.
+		AlignBoneWithWorldVector aim = gunGo.AddComponent<AlignBoneWithWorldVector>();
+		aim.affectedBone = "WeaponBone";
+		aim.boneFacing = Vector3.forward;
+		gun.alignedBones = new[] { aim };
+		hero.GetComponent<TorsoControl>().weaponBone = aim;
 		gun.boneFollower = gunGo.AddComponent<FollowBone>();
 		gun.boneFollower.boneName = "WeaponBone";
 		gun.fireSounds = new[] { "player_weapon_pistol_fire_1" };

@@ -66,15 +66,20 @@ public static class LevelEnemies
 	/// <summary>
 	/// The south-east of the square, where the heroes (who start at the centre, facing north) go to
 	/// meet them: a squad (two melee fighters and a gunner, in one flock) behind a crate with two
-	/// cover spots, a sniper and a gatling turret further off, and a melee fighter asleep in the far
-	/// corner; each sleeps until a hero comes within its sleepRange. The south strip of the walk
-	/// mesh is blocked until a hero walks through the gate beside it.
+	/// cover spots and a firing position, a sniper and a gatling turret further off, and a melee
+	/// fighter asleep in the far corner; each sleeps until a hero comes within its sleepRange. The
+	/// south strip of the walk mesh is blocked until a hero walks through the gate beside it.
 	/// </summary>
 	public static void Place(Transform root)
 	{
 		Level.obstacle = Crate(root, "Crate", new Vector3(10, 0.6f, -8), new Vector3(5, 1.2f, 1.2f));
 		CoverSpotAt(Level.obstacle, "Cover West", new Vector3(8.5f, 0, -9.5f));
 		CoverSpotAt(Level.obstacle, "Cover East", new Vector3(11.5f, 0, -9.5f));
+		// Beside the west cover, at the crate's end: where a sniper steps out of cover to fire.
+		GameObject firing = new GameObject("Firing West");
+		firing.transform.parent = Level.obstacle.transform;
+		firing.transform.position = new Vector3(6.8f, 0, -8.5f);
+		firing.AddComponent<CoveredFiringPosition>();
 
 		GameObject squad = new GameObject("Squad");
 		squad.transform.parent = root;

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The level's extras: a ladder and a jump point, the Holmes-vision enemy, the cannon barrage,
-/// a level-of-detail object, a vegetation area and the sounds (footsteps by surface, voices,
-/// battle chatter).
+/// a level-of-detail object, a vegetation area, a billboard and the sounds (footsteps by surface,
+/// voices, battle chatter).
 /// </summary>
 public static partial class Level
 {
@@ -26,6 +26,7 @@ public static partial class Level
 		ExtrasCannon(root);
 		ExtrasLOD(root);
 		ExtrasVegetation(root);
+		ExtrasBillboard(root);
 		ExtrasVoices(root, london);
 	}
 
@@ -367,5 +368,16 @@ public static partial class Level
 			plant.gameObject.tag = "Vegetation";
 			plant.gameObject.AddComponent<Vegetation>().cullDistance = 5f;
 		}
+	}
+
+	/// <summary>
+	/// A lantern's glow ahead of the start: a flat sprite (its face is its up side) standing on its
+	/// forward axis, which keeps turning its face to the camera.
+	/// </summary>
+	static void ExtrasBillboard(Transform root)
+	{
+		Renderer glow = Shown("Lantern glow", root, new Vector3(-3f, 2.5f, 5f));
+		glow.transform.rotation = Quaternion.LookRotation(Vector3.up, Vector3.back);
+		glow.gameObject.AddComponent<KeepCameraAligned>();
 	}
 }

@@ -131,8 +131,9 @@ public static partial class Level
 
 	/// <summary>
 	/// The object tagged CameraPans: sequence 1 is the intro (a pan over the street, then along it),
-	/// 2 the cannon intro (along the road), 3 the heroes' closing run. During the intros the pans
-	/// raise the roadblock and call in its guards (shot events to the tagged objects).
+	/// 2 the cannon intro (along the road), 3 the heroes' closing run (a pan to Holmes, then a shot
+	/// from 8 units to his left that keeps beside him). During the intros the pans raise the
+	/// roadblock and call in its guards (shot events to the tagged objects).
 	/// </summary>
 	static void CameraPans(Transform root)
 	{
@@ -164,7 +165,9 @@ public static partial class Level
 		run.origin = Pose("Run start", p, new Vector3(6, 3, 14), new Vector3(0, 1, 20));
 		run.destination = Pose("Run end", p, new Vector3(5, 2.5f, 18), new Vector3(0, 1, 22));
 		run._target = holmes != null ? holmes.transform : null;
-		CameraPanSequence end = Sequence("Closing pans", p, Shot(run, 4f, CameraCutType.crossfade));
+		CameraFixedOffset side = Thing("Closing side", p, Vector3.zero).AddComponent<CameraFixedOffset>();
+		side.camTarget = run._target;
+		CameraPanSequence end = Sequence("Closing pans", p, Shot(run, 2f, CameraCutType.crossfade), Shot(side, 2f, CameraCutType.hardcut));
 
 		CameraPanManager manager = pans.AddComponent<CameraPanManager>();
 		manager.introSequences.Add(new CameraPanManager.SequenceForRound { panSequence = intro, roundNumber = 1 });

@@ -67,14 +67,14 @@ public static class Program
 		return sb.ToString();
 	}
 
-	/// <summary>The named object: active, position, and its components with their public fields and properties.</summary>
+	/// <summary>The named object: active, position, rotation (Euler angles), and its components with their public fields and properties.</summary>
 	public static string Look(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		if (go == null)
 			return "no object " + name + "\n";
 		StringBuilder sb = new StringBuilder();
-		sb.AppendFormat(inv, "{0} active={1} position={2}\n", go.name, go.activeInHierarchy, go.transform.position);
+		sb.AppendFormat(inv, "{0} active={1} position={2} rotation={3}\n", go.name, go.activeInHierarchy, go.transform.position, go.transform.eulerAngles);
 		foreach (Component c in go.GetComponents(typeof(Component)))
 		{
 			sb.Append("  ").Append(c.GetType().Name).Append('\n');
