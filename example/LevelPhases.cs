@@ -131,8 +131,9 @@ public static partial class Level
 
 	/// <summary>
 	/// The object tagged CameraPans: sequence 1 is the intro (a pan over the street, then along it),
-	/// 2 the cannon intro (along the road), 3 the heroes' closing run. During the intros the pans
-	/// raise the roadblock and call in its guards (shot events to the tagged objects).
+	/// 2 the cannon intro (along the road), 3 the heroes' closing run (a pan to Holmes, then a shot
+	/// from 8 units to his left that keeps beside him). During the intros the pans raise the
+	/// roadblock and call in its guards (shot events to the tagged objects).
 	/// </summary>
 	static void CameraPans(Transform root)
 	{
@@ -164,7 +165,9 @@ public static partial class Level
 		run.origin = Pose("Run start", p, new Vector3(6, 3, 14), new Vector3(0, 1, 20));
 		run.destination = Pose("Run end", p, new Vector3(5, 2.5f, 18), new Vector3(0, 1, 22));
 		run._target = holmes != null ? holmes.transform : null;
-		CameraPanSequence end = Sequence("Closing pans", p, Shot(run, 4f, CameraCutType.crossfade));
+		CameraFixedOffset side = Thing("Closing side", p, Vector3.zero).AddComponent<CameraFixedOffset>();
+		side.camTarget = run._target;
+		CameraPanSequence end = Sequence("Closing pans", p, Shot(run, 2f, CameraCutType.crossfade), Shot(side, 2f, CameraCutType.hardcut));
 
 		CameraPanManager manager = pans.AddComponent<CameraPanManager>();
 		manager.introSequences.Add(new CameraPanManager.SequenceForRound { panSequence = intro, roundNumber = 1 });
@@ -185,8 +188,8 @@ public static partial class Level
 
 	/// <summary>
 	/// London opens with the intro pan, the Forest with the cannon intro; either gives way to the
-	/// game phase, which ends with the last wave (or at the exit trigger beyond the wall) in the
-	/// heroes' closing run and the results.
+	/// game phase, which ends with the last wave (or, in London, at the exit trigger beyond the
+	/// wall) in the heroes' closing run and the results.
 	/// </summary>
 	static void LevelPhases(Transform root, bool london)
 	{
@@ -242,7 +245,10 @@ public static partial class Level
 			}
 		}
 
-		// The exit beyond the wall, left of the yard, also ends the level.
+		// The exit beyond the wall, left of the yard, also ends the level (the Forest's ends its wave,
+		// see Waves).
+		if (!london)
+			return;
 		GameObject exit = Thing("Exit", m, new Vector3(-16, 1, 22));
 		exit.layer = LayerMask.NameToLayer("Trigger");
 		exit.AddComponent<BoxCollider>().size = new Vector3(4, 2, 4);
@@ -289,20 +295,34 @@ public static partial class Level
 	}
 
 	/// <summary>
-	/// Three waves. 1 "Street" stands ahead from the start (start Always) and comes again when a
-	/// hero walks back behind the start (restart Triggers); 2 "Square" comes when 1 is done (start
-	/// WavesCompleted) and goes for the heroes; 3 "Yard" comes 2 seconds after 2 is done (start
-	/// Timer), beyond the wall. Each is done when all its enemies are dead (complete PercentKilled).
-	/// The wall across the street closes when wave 1 starts and opens when it is done (WaveEvents).
+	/// London's three waves (the Forest's one is below). 1 "Street" stands ahead from the start
+	/// (start Always) and comes again when a hero walks back behind the start (restart Triggers);
+	/// 2 "Square" comes when 1 is done (start WavesCompleted) and goes for the heroes; 3 "Yard"
+	/// comes 2 seconds after 2 is done (start Timer), beyond the wall. Each is done when all its
+	/// enemies are dead (complete PercentKilled). The wall across the street closes when wave 1
+	/// starts and opens when it is done (WaveEvents).
 	/// </summary>
 	static void Waves(Transform root, bool london)
 	{
 		GameObject go = Thing("WaveManager", root, new Vector3(0, 0, 8), "WaveManager");
 		Transform w = go.transform;
 		waveManager = go.AddComponent<WaveManager>();
-		// The Forest has no waves: its heroes meet the enemies that stand in the level.
+		// The Forest's heroes meet the enemies that stand in the level: its one wave spawns none,
+		// starts the level music and is done when a hero reaches the exit.
 		if (!london)
+		{
+			waveManager.startSounds = new[] { "music_level" };
+			Wave forest = MakeWave("Forest", null, 0, false);
+			forest.startConditions.Add(Condition(WaveConditionType.Always, forest));
+			WaveCondition atExit = Condition(WaveConditionType.Triggers, forest);
+			GameObject exit = Thing("Exit", w, new Vector3(-16, 1, 22));
+			exit.layer = LayerMask.NameToLayer("Trigger");
+			exit.AddComponent<BoxCollider>().size = new Vector3(4, 2, 4);
+			atExit.triggers.triggers.Add(exit.AddComponent<WaveTrigger>());
+			forest.completeConditions.Add(atExit);
+			waveManager.waves.Add(forest);
 			return;
+		}
 		SpawnManager spawner = go.AddComponent<SpawnManager>();
 		waveManager.spawnManager = spawner;
 		waveManager.startSounds = new[] { "music_level" };
@@ -379,8 +399,8 @@ public static partial class Level
 
 	/// <summary>
 	/// The wall across the street (a force field that is a passable trigger while off), the
-	/// blocked area behind it, and the wave events: wave 1's start closes the wall, its end opens
-	/// the area.
+	/// blocked area behind it (the walk mesh's north strip), and the wave events: wave 1's start
+	/// closes the wall, its end opens the area.
 	/// </summary>
 	static void Wall(Transform root, Wave first)
 	{
@@ -392,13 +412,7 @@ public static partial class Level
 
 		GameObject area = Thing("Yard area", root, new Vector3(0, 0, 21));
 		BlockNavigationArea blocked = area.AddComponent<BlockNavigationArea>();
-		blocked.blockades = new BlockNavMeshPolygon[0];
-		NavigationPolygon poly = NavigationMesh.FindPolygonForPoint(area.transform.position);
-		if (poly != null)
-		{
-			BlockNavMeshPolygon block = area.AddComponent<BlockNavMeshPolygon>();
-			blocked.blockades = new[] { block };
-		}
+		blocked.blockades = new[] { area.AddComponent<BlockNavMeshPolygon>() };
 		blocked.invisibleWalls = new[] { waveWall };
 		blocked.notify = true;
 
@@ -420,7 +434,8 @@ public static partial class Level
 	// Roadblock ------------------------------------------------------------------------------------
 
 	/// <summary>
-	/// A roadblock to the left of the street: a segment that the intro raises, and a manager with
+	/// A roadblock to the left of the street: a segment in the north-west corner (a walk polygon of
+	/// its own, which it blocks while it stands) that the intro raises, and a manager with
 	/// two waves of spawn sets at its spawn group (two guards, then one), spawned when Spawn is
 	/// called (by the intro's shot event).
 	/// </summary>
@@ -429,7 +444,7 @@ public static partial class Level
 		if (GameObject.FindWithTag("FlockManager") == null)
 			Scenes.Make("FlockManager", "FlockManager").AddComponent<FlockManager>();
 
-		GameObject segment = Box("RoadBlockSegment", new Vector3(-14, 1, 12), new Vector3(4, 2, 1), "Obstacle");
+		GameObject segment = Box("RoadBlockSegment", new Vector3(-22, 1, 22), new Vector3(4, 2, 1), "Obstacle");
 		segment.transform.parent = root;
 		segment.tag = "RoadBlockSegment";
 		roadBlockSegment = segment.AddComponent<RoadBlockSegment>();
@@ -450,7 +465,10 @@ public static partial class Level
 		Thing("Roadblock point 1", group.transform, new Vector3(-15, 0, 14)).AddComponent<SpawnPoint>();
 		Thing("Roadblock point 2", group.transform, new Vector3(-13, 0, 14)).AddComponent<SpawnPoint>();
 
-		GameObject enemy = WaveEnemy();
+		// Its guards hold their post: asleep until a hero comes within 12 units.
+		GameObject enemy = WaveEnemy() != null ? LevelEnemies.MeleePrefab(root) : null;
+		if (enemy != null)
+			enemy.GetComponent<AIObject>().sleepRange = 12;
 		GameObject[] two = enemy != null ? new[] { enemy, enemy } : new GameObject[0];
 		GameObject[] one = enemy != null ? new[] { enemy } : new GameObject[0];
 		roadblock.waves = new[] {
@@ -461,7 +479,10 @@ public static partial class Level
 
 	// Unlock area ----------------------------------------------------------------------------------
 
-	/// <summary>A guard in the yard; the yard's gate condition is met once he is dead.</summary>
+	/// <summary>
+	/// A guard in the yard, asleep at his post until a hero comes within 12 units; the yard's gate
+	/// condition is met once he is dead.
+	/// </summary>
 	static void UnlockArea(Transform root)
 	{
 		GameObject area = Thing("Yard gate", root, new Vector3(10, 0, 22));
@@ -475,6 +496,7 @@ public static partial class Level
 		GameObject guard = (GameObject)Object.Instantiate(enemy, new Vector3(10, 0, 21), Quaternion.identity);
 		guard.name = "Yard guard";
 		guard.transform.parent = area.transform;
+		guard.GetComponent<AIObject>().sleepRange = 12;
 		unlockArea.enemies = new[] { guard.GetComponent<AIObject>() };
 	}
 
