@@ -89,7 +89,7 @@ public static class Program
 				try
 				{
 					if (m is FieldInfo f) value = f.GetValue(c);
-					else if (m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0 && (engine || p.DeclaringType.Assembly == t.Assembly)) value = p.GetValue(c);
+					else if (m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0 && (engine || p.DeclaringType.Assembly == t.Assembly || m.Name == "enabled")) value = p.GetValue(c);
 					else continue;
 				}
 				catch (Exception) { continue; }
