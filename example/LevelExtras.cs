@@ -199,6 +199,8 @@ public static partial class Level
 			AnimationClip climb = new AnimationClip("Climbing", 1f);
 			climb.wrapMode = WrapMode.Loop;
 			anim.AddClip(climb, climb.name);
+			// Above the movement clips, whose crossfades on layer 0 would fade it out mid-climb.
+			anim[climb.name].layer = 1;
 		}
 	}
 
@@ -229,8 +231,9 @@ public static partial class Level
 		Ladder ladder = go.AddComponent<Ladder>();
 		ladder.bottomClimbPoint = Part("BottomClimbPoint", t, new Vector3(-15.6f, 0f, 0f)).transform;
 		ladder.topClimbPoint = Part("TopClimbPoint", t, new Vector3(-15.6f, 4f, 0f)).transform;
-		ladder.bottomExitPoint = Part("BottomExitPoint", t, new Vector3(-14.2f, 0f, 0f)).transform;
-		ladder.topExitPoint = Part("TopExitPoint", t, new Vector3(-18f, 4f, 0f)).transform;
+		// The exit points lie clear of the triggers, so that a hero who steps off is not handed the ladder again.
+		ladder.bottomExitPoint = Part("BottomExitPoint", t, new Vector3(-13.5f, 0f, 0f)).transform;
+		ladder.topExitPoint = Part("TopExitPoint", t, new Vector3(-18.5f, 4f, 0f)).transform;
 		// Rails either side that keep others off the ladder while it is in use.
 		ladder.bottomCollider = Block("BottomRail", t, new Vector3(-15.6f, 1f, 1f), new Vector3(0.2f, 2f, 0.2f), "Default", false);
 		ladder.topCollider = Block("TopRail", t, new Vector3(-15.6f, 3f, -1f), new Vector3(0.2f, 2f, 0.2f), "Default", false);

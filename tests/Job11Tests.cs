@@ -70,7 +70,15 @@ public class Job11Tests
 		Play.Run("frames 5");
 		Assert.Equal(-15.6f, Extras.Pos(Level.holmes).x, 1);
 
-		Extras.WalkUntil("Vertical 1", () => watch(!ladder.busy && holmes.allowControl));
+		// The climb loop plays in full all the way up.
+		AnimationState climb = Level.holmes.GetComponent<Animation>()["Climbing"];
+		float climbWeight = 1f;
+		Extras.WalkUntil("Vertical 1", () => {
+			if (ladder.busy && Extras.Pos(Level.holmes).y > 0.5f && Extras.Pos(Level.holmes).y < 3.5f)
+				climbWeight = climb.enabled ? Mathf.Min(climbWeight, climb.weight) : 0f;
+			return watch(!ladder.busy && holmes.allowControl);
+		});
+		Assert.Equal(1f, climbWeight);
 		Assert.Equal(4f, Extras.Pos(Level.holmes).y, 1);
 		Assert.True(Extras.Pos(Level.holmes).x < -17.5f);
 
@@ -104,5 +112,8 @@ public class Job11Tests
 		Extras.WalkUntil("Vertical -1", () => !ladder.busy && holmes.allowControl, 90);
 		Assert.Equal(0f, Extras.Pos(Level.holmes).y, 1);
 		Assert.True(Extras.Pos(Level.holmes).x > -15f);
+		// Still pushing down, he stays off the ladder.
+		Extras.WalkUntil("Vertical -1", () => ladder.busy, 30);
+		Assert.False(ladder.busy);
 	}
 }
