@@ -184,6 +184,9 @@ public static partial class Level
 		Character character = hero.AddComponent<Character>();
 		character.movementAnimations = sets;
 		character.torsoAnimations = sets;
+		// Off the ground longer than this is a fall: well within a jump's rise, so that a jump
+		// plays its up and down clips and lands in idle.
+		character.fallingLeniency = 0.2f;
 
 		CharacterMovementAnimation moveAnim = hero.AddComponent<CharacterMovementAnimation>();
 		moveAnim.idleAnimation = "idle";

@@ -28,9 +28,13 @@ public class Job05Tests
 		Play.Run("button Jump down", "button Jump up", "wait 0.4");
 		Assert.True(holmes.transform.position.y > 0.4f);
 		Assert.False(holmes.GetComponent<CharacterController>().isGrounded);
-		Play.Run("wait 1");
+		Assert.Equal("jump_up", Playing(holmes));
+		Play.Run("wait 0.4");
+		Assert.Equal("jump_down", Playing(holmes));
+		Play.Run("wait 0.6");
 		Assert.True(holmes.GetComponent<CharacterController>().isGrounded);
 		Assert.InRange(holmes.transform.position.y, -0.05f, 0.05f);
+		Assert.Equal("idle", Playing(holmes));
 
 		// A quarter turn of the camera to the right: forward is now +x.
 		Play.Run("axis Mouse X 1", "wait 0.25", "axis Mouse X 0");
