@@ -345,6 +345,9 @@ public static class LevelEnemies
 		turret.rotSpeed = 2;
 		turret.fireAngle = 0.02f;
 		turret.damage = 1;
+		turret.sound_speedUp = "enemy_gatling_spinup";
+		turret.sound_loop = "enemy_gatling_fire";
+		turret.sound_speedDown = "enemy_gatling_spindown";
 		Host.MakePrefab(go);
 		return go;
 	}

@@ -18,7 +18,6 @@ public static partial class Level
 		Transform root = extras.transform;
 
 		ExtrasClips();
-		ExtrasSounds();
 		ExtrasFootsteps();
 		ExtrasLadder(root);
 		ExtrasJump(root);
@@ -27,33 +26,6 @@ public static partial class Level
 		ExtrasLOD(root);
 		ExtrasVegetation(root);
 		ExtrasVoices(root, london);
-	}
-
-	/// <summary>The sounds the extras play, added to the game's ManagedAudio (silent clips of one second).</summary>
-	static readonly string[] extrasClipIds = {
-		"holmesvision_init", "holmesvision_correct", "holmesvision_incorrect",
-		"footstep_stone1", "footstep_stone2", "footstep_grass1", "footstep_grass2", "footstep_wood1", "footstep_wood2",
-		"holmes_jump1", "holmes_jump2", "watson_jump1", "watson_jump2",
-		"enemy_alert1", "enemy_alert2", "enemy_attack1", "enemy_death1", "enemy_death2",
-		"ambience_bells", "ambience_birds",
-	};
-
-	static void ExtrasSounds()
-	{
-		ManagedAudio audio = (ManagedAudio)Object.FindObjectOfType(typeof(ManagedAudio));
-		if (audio == null)
-			return;
-		List<ManagedClip> clips = new List<ManagedClip>(audio.clips);
-		foreach (string id in extrasClipIds)
-		{
-			if (ManagedAudio.GetClip(id) != null)
-				continue;
-			ManagedClip c = new ManagedClip();
-			c.id = id;
-			c.clip = AudioClip.Create(id, 1f);
-			clips.Add(c);
-		}
-		audio.clips = clips.ToArray();
 	}
 
 	static string[] Ids(string prefix, int count)

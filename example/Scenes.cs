@@ -40,11 +40,17 @@ public static class Scenes
 		return go;
 	}
 
-	/// <summary>Every sound id the game's code plays, as silent clips of one second.</summary>
+	/// <summary>Every sound id the game's code and the scenes play, as silent clips of one second.</summary>
 	static readonly string[] clipIds = {
 		"music_menu", "music_level", "button_over", "button_click", "grenade_fire", "grenade_impact", "grenade_whistle",
 		"pickup_ammo", "pickup_medkit", "pickup_use_medkit", "player_outofbullets", "player_switch_character",
-		"player_switch_weapon", "wave_cleared"
+		"player_switch_weapon", "wave_cleared", "player_weapon_pistol_fire_1",
+		"enemy_riflefire", "enemy_sniperriflefire", "enemy_gatling_spinup", "enemy_gatling_fire", "enemy_gatling_spindown",
+		"holmesvision_init", "holmesvision_correct", "holmesvision_incorrect",
+		"footstep_stone1", "footstep_stone2", "footstep_grass1", "footstep_grass2", "footstep_wood1", "footstep_wood2",
+		"holmes_jump1", "holmes_jump2", "watson_jump1", "watson_jump2",
+		"enemy_alert1", "enemy_alert2", "enemy_attack1", "enemy_death1", "enemy_death2",
+		"ambience_bells", "ambience_birds"
 	};
 
 	static void BuildInit()
