@@ -123,6 +123,8 @@ public static partial class Level
 		AnimationClip finisher = new AnimationClip("HolmesVision", 3f);
 		finisher.wrapMode = WrapMode.ClampForever;
 		anim.AddClip(finisher, finisher.name);
+		// Above the movement clips, whose crossfades on layer 0 would fade it out mid-finisher.
+		anim[finisher.name].layer = 1;
 		HolmesVision vision = holmes.AddComponent<HolmesVision>();
 		vision.qteTimes = new List<float> { 0.2f, 0.45f, 0.7f };
 
@@ -252,8 +254,8 @@ public static partial class Level
 
 	/// <summary>
 	/// The cannon barrage: a cannon in the north-east corner, started by a trigger east of the
-	/// start (in the Forest also by the cannon intro). Its balls fall at the heroes, explode,
-	/// hurt whoever is within 3 units, shake the camera and leave scorch marks (at most 7).
+	/// start. Its balls fall at the heroes, explode, hurt whoever is within 3 units, shake the
+	/// camera and leave scorch marks (at most 7).
 	/// </summary>
 	static void ExtrasCannon(Transform root)
 	{
@@ -305,8 +307,20 @@ public static partial class Level
 		on.action = TriggerAction.activate;
 		on.triggerOnce = true;
 
+		// The Forest's cannon intro fires a cannon of its own far beyond the north wall, for show:
+		// its balls fall the default aimShortValue (55) short of the heroes, on the field out there.
 		if (cannonIntroPhase != null)
-			cannonIntroPhase.linkedCannons.Add(go);
+		{
+			Box("Far field", new Vector3(0f, -0.5f, 56f), new Vector3(40f, 1f, 54f), "Surface").transform.parent = root;
+			GameObject intro = Part("Intro cannon", root, new Vector3(0f, 2f, 120f));
+			ShootCannon far = intro.AddComponent<ShootCannon>();
+			far.useLayers = cannon.useLayers;
+			far.cannonBalls = ball;
+			far.smoke = Part("Smoke", intro.transform, intro.transform.position).AddComponent<ParticleEmitter>();
+			far.smoke.emit = false;
+			far.fireTime = 1f;
+			cannonIntroPhase.linkedCannons.Add(intro);
+		}
 	}
 
 	/// <summary>A statue with a high and a low detail mesh, swapped at 12 units from the camera.</summary>
