@@ -88,7 +88,8 @@ public static class LevelEnemies
 		Spawn(Level.turretEnemy, root, "Turret", new Vector3(20, 0, -4), -90, 14, false);
 		Spawn(Level.meleeEnemy, root, "Sleeper", new Vector3(-18, 0, -18), 90, 10, false);
 
-		PatrolSpotAt(root, "Patrol Spot", new Vector3(4, 0, -22));
+		// The brute's beat: from its own spot east along the squad's line, clear of the blocked strip.
+		PatrolSpotAt(root, "Patrol Spot", new Vector3(16, 0, -15));
 
 		// The south strip: blocked for every walker until a hero walks into the gate.
 		GameObject area = new GameObject("South Strip");

@@ -59,7 +59,7 @@ public class Job21Tests
 		Foes.Put(new Vector3(-18, 0, 15));
 		AIObject sleeper = Foes.AI("Sleeper");
 		Vector3 start = sleeper.transform.position;
-		PatrolSpot spot = GameObject.Find("Patrol Spot").GetComponent<PatrolSpot>();
+		NavigatorBase spot = Walker(new Vector3(4, 0, -22));
 		sleeper.movement.SetWaypoint(spot, AIMoveType.run);
 		Play.Run("wait 0.5");
 		Assert.True(sleeper.navigation.destinationBlocked);
