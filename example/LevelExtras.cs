@@ -18,7 +18,6 @@ public static partial class Level
 		Transform root = extras.transform;
 
 		ExtrasClips();
-		ExtrasSounds();
 		ExtrasFootsteps();
 		ExtrasLadder(root);
 		ExtrasJump(root);
@@ -28,33 +27,6 @@ public static partial class Level
 		ExtrasVegetation(root);
 		ExtrasBillboard(root);
 		ExtrasVoices(root, london);
-	}
-
-	/// <summary>The sounds the extras play, added to the game's ManagedAudio (silent clips of one second).</summary>
-	static readonly string[] extrasClipIds = {
-		"holmesvision_init", "holmesvision_correct", "holmesvision_incorrect",
-		"footstep_stone1", "footstep_stone2", "footstep_grass1", "footstep_grass2", "footstep_wood1", "footstep_wood2",
-		"holmes_jump1", "holmes_jump2", "watson_jump1", "watson_jump2",
-		"enemy_alert1", "enemy_alert2", "enemy_attack1", "enemy_death1", "enemy_death2",
-		"ambience_bells", "ambience_birds",
-	};
-
-	static void ExtrasSounds()
-	{
-		ManagedAudio audio = (ManagedAudio)Object.FindObjectOfType(typeof(ManagedAudio));
-		if (audio == null)
-			return;
-		List<ManagedClip> clips = new List<ManagedClip>(audio.clips);
-		foreach (string id in extrasClipIds)
-		{
-			if (ManagedAudio.GetClip(id) != null)
-				continue;
-			ManagedClip c = new ManagedClip();
-			c.id = id;
-			c.clip = AudioClip.Create(id, 1f);
-			clips.Add(c);
-		}
-		audio.clips = clips.ToArray();
 	}
 
 	static string[] Ids(string prefix, int count)
@@ -152,6 +124,8 @@ public static partial class Level
 		AnimationClip finisher = new AnimationClip("HolmesVision", 3f);
 		finisher.wrapMode = WrapMode.ClampForever;
 		anim.AddClip(finisher, finisher.name);
+		// Above the movement clips, whose crossfades on layer 0 would fade it out mid-finisher.
+		anim[finisher.name].layer = 1;
 		HolmesVision vision = holmes.AddComponent<HolmesVision>();
 		vision.qteTimes = new List<float> { 0.2f, 0.45f, 0.7f };
 
@@ -200,6 +174,8 @@ public static partial class Level
 			AnimationClip climb = new AnimationClip("Climbing", 1f);
 			climb.wrapMode = WrapMode.Loop;
 			anim.AddClip(climb, climb.name);
+			// Above the movement clips, whose crossfades on layer 0 would fade it out mid-climb.
+			anim[climb.name].layer = 1;
 		}
 	}
 
@@ -230,8 +206,9 @@ public static partial class Level
 		Ladder ladder = go.AddComponent<Ladder>();
 		ladder.bottomClimbPoint = Part("BottomClimbPoint", t, new Vector3(-15.6f, 0f, 0f)).transform;
 		ladder.topClimbPoint = Part("TopClimbPoint", t, new Vector3(-15.6f, 4f, 0f)).transform;
-		ladder.bottomExitPoint = Part("BottomExitPoint", t, new Vector3(-14.2f, 0f, 0f)).transform;
-		ladder.topExitPoint = Part("TopExitPoint", t, new Vector3(-18f, 4f, 0f)).transform;
+		// The exit points lie clear of the triggers, so that a hero who steps off is not handed the ladder again.
+		ladder.bottomExitPoint = Part("BottomExitPoint", t, new Vector3(-13.5f, 0f, 0f)).transform;
+		ladder.topExitPoint = Part("TopExitPoint", t, new Vector3(-18.5f, 4f, 0f)).transform;
 		// Rails either side that keep others off the ladder while it is in use.
 		ladder.bottomCollider = Block("BottomRail", t, new Vector3(-15.6f, 1f, 1f), new Vector3(0.2f, 2f, 0.2f), "Default", false);
 		ladder.topCollider = Block("TopRail", t, new Vector3(-15.6f, 3f, -1f), new Vector3(0.2f, 2f, 0.2f), "Default", false);
@@ -278,8 +255,8 @@ public static partial class Level
 
 	/// <summary>
 	/// The cannon barrage: a cannon in the north-east corner, started by a trigger east of the
-	/// start (in the Forest also by the cannon intro). Its balls fall at the heroes, explode,
-	/// hurt whoever is within 3 units, shake the camera and leave scorch marks (at most 7).
+	/// start. Its balls fall at the heroes, explode, hurt whoever is within 3 units, shake the
+	/// camera and leave scorch marks (at most 7).
 	/// </summary>
 	static void ExtrasCannon(Transform root)
 	{
@@ -331,8 +308,20 @@ public static partial class Level
 		on.action = TriggerAction.activate;
 		on.triggerOnce = true;
 
+		// The Forest's cannon intro fires a cannon of its own far beyond the north wall, for show:
+		// its balls fall the default aimShortValue (55) short of the heroes, on the field out there.
 		if (cannonIntroPhase != null)
-			cannonIntroPhase.linkedCannons.Add(go);
+		{
+			Box("Far field", new Vector3(0f, -0.5f, 56f), new Vector3(40f, 1f, 54f), "Surface").transform.parent = root;
+			GameObject intro = Part("Intro cannon", root, new Vector3(0f, 2f, 120f));
+			ShootCannon far = intro.AddComponent<ShootCannon>();
+			far.useLayers = cannon.useLayers;
+			far.cannonBalls = ball;
+			far.smoke = Part("Smoke", intro.transform, intro.transform.position).AddComponent<ParticleEmitter>();
+			far.smoke.emit = false;
+			far.fireTime = 1f;
+			cannonIntroPhase.linkedCannons.Add(intro);
+		}
 	}
 
 	/// <summary>A statue with a high and a low detail mesh, swapped at 12 units from the camera.</summary>
