@@ -43,7 +43,7 @@ public static class Scenes
 		return go;
 	}
 
-	/// <summary>Every sound id the game's code and the scenes play, as silent clips of one second.</summary>
+	/// <summary>Every sound id the game's code and the scenes play, as silent clips (of one second, the music of three minutes).</summary>
 	static readonly string[] clipIds = {
 		"music_menu", "music_level", "button_over", "button_click", "grenade_fire", "grenade_impact", "grenade_whistle",
 		"pickup_ammo", "pickup_medkit", "pickup_use_medkit", "player_outofbullets", "player_switch_character",
@@ -69,7 +69,6 @@ public static class Scenes
 		{
 			ManagedClip c = new ManagedClip();
 			c.id = id;
-			// The music plays for three minutes.
 			c.clip = AudioClip.Create(id, id.StartsWith("music") ? 180f : 1f);
 			c.channel = id.StartsWith("music") ? "music" : "sfx";
 			clips.Add(c);
