@@ -39,11 +39,7 @@ public class Channel {
 	public void SetVolume(float newVolume)
 	{
 		volume = newVolume;
-		Forget();
-		foreach (KeyValuePair<AudioSource, float> pair in sources)
-		{
-			pair.Key.volume = pair.Value * volume;
-		}
+		Scale(1f);
 	}
 
 	/// <summary>

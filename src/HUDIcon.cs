@@ -72,13 +72,15 @@ public class HUDIcon : MonoBehaviour {
 	/// </summary>
 	private int cell = 0;
 
+	private static Camera hudCam;
+
 	/// <summary>
 	/// The HUD is seen through the HUD camera (tag HUDCam): while that camera is off, no icon is drawn.
 	/// </summary>
 	public static bool hudShown {
 		get {
-			Camera cam = Hierarchy.GetComponentWithTag<Camera>("HUDCam");
-			return cam != null && cam.enabled;
+			if (hudCam == null) hudCam = Hierarchy.GetComponentWithTag<Camera>("HUDCam");
+			return hudCam != null && hudCam.enabled;
 		}
 	}
 

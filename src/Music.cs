@@ -120,14 +120,14 @@ public class Music : MonoBehaviour {
 
 	void Update()
 	{
-		float channel = Channels.GetChannel("music").volume;
+		Channel channel = Channels.GetChannel("music");
 		foreach (Track t in tracks)
 		{
 			if (t.source != null)
 			{
-				t.source.volume = t.clip.volume * t.level * level * channel;
+				t.source.volume = t.clip.volume * t.level * level * channel.volume;
 			}
 		}
-		Channels.GetChannel("music").Scale(level);
+		channel.Scale(level);
 	}
 }
