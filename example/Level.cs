@@ -56,10 +56,11 @@ public static partial class Level
 		GameObject ground = Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60), "Surface");
 		ground.tag = london ? "Stone" : "Grass";
 		ground.transform.parent = level.transform;
-		Box("Wall North", new Vector3(0, 2, 25), new Vector3(50, 4, 1), "Obstacle").transform.parent = level.transform;
-		Box("Wall South", new Vector3(0, 2, -25), new Vector3(50, 4, 1), "Obstacle").transform.parent = level.transform;
-		Box("Wall East", new Vector3(25, 2, 0), new Vector3(1, 4, 50), "Obstacle").transform.parent = level.transform;
-		Box("Wall West", new Vector3(-25, 2, 0), new Vector3(1, 4, 50), "Obstacle").transform.parent = level.transform;
+		// Higher than a hero can climb or jump from anything inside (the ladder's platform is 4 high).
+		Box("Wall North", new Vector3(0, 3, 25), new Vector3(50, 6, 1), "Obstacle").transform.parent = level.transform;
+		Box("Wall South", new Vector3(0, 3, -25), new Vector3(50, 6, 1), "Obstacle").transform.parent = level.transform;
+		Box("Wall East", new Vector3(25, 3, 0), new Vector3(1, 6, 50), "Obstacle").transform.parent = level.transform;
+		Box("Wall West", new Vector3(-25, 3, 0), new Vector3(1, 6, 50), "Obstacle").transform.parent = level.transform;
 		Box("Pillar", new Vector3(-8, 2, -8), new Vector3(1, 4, 1), "CameraOccluder").transform.parent = level.transform;
 	}
 

@@ -173,7 +173,7 @@ public static partial class Level
 	}
 
 	/// <summary>
-	/// An enemy body made of the game's parts: status, collider, AIObject with its eyes, ears,
+	/// An enemy body made of the game's parts: status and voice, collider, AIObject with its eyes, ears,
 	/// communicator, navigation and movement, the asleep, idle, dead and disabled states and melee
 	/// combat (which takes the hit reactions) with fists. It has no hostile movement of its own, so it stands.
 	/// </summary>
@@ -211,6 +211,7 @@ public static partial class Level
 		status.maxHealth = 30;
 		status._health = 30;
 		go.AddComponent<CharacterDamageModifier>();
+		EnemyVoice(go);
 
 		AIObject ai = go.AddComponent<AIObject>();
 		ai.state = AIState.asleep;
@@ -237,6 +238,18 @@ public static partial class Level
 		bar.backImage = Scenes.Blank("enemy_bar_back");
 		bar.frontImageHealth = Scenes.Blank("enemy_bar_health");
 		return go;
+	}
+
+	/// <summary>
+	/// An enemy's voice, which calls out the battle chatter's alerts, and the death cries that it
+	/// plays when AIDead broadcasts PlayDeathSound.
+	/// </summary>
+	public static void EnemyVoice(GameObject go)
+	{
+		go.AddComponent<CharacterVoice>();
+		CharacterSounds sounds = go.AddComponent<CharacterSounds>();
+		sounds.deathSounds = new CharacterSoundCollection();
+		sounds.deathSounds.soundClips.AddRange(Ids("enemy_death", 2));
 	}
 
 	/// <summary>A trigger box on the Trigger layer, standing on the ground at pos.</summary>

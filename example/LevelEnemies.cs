@@ -85,6 +85,10 @@ public static class LevelEnemies
 		Spawn(Level.turretEnemy, root, "Turret", new Vector3(20, 0, -4), -90, 14, false);
 		Spawn(Level.meleeEnemy, root, "Sleeper", new Vector3(-18, 0, -18), 90, 10, false);
 
+		// A hedge west of the sniper, from the middle down to the south strip: cover along which a
+		// hero gets into the strip unseen.
+		Level.Box("Hedge", new Vector3(-5, 1, -13), new Vector3(0.5f, 2, 14), "Obstacle").transform.parent = root;
+
 		// The brute's beat: from its own spot east along the squad's line, clear of the blocked strip.
 		PatrolSpotAt(root, "Patrol Spot", new Vector3(16, 0, -15));
 
@@ -231,7 +235,7 @@ public static class LevelEnemies
 		status.character = HUD.Character.Unknown;
 		status.maxHealth = health;
 		status._health = health;
-		go.AddComponent<CharacterVoice>();
+		Level.EnemyVoice(go);
 
 		AIObject ai = go.AddComponent<AIObject>();
 		ai.state = AIState.asleep;

@@ -82,7 +82,7 @@ public static partial class Level
 
 	/// <summary>
 	/// The enemies' voices: battle chatter (tag EnemyBattleChatter) that an enemy with a voice calls
-	/// out on seeing a hero, the suspect's voice and death cries, and the level's ambience.
+	/// out on seeing a hero, the suspect's voice pitch, and the level's ambience.
 	/// </summary>
 	static void ExtrasVoices(Transform root, bool london)
 	{
@@ -93,11 +93,7 @@ public static partial class Level
 		chatter.attackSounds.soundClips.AddRange(Ids("enemy_attack", 1));
 		chatter.alertSounds.coolDown = 2f;
 
-		CharacterVoice voice = suspect.AddComponent<CharacterVoice>();
-		voice.randomPitch = true;
-		CharacterSounds sounds = suspect.AddComponent<CharacterSounds>();
-		sounds.deathSounds = new CharacterSoundCollection();
-		sounds.deathSounds.soundClips.AddRange(Ids("enemy_death", 2));
+		suspect.GetComponent<CharacterVoice>().randomPitch = true;
 
 		GameObject ambience = Part(london ? "Church bells" : "Birds", root, new Vector3(0f, 10f, 24f));
 		ambience.AddComponent<PlayOnAwake>().soundClip = london ? "ambience_bells" : "ambience_birds";

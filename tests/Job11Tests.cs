@@ -90,6 +90,10 @@ public class Job11Tests
 		Assert.True(Extras.Pos(Level.watson).x < -11.5f);
 		Assert.False(watson.inFakeJump);
 		Assert.True(watson.allowControl);
+
+		// On across the platform, Holmes stops at the west wall, which stands higher than he can climb.
+		Extras.WalkUntil("Vertical 1", () => false, 45);
+		Assert.True(Extras.Pos(Level.holmes).x > -24.5f);
 	}
 
 	[Fact]

@@ -139,6 +139,19 @@ public class Job14Tests
 	}
 
 	[Fact]
+	public void AnIdleEnemyThatSeesNoHeroWalksToItsPatrolSpotAndBack()
+	{
+		Foes.ToLevelWith("Brute");
+		AIObject brute = Foes.AI("Brute");
+		// In the south strip behind the brute (which faces north): within its sleepRange, out of its sight.
+		Foes.Put(new Vector3(12.5f, 0, -24), Vector3.back);
+		Assert.True(Foes.Until(() => brute.state == AIState.idle, 0.5f));
+		Assert.True(Foes.Until(() => brute.transform.position.x > 14.5f, 8));
+		Assert.True(Foes.Until(() => brute.transform.position.x < 10, 14));
+		Assert.Equal(AIState.idle, brute.state);
+	}
+
+	[Fact]
 	public void ASightingIsRelayedHopByHopToAlliesInRangeOnly()
 	{
 		Play.ToLevel();

@@ -17,6 +17,7 @@ public class Job19Tests
 		Assert.Equal(AIState.dead, ai.state);
 		Animation anim = sleeper.GetComponent<Animation>();
 		Assert.True(anim.IsPlaying("fall") || anim.IsPlaying("death"));
+		Assert.Contains(sleeper.GetComponents<AudioSource>(), a => a.clip.name.StartsWith("enemy_death"));
 		Assert.False(sleeper.GetComponent<AINavigation>().enabled);
 		// The heroes leave its range: it stays dead.
 		Foes.Put(new Vector3(12, 0, 12), Vector3.left);

@@ -31,12 +31,15 @@ public class Job31Tests
 	[Fact]
 	public void AVoiceSpeaksOnTheFirstCallAndThenKeepsQuietForItsCooldown()
 	{
-		Extras.Ready();
-		// The suspect's death cry, as its death broadcasts it.
-		Level.suspect.BroadcastMessage("PlayDeathSound");
-		Assert.Single(Sounds(Level.suspect), s => s.StartsWith("enemy_death"));
-		Level.suspect.BroadcastMessage("PlayDeathSound");
-		Assert.Single(Sounds(Level.suspect));
+		Fight.Ready();
+		// The enemy body calls out the battle chatter's alert as it turns on a hero...
+		Assert.True(Foes.Until(() => Sounds(Level.enemy).Any(s => s.StartsWith("enemy_alert")), 2));
+		// ...and one death cry, as its death broadcasts it, in place of the alert.
+		Level.enemy.BroadcastMessage("PlayDeathSound");
+		Level.enemy.BroadcastMessage("PlayDeathSound");
+		Play.Run("frames 1");
+		Assert.Single(Sounds(Level.enemy));
+		Assert.StartsWith("enemy_death", Sounds(Level.enemy)[0]);
 
 		EnemyBattleChatter chatter = GameObject.FindWithTag("EnemyBattleChatter").GetComponent<EnemyBattleChatter>();
 		Assert.StartsWith("enemy_attack", chatter.GetAttack());
