@@ -30,12 +30,12 @@ public class CharacterAnimationSets : MonoBehaviour
 			// Look through our modes until we find one that applies
 			foreach(AnimationForMode mode in animationsPerMode)
 			{
-				// Check wildcards
-				if(mode.mode == AnimationMode.any)
+				// The current mode's own animation comes before a wildcard
+				if(mode.mode == am)
 				{
 					return mode.name;
 				}
-				else if(mode.mode == am)
+				else if(mode.mode == AnimationMode.any)
 				{
 					lastResort = mode.name;
 				}

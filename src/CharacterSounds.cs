@@ -22,8 +22,8 @@ public class CharacterSoundCollection {
 		}
 		// Cooldown restarts only when a clip is going to be chosen.
 		timer = new Timer(coolDown);
-		// available is refilled only when empty and no clip is removed from it, so later calls can
-		// repeat the same clip.
+		// Each pick leaves available for used, and available is refilled only when empty, so no clip
+		// repeats before all have played.
 		if ( available.Count == 0 ) {
 			foreach ( string clip in soundClips ) {
 				available.Add(clip);
@@ -32,7 +32,8 @@ public class CharacterSoundCollection {
 				}
 			}
 		}
-		string clipName = available.PickRandom();
+		string clipName = available.PickRandomAndRemove();
+		used.Add(clipName);
 		return clipName;
 	}
 	

@@ -67,9 +67,9 @@ public class LevelCompletePhase : LevelPhase
         anim.Play(animRun);
         anim.Blend(animRun, 1f, animProps.GetFadeInTime(animRun));
 
-        // The run always takes 3 seconds, whatever runDuration is set to. Each frame the hero is
-        // placed on the line and faces along it.
-        for (Timer t = new Timer(3f); t; )
+        // The run takes runDuration seconds. Each frame the hero is placed on the line and faces
+        // along it.
+        for (Timer t = new Timer(runDuration); t; )
         {
             pl.transform.position = Vector3.Lerp(beginPos.position, endPos.position, t.progress);
             pl.transform.forward = endPos.position - beginPos.position;

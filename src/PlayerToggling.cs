@@ -71,13 +71,15 @@ public class PlayerToggling : MonoBehaviour
     public void DisablePlayers()
     {
         mainCharacter.allowControl.Off(this);
-        companion.allowControl.Off(this);
+        if (companion != null)
+            companion.allowControl.Off(this);
     }
 
     public void EnablePlayers()
     {
         mainCharacter.allowControl.On(this);
-        companion.allowControl.On(this);
+        if (companion != null)
+            companion.allowControl.On(this);
     }
 
     public bool IsActiveChar(PlayerControl control)
@@ -92,7 +94,7 @@ public class PlayerToggling : MonoBehaviour
         if (gamePhase != null && (!gamePhase.active || pause.enabled))
             return;
 
-        if (!activePlayer.allowCharacterSwitch || !inactivePlayer.allowCharacterSwitch || !allowCompanion)
+        if (inactivePlayer == null || !activePlayer.allowCharacterSwitch || !inactivePlayer.allowCharacterSwitch || !allowCompanion)
         {
             // The blocked message appears at most once per 2 seconds, and not during the 1-second
             // delay after a successful switch.
@@ -133,10 +135,9 @@ public class PlayerToggling : MonoBehaviour
         cameraScript.target = activePlayer.transform;
         Navigator nav = (Navigator)activePlayer.GetComponent(typeof(Navigator));
         activePlayerEyes = activePlayer.GetComponent<PlayerEyesAndRange>();
-        companionPlayerEyes = inactivePlayer.GetComponent<PlayerEyesAndRange>();
+        companionPlayerEyes = newInactive != null ? inactivePlayer.GetComponent<PlayerEyesAndRange>() : null;
 
-        // This null check comes after inactivePlayer has already been used on the line that
-        // fetches the companion's eyes.
+        // Without a companion there is no one to hand the AI to.
         if (newInactive != null)
         {
             inactivePlayer.gameObject.BroadcastMessage("OnPlayerControlToggled", PlayerControlMode.ai, SendMessageOptions.DontRequireReceiver);

@@ -14,36 +14,16 @@ public class RespawnPointTrigger : TriggeredEvent {
 
     public override void Activate()
     {
-        // Get the posiitons of the list
-        var positions = new List<Vector3>(playerPos.Count); // Pre-allocat
-        foreach (var t in playerPos)
-        {
-            positions.Add(t.position);
-        }
+        // Get the transforms of the list
+        var positions = new List<Transform>(playerPos);
 
-        // Change the position of each player
+        // Change the position and rotation of each player, both from the same transform
         var players = Hierarchy.GetComponentsWithTag<PlayerControl>("Player");
         foreach (var p in players)
         {
-            // Positions and rotations are drawn from separate pools, so a player's new rotation
-            // need not come from the same transform as its new position.
-            p.startPos = Arrays.PickRandomAndRemove(positions);
-            
-        }
-
-        // Get the rotation of the list
-        var rotations = new List<Quaternion>(playerPos.Count); // Pre-allocat
-        foreach (var t in playerPos)
-        {
-            rotations.Add(t.rotation);
-        }
-
-        // Change the rotation of each player
-        var rotPlayers = Hierarchy.GetComponentsWithTag<PlayerControl>("Player");
-        foreach (var p in rotPlayers)
-        {
-            p.startRot = Arrays.PickRandomAndRemove(rotations);
-            
+            Transform t = Arrays.PickRandomAndRemove(positions);
+            p.startPos = t.position;
+            p.startRot = t.rotation;
         }
 
     }

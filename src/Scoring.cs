@@ -79,6 +79,12 @@ public class Scoring : MonoBehaviour {
 		hud 								= Hierarchy.GetComponentWithTag<HUD>("HUD");
 	}
 	
+	void OnDestroy () {
+		EventHandler.onCharacterDidAttack 	-= this.CharacterDidAttack;
+		EventHandler.onCharacterHit			-= this.CharacterHit;
+		EventHandler.onCharacterDied 		-= this.CharacterDied;
+	}
+	
 	IEnumerator Start () {
 		yield return null;
 		hud.UpdateScore(score);

@@ -82,8 +82,8 @@ public class TriggerForceField : TriggeredEvent {
         Color startColor = mattie.color;
         Color endColor = fadeIn ? fieldColor : Color.clear;
 
-        // On a fade out the flash runs first, going from the current color back to that same color
-        // over 0.2 seconds.
+        // On a fade out the flash runs first, going from white back to the current color over 0.2
+        // seconds.
         if(!fadeIn) yield return StartCoroutine(FlashWhite(mattie, startColor, startColor, final));
         Timer timer = new Timer(time);
         while (timer)
@@ -108,9 +108,8 @@ public class TriggerForceField : TriggeredEvent {
     private IEnumerator FlashWhite(Material mattie, Color startColor, Color endColor, bool final)
     {
         Timer timer = new Timer(0.2f);
-        // The startColor argument is ignored and replaced by the live material color, so the flash
-        // always starts from wherever the previous lerp stopped.
-        startColor = mattie.color;
+        // The startColor argument is ignored: the flash always starts from white.
+        startColor = Color.white;
         timer = new Timer(0.2f);
         while (timer)
         {

@@ -260,13 +260,13 @@ public class WeaponControl : MonoBehaviour, PlayerControlInterface
 			return;
 		}
 	
-		if(togglingWeapon) return;
+		if(togglingWeapon || weapons.Count == 0) return;
 		
 		if(switchClip != null)
 			switchClip.PlayOnce(transform.position);
 		
-		weaponIndex++;
-		// This wraps to the first weapon after the last. An empty list would divide by zero.
+		// The weapon after the one held, however it was selected; this wraps to the first after the last.
+		weaponIndex = weapons.IndexOf(currentWeapon) + 1;
 		weaponIndex = weaponIndex % weapons.Count;
 
 		SelectWeapon(weapons[weaponIndex]);
@@ -318,6 +318,12 @@ public class WeaponControl : MonoBehaviour, PlayerControlInterface
 		while(togglingReadiness || togglingWeapon)
 		{
 			yield return null;
+		}
+		
+		// With no weapon there is nothing to raise or lower.
+		if(currentWeapon == null)
+		{
+			yield break;
 		}
 		
 		control.allowCharacterSwitch.Off(this);

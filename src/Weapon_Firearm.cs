@@ -196,8 +196,9 @@ public class Weapon_Firearm : PlayerWeapon {
 
 		firing = false;
 
-		// Semi-automatic weapons only re-arm in CeaseFire, so each trigger press fires once.
-		if (automatic) {
+		// Semi-automatic weapons re-arm here only if the trigger was released meanwhile (CeaseFire
+		// skips re-arming while firing), else in CeaseFire, so each trigger press fires once.
+		if (automatic || !attacking) {
 			canFire = true;
 		}
 	}

@@ -47,6 +47,17 @@ public class Job05Tests
 	}
 
 	[Fact]
+	public void AnAnimationForTheCurrentModeComesBeforeTheWildcard()
+	{
+		Play.ToLevel();
+		CharacterAnimationSets sets = Play.Hero(true).GetComponent<CharacterAnimationSets>();
+		CharacterAnimationSets.AnimationEntry block = sets.animations.First(e => e.animationName == "block");
+		block.animationsPerMode = new[] { block.animationsPerMode[0], new CharacterAnimationSets.AnimationForMode { mode = sets.currentMode, name = "block_hit" } };
+
+		Assert.Equal("block_hit", sets.GetName("block"));
+	}
+
+	[Fact]
 	public void ASlowMoveWalksAndAFullOneRuns()
 	{
 		Play.ToLevel();

@@ -46,6 +46,16 @@ public class Job06Tests
 	}
 
 	[Fact]
+	public void WithNoCompanionAssignedHolmesTakesControlAndTheSwitchSoundLoads()
+	{
+		Play.ToLevel(built: () => Play.Toggling().companion = null);
+
+		Assert.Same(Play.Hero(true).GetComponent<PlayerControl>(), Play.Toggling().activePlayer);
+		Assert.NotNull(Play.Toggling().switchClip);
+		Assert.False(Fight.Threw("PlayerToggling"));
+	}
+
+	[Fact]
 	public void TheCompanionStandsStillWhileCloseToTheHero()
 	{
 		Play.ToLevel();

@@ -107,6 +107,35 @@ public class Job07Tests
 			Play.Run("axis Mouse ScrollWheel 1", "axis Mouse ScrollWheel 0", "wait 1.5");
 
 		Assert.Same(Fight.Revolver(Level.holmes), control.currentWeapon);
+
+		// After the fists are taken with their key, the wheel goes on to the revolver again.
+		for (int i = 0; i < 4 && !(control.currentWeapon is Weapon_Fists); i++)
+			Play.Run("button Weapon1 down", "button Weapon1 up", "wait 2");
+		Play.Run("axis Mouse ScrollWheel 1", "axis Mouse ScrollWheel 0", "wait 2");
+		Assert.Same(Fight.Revolver(Level.holmes), control.currentWeapon);
+	}
+
+	[Fact]
+	public void AHeroWithNoWeaponsTakesTheReadinessKeyAndTheWheelWithoutFault()
+	{
+		Play.ToLevel(built: () => Level.holmes.GetComponent<WeaponControl>().weapons.Clear());
+		Play.Run("button ToggleWeaponReadiness down", "button ToggleWeaponReadiness up", "axis Mouse ScrollWheel 1", "axis Mouse ScrollWheel 0", "wait 1");
+
+		Assert.Null(Level.holmes.GetComponent<WeaponControl>().currentWeapon);
+		Assert.False(Fight.Threw("WeaponControl"));
+	}
+
+	[Fact]
+	public void ASemiAutomaticRevolverFiresAPressMadeWithinItsInterval()
+	{
+		Fight.Ready();
+		Fight.RaiseRevolver();
+		Weapon_Firearm revolver = Fight.Revolver(Level.holmes);
+		revolver.automatic = false;
+		int ammo = revolver.ammunition;
+		Play.Run("button Attack down", "frames 2", "button Attack up", "frames 2", "button Attack down", "wait 1.5", "button Attack up", "frames 2");
+
+		Assert.Equal(ammo - 2, revolver.ammunition);
 	}
 
 	[Fact]

@@ -29,8 +29,13 @@ public class Job09Tests
 	public void AfterTheCheckpointTheHeroRespawnsBesideIt()
 	{
 		PlayerControl holmes = Fight.Ready();
+		Transform second = GameObject.Find("Respawn Spot 2").transform;
+		second.rotation = Quaternion.Euler(0, 90, 0);
 		Play.Run("axis Horizontal -1", "wait 0.7", "axis Horizontal 0", "axis Vertical -1", "wait 1.6", "axis Vertical 0");
 		Assert.Equal(-3f, holmes.startPos.z);
+		// Each hero faces the way of the spot he stands on.
+		foreach (PlayerControl p in new[] { holmes, Level.watson.GetComponent<PlayerControl>() })
+			Assert.Equal(p.startPos == second.position ? 90 : 0, Mathf.RoundToInt(p.startRot.eulerAngles.y));
 
 		Play.Run("wait 4");
 		Assert.True(Level.holmes.GetComponent<CharacterStatus>().health > 0);

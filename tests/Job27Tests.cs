@@ -20,6 +20,19 @@ public class Job27Tests
 	}
 
 	[Fact]
+	public void AReloadedLevelScoresOnlyInItsOwnScoring()
+	{
+		Fight.Ready();
+		Scoring old = Fight.scoring;
+		Fight.Ready();
+		Level.enemy.GetComponent<CharacterStatus>().Damage(1000, WeaponType.melee, Level.holmes);
+		Play.Run("frames 2");
+
+		Assert.Equal(0, old.score);
+		Assert.Equal(150, Fight.scoring.score);
+	}
+
+	[Fact]
 	public void WalkingIntoAHintTriggerShowsItsNotification()
 	{
 		Fight.Ready();

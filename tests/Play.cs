@@ -22,9 +22,10 @@ public static class Play
 	/// Starts the game and clicks through the menus into " Lv1 - London" (or the Forest), runs frames
 	/// until PlayerToggling has handed control to the first hero (at most 5 seconds), skips the
 	/// level's opening with Return until the hero has control and the game phase runs, and runs one
-	/// second more for the camera to settle behind the hero.
+	/// second more for the camera to settle behind the hero. A given built runs once the level is
+	/// built, before its objects start.
 	/// </summary>
-	public static void ToLevel(bool london = true)
+	public static void ToLevel(bool london = true, System.Action built = null)
 	{
 		Start();
 		Run("frames 60");
@@ -33,6 +34,8 @@ public static class Play
 		Click(Drawn("Play").rect);
 		for (int i = 0; i < 150 && Hero(true) == null; i++)
 			Host.Step();
+		if (built != null)
+			built();
 		for (int i = 0; i < 150 && (Toggling() == null || Toggling().activePlayer == null); i++)
 			Host.Step();
 		for (int i = 0; i < 100 && !Ready(); i++)
