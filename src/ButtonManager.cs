@@ -275,10 +275,8 @@ public class ButtonManager : MonoBehaviour {
                 keyPressed = true;
             }
         }
-        // Event.current is only non-null during OnGUI, so this must be called from OnGUI. The
-        // mouse check requires both a GUI MouseUp event and a left-button release in the same
-        // frame.
-        bool mouseWasClicked = Event.current.type == EventType.MouseUp && Input.GetMouseButtonUp(0);
+        // Like the keys, the left mouse button counts the whole time it is held down.
+        bool mouseWasClicked = Input.GetMouseButton(0);
         bool became = IsSelected(s) && (mouseWasClicked|| keyPressed);
         return became;
     }

@@ -50,7 +50,7 @@ public class MenuButton : MonoBehaviour{
 	
 	public static bool RenderButtonWithIcon(ButtonManager manager, string backgroundElement2D, string iconElement2D, string textElement2D, GUIContent content, bool active){
 		bool hover = manager.IsSelected(backgroundElement2D);
-		bool clicked = RenderButton(manager, backgroundElement2D, string.Empty);
+		bool clicked = RenderButton(manager, backgroundElement2D, string.Empty, active);
 		GUI.DrawTexture(Master2D.Rectangle(iconElement2D), content.image, ScaleMode.ScaleToFit);
 		
 		// The shared style is modified in place, so both backgrounds are restored right after

@@ -39,6 +39,18 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AHeldMouseButtonShowsTheButtonPressed()
+	{
+		Play.Start();
+		Play.Run("frames 60");
+		Rect r = Play.Drawn("Play").rect;
+
+		Play.Run("mouse " + (r.x + r.width / 2) + " " + (Screen.height - (r.y + r.height / 2)), "key Mouse0 down", "frames 2");
+		Assert.Contains(GUI.record, d => d.texture == "button_click");
+		Assert.DoesNotContain(GUI.record, d => d.text == "Select a level");
+	}
+
+	[Fact]
 	public void TheKeyboardSelectsAndPressesAButton()
 	{
 		Play.Start();

@@ -23,6 +23,7 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
+		public static bool GetMouseButton(int button) { return keys.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return keysDown.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return keysUp.Contains(KeyCode.Mouse0 + button); }
 
