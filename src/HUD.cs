@@ -60,7 +60,7 @@ public class HUD : MonoBehaviour {
 	}
 
 	public void SetCrosshair( float alpha ) {
-		SetCrosshair(null, alpha);
+		weapon_crosshair.alpha = alpha;
 	}
 
 	public float GetCrosshairAlpha() {

@@ -109,6 +109,10 @@ public class HUDWeapons : MonoBehaviour
     {
         if (!initialized || selectedChar == HUD.Character.Unknown) return;
         var info = FindInfoForChar(selectedChar);
+        // Every redraw cancels a running ammo flash, so that it never blinks a hidden counter and
+        // a firearm's counter is shown fully opaque.
+        StopCoroutine("FlashImpl");
+        flashRunning = false;
         // A holstered weapon hides the whole weapon panel and clears the icon.
         if (info.holstered)
         {
@@ -128,10 +132,6 @@ public class HUDWeapons : MonoBehaviour
                     icon_bullet.alpha = 1;
                     icon_infinite.alpha = 0;
 
-                    // A firearm redraw cancels a running ammo flash so that the counter is shown
-                    // fully opaque.
-                    StopCoroutine("FlashImpl");
-                    flashRunning = false;
                     ammo.UpdateAlpha(1);
                     // Ammo is stored as a float and shown rounded down, so 7.9 is shown as 7.
                     ammo.UpdateNumber(Mathf.FloorToInt(info.ammo));

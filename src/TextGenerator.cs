@@ -126,14 +126,13 @@ public class TextGenerator : MonoBehaviour {
 			Application.platform == RuntimePlatform.OSXEditor ||
 			Application.platform == RuntimePlatform.OSXPlayer ||
 			Application.platform == RuntimePlatform.OSXWebPlayer) {
-			// On OS X the text is read from the top of the render texture; elsewhere the whole
-			// texture is read.
+			// On OS X the text is read from the top of the render texture, one extra column
+			// beyond the measured width; elsewhere the whole texture is read.
 			rect.y = RenderTexture.active.height - rect.height;
+			rect.width++;
 		} else {
 			rect = new Rect(0, 0, RenderTexture.active.width, RenderTexture.active.height);
 		}
-		// One extra column is read beyond the measured width.
-		rect.width++;
 		textTexture2D.ReadPixels(rect, 0, 0, false);
 		textTexture2D.Apply(false);
 		

@@ -17,6 +17,8 @@ public class Job27Tests
 		Assert.Equal(150, Fight.scoring.score);
 		Assert.Equal(150, hud.scoring.scoreNumbers.number);
 		Assert.Equal(100, hud.scoring.accuracyNumbers.number);
+		// The HUD's texts are read from their render textures within bounds.
+		Assert.DoesNotContain(Play.log, l => l.Contains("out of bounds"));
 	}
 
 	[Fact]

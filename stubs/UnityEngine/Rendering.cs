@@ -59,9 +59,12 @@ namespace UnityEngine
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 
-		/// <summary>Copies (as blank pixels) what the active render texture holds, and its name.</summary>
+		/// <summary>Copies (as blank pixels) what the active render texture holds, and its name; as Unity, reports a read beyond either texture.</summary>
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
+			RenderTexture from = RenderTexture.active;
+			if ((from != null && (source.xMax > from.width || source.yMax > from.height)) || destX + (int)source.width > w || destY + (int)source.height > h)
+				Debug.LogError("Trying to read pixels out of bounds");
 			if (RenderTexture.active != null) name = RenderTexture.active.name;
 			for (int j = 0; j < (int)source.height; j++)
 				for (int i = 0; i < (int)source.width; i++)
