@@ -299,7 +299,8 @@ public class FB_LoginRequest : JSRequest<Person>
 	
 	protected override string CreateRequest ()
 	{
-		// Braces are doubled for string.Format. The reply returns by SendMessage to this request's
+		// Braces are doubled for string.Format, and the texts go in as JSON strings, which
+		// JavaScript reads as string literals. The reply returns by SendMessage to this request's
 		// object.
 		string request = string.Format(
 		@"(function() {{
@@ -310,14 +311,14 @@ public class FB_LoginRequest : JSRequest<Person>
 				GetUnity().SendMessage(gameObject, callback, 'FBS undefined');
 			}}
 			else {{
-				FBS.login('{2}', '{3}', '{4}', gameObject, callback);
+				FBS.login({2}, {3}, {4}, gameObject, callback);
 			}}
 		}})();",
 		gameObject.name,
 		JSReceiver.ResponseFunction,		
-		translator.Translate("fb_login_message"),
-		translator.Translate("fb_login_connect"),
-		translator.Translate("fb_login_cancel"));
+		JSON.JsonEncode(translator.Translate("fb_login_message")),
+		JSON.JsonEncode(translator.Translate("fb_login_connect")),
+		JSON.JsonEncode(translator.Translate("fb_login_cancel")));
 		return request;
 	}
 	
@@ -416,7 +417,7 @@ public class FB_GraphRequest : JSRequest<object>
 		// A "query" parameter switches to an FQL request, and graphPath and httpMethod are
 		// ignored.
 		if (parameters != null && parameters.ContainsKey("query")) {
-			request.Append("FBS.fqlRequest('").Append(parameters["query"].ToString()).Append("'");
+			request.Append("FBS.fqlRequest(").Append(JSON.JsonEncode(parameters["query"].ToString()));
 		}
 		else {
 			request.Append("FBS.graphRequest('");
