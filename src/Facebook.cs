@@ -170,6 +170,11 @@ public class Facebook : MonoBehaviour
 
 	static IEnumerator _GraphRequest(string graphPath, string httpMethod, Hashtable parameters)
     {
+		// A request in flight finishes first, so the two do not share the result and pending flag.
+		while(requestPending)
+        {
+			yield return null;
+		}
 		requestPending = true;
 
 		FB_GraphRequest req = new FB_GraphRequest(graphPath, httpMethod, parameters);

@@ -17,6 +17,9 @@ public class GradientMultiplier : MonoBehaviour {
 			// Rebuilds the 1-pixel-wide gradient texture whenever top, bottom or size changes; _gs
 			// starts at -1 so the first access always builds it.
 			if(top != _gt || bottom != _gb || _grad == null || _gs != gradientSize) {
+				if(_grad != null) {
+					DestroyImmediate(_grad);
+				}
 				_grad = new Texture2D(1, gradientSize, TextureFormat.ARGB32, false);
 				Color[] colors = new Color[gradientSize];
 				for(int i = 0;  i < gradientSize; i++) {

@@ -12,6 +12,8 @@ public class HUDIconFlasher
 
     List<Color> colorSets;
     List<HUDIcon> icons = new List<HUDIcon>();
+    // The latest flash of each icon; an older one still running for it stops at its next step.
+    Dictionary<HUDIcon, object> flashes = new Dictionary<HUDIcon, object>();
 
     public HUDIconFlasher(float duration)
     {
@@ -31,7 +33,8 @@ public class HUDIconFlasher
         // A second request for an icon that is already flashing is ignored and returns null.
         if (icons.Contains(icon)) return null;
         icons.Add(icon);
-        return Coroutines.Run(Flash(icon, time));
+        flashes[icon] = new object();
+        return Coroutines.Run(Flash(icon, time, flashes[icon]));
     }
 
     public void StopFlash(HUDIcon icon)
@@ -41,12 +44,12 @@ public class HUDIconFlasher
         if (icons.Contains(icon)) icons.Remove(icon);
     }
 
-    IEnumerator Flash(HUDIcon icon, float time)
+    IEnumerator Flash(HUDIcon icon, float time, object flash)
     {
         var t = new Timer(time);
         var index = 0;
         // A time of zero or less means the flash runs until StopFlash is called.
-        while (icons.Contains(icon) && (time > 0 ? t : true))
+        while (icons.Contains(icon) && flashes[icon] == flash && (time > 0 ? t : true))
         {
             icon.mainColor = colorSets[index];
 
@@ -56,6 +59,7 @@ public class HUDIconFlasher
             index++;
             index %= colorSets.Count;
         }
+        if (flashes[icon] != flash) yield break;
         icon.mainColor = colorSets[0];
         if (icons.Contains(icon)) icons.Remove(icon);
     }

@@ -53,7 +53,7 @@ public class HUDPortraits : MonoBehaviour
             if (c.character == selected) active = c;
             else inactive = c;
         }
-        if (active == null || inactive == null) throw new Exception(String.Format("You did not provide a 'Portraits' setting for {0}, please assign it in the inspector of 'HUDPortraits", active));
+        if (active == null || inactive == null) throw new Exception(String.Format("You did not provide a 'Portraits' setting for {0}, please assign it in the inspector of 'HUDPortraits", selected));
         icon_active.texture = active.activeTexture;
         icon_inactive.texture = inactive.inactiveTexture;
         selectedChar = selected;

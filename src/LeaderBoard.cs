@@ -176,7 +176,7 @@ public class LeaderBoard:MonoBehaviour
                     // before the next row.
                     TextAnchor originAlignment = entryStyle.alignment;
                     entryStyle.alignment = TextAnchor.MiddleCenter;
-                    GUI.Label(rankRect,scores[i].rank.ToString(),entryStyle);
+                    GUI.Label(rankRect,scores[i].rank.ToString(rankFormat),entryStyle);
                     entryStyle.alignment = TextAnchor.MiddleLeft;
                     GUI.Label(scoreRect,scores[i].score.ToString(),scoreStyle);
                     entryStyle.alignment = originAlignment;

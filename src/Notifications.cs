@@ -134,8 +134,7 @@ public class Notifications : MonoBehaviour {
 
         PlaySound(sound_close);
 
-        // The fade-out uses fadeInTime, not fadeOutTime.
-        yield return FadeScreen(new FadeInfo(0, fadeInTime));
+        yield return FadeScreen(new FadeInfo(0, fadeOutTime));
 
         // Alphas and text are forced to their end values so the next message starts from a blank,
         // invisible state.
@@ -192,7 +191,7 @@ public class Notifications : MonoBehaviour {
 
         PlaySound(sound_close);
 
-        yield return FadeScreen(new FadeInfo(0, fadeInTime));
+        yield return FadeScreen(new FadeInfo(0, fadeOutTime));
 
         alpha = 0f;
         textAlpha = 0f;

@@ -55,17 +55,16 @@ public class ParameterGetter : MonoBehaviour
 
 	public void ReceiveParameters (string query)
 	{
-		// Unescaping happens before splitting, so an encoded '&' or '=' inside a value splits it.
-		// Pairs without exactly one '=' are dropped.
-		query = WWW.UnEscapeURL (query);
+		// Each key and value is unescaped after splitting, so an encoded '&' or '=' stays inside
+		// its value. Pairs without exactly one '=' are dropped.
 		string[] parts = query.Split ('&');
 
 		foreach (string p in parts) {
 			string[] keyValue = p.Split ('=');
 
 			if (keyValue.Length == 2) {
-				// A duplicate key makes Dictionary.Add throw, so ready is never set.
-				_parameters.Add (keyValue [0].Trim (), keyValue [1].Trim ());
+				// A repeated key keeps its last value.
+				_parameters [WWW.UnEscapeURL (keyValue [0]).Trim ()] = WWW.UnEscapeURL (keyValue [1]).Trim ();
 			}
 		}
 		ready = true;

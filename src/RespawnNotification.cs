@@ -44,8 +44,11 @@ public class RespawnNotification : MonoBehaviour {
     }
 
     public void OnEvent(EventHandler.EventType type, float timestamp) {
-        if (type == startAfterEvent)
+        if (type == startAfterEvent) {
+            // Once started, the hint listens no more, so a second event cannot show it twice.
+            EventHandler.onGeneralEvent -= OnEvent;
             StartCoroutine(WaitAndDoMessage());
+        }
     }
 
     private IEnumerator WaitAndDoMessage() {

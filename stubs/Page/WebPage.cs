@@ -23,10 +23,10 @@ public static class WebPage
 		{
 			List<string> pairs = new List<string>();
 			foreach (KeyValuePair<string, string> p in parameters)
-				pairs.Add(p.Key + "=" + p.Value);
+				pairs.Add(WWW.EscapeURL(p.Key) + "=" + WWW.EscapeURL(p.Value));
 			GameObject target = GameObject.Find((string)args[0]);
 			if (target != null)
-				target.SendMessage((string)args[1], WWW.EscapeURL(string.Join("&", pairs)));
+				target.SendMessage((string)args[1], string.Join("&", pairs));
 			return;
 		}
 		Debug.Log("[page] no answer to " + function);
