@@ -29,6 +29,9 @@ public class CameraLayer
 
     public bool fading = false;
 
+    // Counts the hard cuts, so a fade that a hard cut has overtaken ends where it is.
+    int cuts = 0;
+
     public Coroutine CrossFade(CameraScript r, float duration, EasingType t, bool useTimeScale)
     {
         return coroutineRunner.StartCoroutine(CrossFadeImpl(r, duration, t, useTimeScale));
@@ -41,8 +44,8 @@ public class CameraLayer
         if(r)
             r.StartMoving();
                 
-        // Waits for a running script crossfade to end first, so crossfades on one layer run one
-        // after another.
+        // Waits for a running script crossfade or weight fade to end first, so crossfades on one
+        // layer run one after another.
         while (fading)
         {
             yield return null;
@@ -69,6 +72,7 @@ public class CameraLayer
         if (c)
             c.StartMoving();
 
+        cuts++;
         ForceTo(c);
 
         // Yielding on this null result only waits one frame.
@@ -94,12 +98,13 @@ public class CameraLayer
     IEnumerator CrossFadeScript(CameraScript c, float duration, EasingType easingType, bool useTimeScale)
     {
         fading = true;
+        int cut = cuts;
 
         crossFadeScript = c;
 
         Timer timer = new Timer(duration, useTimeScale);
 
-        while (timer)
+        while (timer && cut == cuts)
         {
             float easedValue = timer.progress;
             switch (easingType)
@@ -126,6 +131,9 @@ public class CameraLayer
             yield return null;
         }
 
+        if (cut != cuts)
+            yield break;
+
         // Cleared before ForceTo so that ForceTo does not stop the incoming script as it becomes
         // current. ForceTo also resets fading, which releases queued crossfades.
         crossFadeScript = null;
@@ -134,19 +142,25 @@ public class CameraLayer
 
     IEnumerator FadeLayer(float w, float duration, bool useTimeScale)
     {
-        // Fades from whatever weight the layer has now.
+        // Fades from whatever weight the layer has now. Crossfades queued meanwhile wait for it.
+        fading = true;
+        int cut = cuts;
         float from = weight;
         float to = w;
         
         Timer t = new Timer(duration, useTimeScale);
-        while(t)
+        while(t && cut == cuts)
         {
             weight = Mathf.Lerp(from, to, t.progress);
             yield return null;
         }
 
+        if (cut != cuts)
+            yield break;
+
         // Snaps to the target, since the timer may end short of progress 1.
         weight = w;
+        fading = false;
         
         if(weight == 0.0f)
         {
