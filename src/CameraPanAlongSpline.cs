@@ -170,6 +170,8 @@ public class CameraPanAlongSpline : CameraPanToTarget
         base.OnStopMoving();
 
         StopCoroutine("PanAlongSpline");
+        StopCoroutine("DoRotations");
+        StopCoroutine("RotateTowards");
     }
 
     /// <summary>

@@ -57,8 +57,9 @@ public class CameraPanSequence : MonoBehaviour
 
     public void Stop()
     {
-        // This ends only the PlaySequence run.
+        // This ends a PlaySequence or a PlaySequenceAndHold run.
         StopCoroutine("PlaySequence");
+        StopCoroutine("PlaySequenceAndHold");
         playing = false;
     }
 

@@ -12,6 +12,8 @@ public class ObjectFading : MonoBehaviour
     //the keys are the occluders
     private Dictionary<Collider, bool> occluders = new Dictionary<Collider, bool>();
     private Dictionary<Renderer, Material> materials = new Dictionary<Renderer, Material>();
+    // The number of each renderer's latest fade; an earlier fade still running stops where it is.
+    private Dictionary<Renderer, int> fades = new Dictionary<Renderer, int>();
 
     public void DoOcclusion(Vector3 pos, Vector3 to)
     {
@@ -105,18 +107,27 @@ public class ObjectFading : MonoBehaviour
 
     IEnumerator Exit(Renderer r, float to, float duration)
     {
-        yield return StartCoroutine(FadeTo(r, to, duration));
+        Coroutine fade = StartCoroutine(FadeTo(r, to, duration));
+        int exit = fades[r];
+        yield return fade;
         // The original shared material is put back only after the fade to full opacity has
-        // finished.
-        r.sharedMaterial = materials[r];
+        // finished, unless the occluder came back into view meanwhile. The transparent copy goes.
+        if (fades[r] == exit)
+        {
+            Destroy(r.material);
+            r.sharedMaterial = materials[r];
+        }
     }
 
     IEnumerator FadeTo(Renderer r, float t, float duration)
     {
+        int fade;
+        fades.TryGetValue(r, out fade);
+        fades[r] = ++fade;
         Timer timer = new Timer(duration);
         Color c = r.material.color;
         float from = c.a;
-        while (timer)
+        while (timer && fades[r] == fade)
         {
             // Alpha is interpolated from the value at the start of the fade, so a fade that begins
             // mid-way continues from the current alpha.
@@ -124,6 +135,8 @@ public class ObjectFading : MonoBehaviour
             r.material.color = c;
             yield return null;
         }
+        if (fades[r] != fade)
+            yield break;
         // The target alpha is set exactly once the timer runs out, whatever the progress was on
         // the last frame.
         c.a = t;

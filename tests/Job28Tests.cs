@@ -54,6 +54,73 @@ public class Job28Tests
 	}
 
 	[Fact]
+	public void AHardCutDuringACrossfadeStays()
+	{
+		Play.ToLevel();
+		Play.Quiet();
+		Play.Run("frames 2");
+		Vector3 before = Cam.position;
+		ThirdPersonCamera third = Hierarchy.GetComponentWithTag<ThirdPersonCamera>("CameraSystem");
+
+		Control.CrossFade(GameObject.Find("Closing side").GetComponent<CameraFixedOffset>(), 1f);
+		Play.Run("wait 0.3");
+		Control.HardCut(third);
+		Play.Run("wait 1.2");
+		Assert.True(Vector3.Distance(Cam.position, before) < 0.1f, Cam.position.ToString());
+	}
+
+	[Fact]
+	public void ACrossfadeAskedForDuringAFadeOutWaitsForItThenShows()
+	{
+		Play.ToLevel();
+		Play.Quiet();
+		CameraPanToTarget run = GameObject.Find("Closing run").GetComponent<CameraPanToTarget>();
+
+		Control.CrossFade(GameObject.Find("Closing side").GetComponent<CameraFixedOffset>(), 0.2f, 3);
+		Play.Run("wait 0.5");
+		Control.CrossFade(null, 0.5f, 3);
+		Play.Run("frames 2");
+		Control.CrossFade(run, 0.2f, 3);
+		Play.Run("wait 2.5");
+		// The run pans to its end pose.
+		Assert.True(Vector3.Distance(Cam.position, new Vector3(5, 2.5f, 18)) < 0.1f, Cam.position.ToString());
+	}
+
+	[Fact]
+	public void StopEndsASequenceThatHolds()
+	{
+		Play.ToLevel();
+		Play.Quiet();
+		CameraPanSequence closing = GameObject.Find("Closing pans").GetComponent<CameraPanSequence>();
+
+		closing.PlayAndHold();
+		Play.Run("wait 0.7");
+		closing.Stop();
+		Play.Run("wait 2");
+		// Its first shot stays at its end pose; the second (beside Holmes) never comes.
+		Assert.True(Vector3.Distance(Cam.position, new Vector3(5, 2.5f, 18)) < 0.1f, Cam.position.ToString());
+	}
+
+	[Fact]
+	public void ASplinePanRestartedTurnsAsWhenItFirstStarted()
+	{
+		Play.ToLevel();
+		Play.Quiet();
+		CameraPanAlongSpline street = GameObject.Find("Intro street").GetComponent<CameraPanAlongSpline>();
+		street.duration = 2f;
+		street.rotationPoints.Add(new CameraPanAlongSpline.RotationPoint { startTime = 0.5f, transform = GameObject.Find("Overview end").transform });
+
+		Control.HardCut(street, 2);
+		Play.Run("wait 0.7");
+		Vector3 first = Cam.forward;
+		// Cut away and back before its turns are done.
+		Control.HardCut(null, 2);
+		Control.HardCut(street, 2);
+		Play.Run("wait 0.7");
+		Assert.True(Vector3.Angle(Cam.forward, first) < 1f, Cam.forward + " " + first);
+	}
+
+	[Fact]
 	public void AShakeMovesTheCameraForAMomentThenItSettles()
 	{
 		Play.ToLevel();
@@ -83,5 +150,15 @@ public class Job28Tests
 		Play.Hero(true).transform.position = new Vector3(5, 0, 5);
 		Play.Run("wait 0.5");
 		Assert.Equal(1f, pillar.material.color.a, 2);
+
+		// Back behind it, out and in again within its fade back: it stays faded.
+		Play.Hero(true).transform.position = new Vector3(-8, 0, -6);
+		Play.Run("wait 0.5");
+		Play.Hero(true).transform.position = new Vector3(5, 0, 5);
+		Play.Run("frames 2");
+		Play.Hero(true).transform.position = new Vector3(-8, 0, -6);
+		Play.Run("wait 0.5");
+		Assert.Equal(0.2f, pillar.material.color.a, 2);
+		Assert.Same(Hierarchy.GetComponentWithTag<ObjectFading>("CameraSystem").transparentMaterial.shader, pillar.sharedMaterial.shader);
 	}
 }
