@@ -327,7 +327,7 @@ public static partial class Level
 		GameObject hi = Part("HighDetail", statue.transform, statue.transform.position);
 		Shown("HighMesh", hi.transform, statue.transform.position);
 		GameObject lo = Part("LowDetail", statue.transform, statue.transform.position);
-		Shown("LowMesh", lo.transform, statue.transform.position).enabled = false;
+		Shown("LowMesh", lo.transform, statue.transform.position);
 		LODSwapper swapper = statue.AddComponent<LODSwapper>();
 		swapper.distance = 12f;
 		swapper.hiRoot = hi;

@@ -19,7 +19,7 @@ public class LODSwapper : MonoBehaviour {
 
 	/// <summary>
 	/// Compares squared distances to skip a square root each frame; high detail is used inside
-	/// "distance", and renderers are switched only when the state changes.
+	/// "distance". The renderers are set once at the start, then switched only when the state changes.
 	/// </summary>
 	private IEnumerator Start() {
         Transform cam = Camera.main.transform;
@@ -27,6 +27,7 @@ public class LODSwapper : MonoBehaviour {
 
         rensHi = hiRoot.GetComponentsInChildren<Renderer>();
         rensLo = loRoot.GetComponentsInChildren<Renderer>();
+        Set(isHighPoly);
 
         while( true ) {
             bool hp = (me.position - cam.position).sqrMagnitude < distance * distance;

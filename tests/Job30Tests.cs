@@ -36,6 +36,24 @@ public class Job30Tests
 	}
 
 	[Fact]
+	public void TheStatueNearTheCameraAsTheLevelStartsShowsOnlyItsHighDetail()
+	{
+		Play.Start();
+		Play.Run("frames 60");
+		Play.Click(Play.Drawn("Play").rect);
+		Play.Click(GUI.record.First(d => d.texture == "level_london").rect);
+		Rect play = Play.Drawn("Play").rect;
+		Play.Run("click " + (play.x + play.width / 2) + " " + (Screen.height - (play.y + play.height / 2)));
+		for (int i = 0; i < 300 && GameObject.Find("LODStatue") == null; i++)
+			Host.Step();
+		Play.Run("frames 2");
+
+		Assert.True(Vector3.Distance(Camera.main.transform.position, GameObject.Find("LODStatue").transform.position) < 12f);
+		Assert.True(Shown("HighMesh"));
+		Assert.False(Shown("LowMesh"));
+	}
+
+	[Fact]
 	public void WalkingAwaySwapsTheStatueToLowDetailAndComingBackToHigh()
 	{
 		Extras.Ready();
