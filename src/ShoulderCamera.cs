@@ -128,14 +128,14 @@ public class ShoulderCamera : TargetedCameraScript
         actualHorOffset = Mathf.Lerp (actualHorOffset, idealHorOff, Time.deltaTime * 20f);
 
         // Apply the horizontal offset to the furthest raycast endpoint
-        furthestPos += actionAxis.right * horizontalOffset;
+        furthestPos += actionAxis.right * actualHorOffset;
 
         // Apply the padding, such that the nearestPos is actually at the row that we want
         Vector3 raycastEnd = furthestPos - camPadding;
 
         RaycastHit hit;
-        float distance = maxCamDistance - minCamDistance;
-        if (Physics.Raycast (targetPos, raycastEnd - nearestPos, out hit, distance, mask)) 
+        float distance = Vector3.Distance (nearestPos, raycastEnd);
+        if (Physics.Raycast (nearestPos, raycastEnd - nearestPos, out hit, distance, mask)) 
 		{    
 			// Obstructed, move the camera to the position that it hit something at (plus padding)
             bestPos = hit.point + camPadding;

@@ -137,7 +137,7 @@ public class ThirdPersonCamera : TargetedCameraScript
         actualHorOffset = Mathf.Lerp (actualHorOffset, idealHorOff, Time.deltaTime * 5f);
 
         // Apply the horizontal offset to the furthest raycast endpoint
-        furthestPos += actionAxis.right * horizontalOffset;
+        furthestPos += actionAxis.right * actualHorOffset;
 
         // Apply the padding, such that the nearestPos is actually at the row that we want
         Vector3 raycastEnd = furthestPos - camPadding;

@@ -156,4 +156,20 @@ public class Job07Tests
 		Assert.False(zoom.zoomed);
 		Assert.Equal(speed, holmes.moveSpeed);
 	}
+
+	[Fact]
+	public void AimingWithAHedgeBehindTheRightShoulderKeepsTheCameraOutOfIt()
+	{
+		PlayerControl holmes = Fight.Ready();
+		// The hedge (x -5.25 to -4.75, north end z = -6) stands behind Holmes's right shoulder, where
+		// the shoulder camera would be (0.8 behind, 0.4 right).
+		Level.holmes.transform.position = new Vector3(-5.45f, 0, -5.5f);
+		Fight.RaiseRevolver();
+		for (int i = 0; i < 30 && !holmes.allowZoom; i++)
+			Play.Run("frames 1");
+		Play.Run("button Aim down", "wait 0.5");
+
+		Assert.True(Level.holmes.GetComponent<ZoomMode>().zoomed);
+		Assert.InRange(Camera.main.transform.position.x, -5.5f, -5.25f);
+	}
 }
