@@ -21,10 +21,11 @@ public class Camera3rdPerson : MonoBehaviour
         // -39).
         Vector3 offset = Vector3.Lerp (nearRange, farRange, zoom);
 
-        // Mouse X yaws the current forward; y is zeroed so the orbit stays horizontal, though
-        // forward is not renormalised.
+        // Mouse X yaws the current forward; y is zeroed so the orbit stays horizontal, and
+        // forward is renormalised so the back offset keeps its length.
         Vector3 forward = Quaternion.Euler (0, Input.GetAxis ("Mouse X") * mouseTurnSpeed * Time.deltaTime, 0) * transform.forward;
         forward.y = 0;
+        forward.Normalize ();
 
         Vector3 position = target.position + transform.right * offset.x;
         position += forward * offset.z;

@@ -36,8 +36,8 @@ public class CameraShaker : AdditiveCameraScript {
 		shakeMagnitude = 0.0f;
 	}
 	System.Collections.IEnumerator PivotIt(float power){
-		float to = angle + power;
-		angle = Mathf.Clamp(0.0f,maxAngle,to);
+		float to = Mathf.Clamp(angle + power,0.0f,maxAngle);
+		angle = to;
 		// The timer length is divided by the target angle, so a larger kick settles faster; a
 		// target of zero divides by zero.
 		var t = new Timer (shakeDuration / to);
