@@ -143,7 +143,7 @@ public abstract class AICombat : MonoBehaviour {
 		// The animation set depends on whether the AI is walking or running when hit.
 		string[] hitAnims = moving ? movingHitAnimations : hitAnimations;
 		string hitAnim = (string)Arrays.PickRandom(hitAnims);
-		AnimationState anis = ai.anim[hitAnim];
+		AnimationState anis = ai.anim != null ? ai.anim[hitAnim] : null;
 		if(anis != null) {
 			anis.normalizedTime = 0;
 			ai.anim.Blend(hitAnim, 1);
@@ -153,7 +153,9 @@ public abstract class AICombat : MonoBehaviour {
 				yield return null;
 			}
 		}
-		ai.anim.Blend(hitAnim, 0);
+		if(ai.anim != null) {
+			ai.anim.Blend(hitAnim, 0);
+		}
 		
 		yield return new WaitForSeconds(waitAfterHit);
 		

@@ -49,8 +49,8 @@ public class AIHostileMeleeMovement : MonoBehaviour, AIStateScript
 	}
 	
 	/// <summary>
-	/// Started in Awake, so it runs in every state; it interrupts the chase whenever the AI's
-	/// target changes mid-approach.
+	/// Started in Awake and again after Exit stops the coroutines, so it runs in every state; it
+	/// interrupts the chase whenever the AI's target changes mid-approach.
 	/// </summary>
 	private IEnumerator MonitorTarget()
 	{
@@ -123,6 +123,8 @@ public class AIHostileMeleeMovement : MonoBehaviour, AIStateScript
 		ai.combat.StopFighting();
 		
 		StopAllCoroutines();
+		tgt = null;
+		StartCoroutine("MonitorTarget");
 		ai.navigation.FocusOff();
 	}
 }

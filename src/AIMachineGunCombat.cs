@@ -173,10 +173,16 @@ public class AIMachineGunCombat : AICombat
 				Shoot();
 				if (!hitFriendly)
 				{
-					ai.anim.CrossFade("attack", ai.props.GetFadeInTime("attack"));
+					if (ai.anim != null)
+					{
+						ai.anim.CrossFade("attack", ai.props.GetFadeInTime("attack"));
+					}
 					shotsFired++;
 					yield return new WaitForSeconds(salvoIntervalTime);
-					ai.anim.Blend("attack", 0.0f,  ai.props.GetFadeInTime("attack"));
+					if (ai.anim != null)
+					{
+						ai.anim.Blend("attack", 0.0f,  ai.props.GetFadeInTime("attack"));
+					}
 				}
 				else if (hitFriendly)
 				{

@@ -47,6 +47,8 @@ public class AIMeleeCombat : AICombat
 		// StopFighting.
 		interrupt = false;
 		
+		// A loop still running from an earlier fight (or one a dizzy spell left) ends here.
+		StopCoroutine("Hitting");
 		return StartCoroutine("Hitting");
 	}
 	
@@ -88,8 +90,7 @@ public class AIMeleeCombat : AICombat
 		Incapacitate(dizzyDuration);
 		
 		// Reaches SetUnlethal receivers on this object and its children, such as the
-		// SetAllUnlethal handler on AIMeleeWeapon, so a staggered attacker's limbs stop dealing
-		// damage.
+		// CombatCollider on each limb, so a staggered attacker's limbs stop dealing damage.
 		BroadcastMessage("SetUnlethal");
 		
 		dizzy = true;

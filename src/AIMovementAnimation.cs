@@ -40,8 +40,8 @@ public class AIMovementAnimation : MonoBehaviour
 		prevPos = npos;
 
 		// Speed in units per second; below idleThreshold is idle, below walkThreshold is walk,
-		// else run.
-		float speed = dpos.magnitude/Time.deltaTime;
+		// else run. With time stopped (deltaTime 0) the object stands still.
+		float speed = Time.deltaTime > 0.0f ? dpos.magnitude/Time.deltaTime : 0.0f;
 		
 		if (speed < idleThreshold)
 		{
@@ -112,11 +112,11 @@ public class AIMovementAnimation : MonoBehaviour
 		}
 		else
 		{
+			if (sndsrc_move != null) {
+				snd_move.CleanUp(sndsrc_move);
+			}
 			if(ai.props.HasAnimation("stand"))
 			{
-				if (sndsrc_move != null) {
-					snd_move.CleanUp(sndsrc_move);
-				}
 				ai.anim.CrossFade("stand", ai.props.GetFadeInTime("stand"));
 			}
 		}

@@ -301,8 +301,8 @@ public class AINavigation : NavigatorBase, FlockMember
 		if (target != null)
 		{
 			// Paths are recomputed only when the target changes polygon, not every frame; a target
-			// outside the mesh keeps the old path.
-			if (target.currentPolygon != targetPolygon && target.currentPolygon != null)
+			// outside the mesh, or this agent off it, keeps the old path until both are on it.
+			if (target.currentPolygon != targetPolygon && target.currentPolygon != null && currentPolygon != null)
 			{
 				targetPolygon = target.currentPolygon;
 				
@@ -455,7 +455,8 @@ public class AINavigation : NavigatorBase, FlockMember
 				
 				// If the mesh would cut the move short, the chosen side is off-mesh, so use the
 				// other waypoint.
-				if (navigationMesh.ClampMoveVector(this, moveVector, true, travelLayers) != moveVector)
+				Vector3 toDest = (dest - cachedTransform.position).normalized * currentSpeed * Time.deltaTime;
+				if (navigationMesh.ClampMoveVector(this, toDest, true, travelLayers) != toDest)
 				{
 					dest = except;
 				}

@@ -353,8 +353,9 @@ public class AIObject : RangeBase , Targeter
 			//ignore if the variable is the set one
 			if (leash == forceLeashed) return;
 			
-			// forceLeashed is set after the loop, so the leash switches here pass the leash guard
+			// forceLeashed is set before the loop, so the leash switches here pass the leash guard
 			// and a release to idle is not blocked by it.
+			forceLeashed = leash;
 			AIObject[] all = (AIObject[]) FindObjectsOfType(typeof(AIObject));
 			
 			foreach (AIObject obj in all)
@@ -372,8 +373,6 @@ public class AIObject : RangeBase , Targeter
 					obj.AttemptStateSwitch(AIState.idle);
 				}
 			}
-			
-			forceLeashed = leash;
 		}
 		
 		void OnDeath()

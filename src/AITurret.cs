@@ -82,13 +82,16 @@ public class AITurret : AICombat {
 
 	public override Coroutine StopFighting( ) {
 		target = null;
+		interuptedTransform = null;
 		StopCoroutine("Interupt");
 		return null;
 	}
 
 	public override Coroutine InterruptFighting ()
 	{
-		interuptedTransform = target;
+		// A second hit while already interrupted keeps the target to resume.
+		if( target != null )
+			interuptedTransform = target;
 		target = null;
 		StartCoroutine("Interupt");
 		return null;
@@ -224,7 +227,7 @@ public class AITurret : AICombat {
 			bulletImpact.Impact( rh.collider.gameObject.tag, rh.point );
 		} else {
 			// On a miss, the trail is drawn to full range along the shot direction.
-			MachineGunTrail.Create( shotQuad, origin, barrel.position + direction * range );
+			MachineGunTrail.Create( shotQuad, origin, origin + direction * range );
 		}
 		// Damage goes to the first CharacterStatus found from the collider upward.
 		if( rh.collider != null ) {

@@ -397,6 +397,11 @@ public class NavigationMesh : MonoBehaviour {
         meshes.Add(m);
     }
 
+    void OnEnable() {
+        if (!meshes.Contains(this))
+            Subscribe(this);
+    }
+
     void OnDisable() {
         meshes.Remove(this);
     }

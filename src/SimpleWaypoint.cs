@@ -47,8 +47,7 @@ public class SimpleWaypoint : MonoBehaviour
 		{
 			pt.y = hi.point.y;
 		}
-		// pt holds the grounded height but is never used; the waypoint takes t.position unchanged.
-		newwaypoint.transform.position = t.position;
+		newwaypoint.transform.position = pt;
 		Coroutines.Run(MonitorWaypoint(newwaypoint.transform, t));
 		NavigatorBase nav = newwaypoint.AddComponent<NavigatorBase>();
 		NavigationMesh.RegisterNavigator(nav);

@@ -183,4 +183,16 @@ public class Job14Tests
 		ears.ListenForNoise(new Noises.Noise(new Vector3(-18, 0, 2), 30, Foes.Holmes));
 		Assert.True(Foes.Until(() => sleeper.navigation.focus != null, 1));
 	}
+	[Fact]
+	public void EnemiesReleasedFromTheLeashGoBackToIdle()
+	{
+		Foes.ToLevelWith("Sleeper");
+		AIObject sleeper = Foes.AI("Sleeper");
+		Foes.Put(new Vector3(-12, 0, -18), Vector3.left);
+		Assert.True(Foes.Until(() => sleeper.state == AIState.hostile, 1));
+
+		AIObject.ForceAllLeashed(true);
+		AIObject.ForceAllLeashed(false);
+		Assert.Equal(AIState.idle, sleeper.state);
+	}
 }

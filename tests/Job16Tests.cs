@@ -34,4 +34,18 @@ public class Job16Tests
 		Assert.True(Foes.Until(() => gun.hitFriendly, 3));
 		Assert.Equal(thug, Foes.Get("Thug").GetComponent<CharacterStatus>().health);
 	}
+
+	[Fact]
+	public void AGunnerWithoutAnimationsKeepsFiring()
+	{
+		Foes.ToLevelWith("Gunner");
+		AIObject gunner = Foes.AI("Gunner");
+		Object.Destroy(gunner.GetComponentInChildren<Animation>());
+		Host.Step();
+		Foes.Put(new Vector3(15, 0, -9), Vector3.back);
+		Foes.Watch();
+
+		// Watson's shots hit it meanwhile; neither the hits nor the salvo need the clips.
+		Assert.True(Foes.Until(() => Foes.HitsBy(gunner.gameObject).Count > 1, 4));
+	}
 }

@@ -134,4 +134,44 @@ public class Job21Tests
 		Assert.Same(c[2, 2], a.currentPolygon);
 		Assert.Same(c[1, 0], b.currentPolygon);
 	}
+
+	[Fact]
+	public void AMeshSwitchedOffAndOnAgainTakesNavigatorsAgain()
+	{
+		NavigationPolygon[,] c;
+		NavigationMesh mesh = Grid(out c);
+		mesh.enabled = false;
+		Host.Step();
+		mesh.enabled = true;
+		Host.Step();
+
+		Assert.Same(c[0, 0], Walker(new Vector3(0, 0, 0)).currentPolygon);
+	}
+
+	[Fact]
+	public void AStillEnemyPlaysNoRunWhileTheGameIsPaused()
+	{
+		Foes.ToLevelWith("Sleeper");
+		Animation anim = Foes.Get("Sleeper").GetComponentInChildren<Animation>();
+		Play.Run("key Escape down", "key Escape up", "frames 2");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(anim.IsPlaying("run"));
+	}
+
+	[Fact]
+	public void AnEnemyBrieflyOffTheMeshStillFindsItsPath()
+	{
+		Foes.ToLevelWith("Thug");
+		Foes.Put(new Vector3(-18, 0, 15));
+		GameObject thug = Foes.Get("Thug");
+		Vector3 start = thug.transform.position;
+		Navigator goal = SimpleWaypoint.Create(new Vector3(4, 0, -12));
+		thug.transform.position = new Vector3(200, 0, 200);
+		Host.Step();
+		thug.GetComponent<AIMovement>().SetWaypoint(goal, AIMoveType.run);
+		Host.Step();
+		thug.transform.position = start;
+		Play.Run("wait 2");
+		Assert.True(Vector3.Distance(thug.transform.position, goal.position) < 1.5f);
+	}
 }
