@@ -174,4 +174,23 @@ public class Job21Tests
 		Play.Run("wait 2");
 		Assert.True(Vector3.Distance(thug.transform.position, goal.position) < 1.5f);
 	}
+
+	[Fact]
+	public void AnEnemyRoundingTheHedgeKeepsOutOfTheBlockedStrip()
+	{
+		Foes.ToLevelWith("Thug");
+		Foes.Put(new Vector3(-18, 0, 15));
+		GameObject thug = Foes.Get("Thug");
+		// West along the strip's edge to the hedge's south end: only the way round its north end
+		// stays on the open mesh.
+		thug.transform.position = new Vector3(0, 0, -19.8f);
+		Navigator goal = SimpleWaypoint.Create(new Vector3(-10, 0, -19.8f));
+		Host.Step();
+		thug.GetComponent<AIMovement>().SetWaypoint(goal, AIMoveType.run);
+		for (int i = 0; i < 60; i++)
+		{
+			Host.Step();
+			Assert.True(thug.transform.position.z > -20, "in the blocked strip at " + thug.transform.position);
+		}
+	}
 }
