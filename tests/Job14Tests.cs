@@ -183,6 +183,7 @@ public class Job14Tests
 		ears.ListenForNoise(new Noises.Noise(new Vector3(-18, 0, 2), 30, Foes.Holmes));
 		Assert.True(Foes.Until(() => sleeper.navigation.focus != null, 1));
 	}
+
 	[Fact]
 	public void EnemiesReleasedFromTheLeashGoBackToIdle()
 	{
