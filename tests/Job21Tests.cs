@@ -74,16 +74,24 @@ public class Job21Tests
 		Assert.True(Vector3.Distance(sleeper.transform.position, spot.position) < Vector3.Distance(start, spot.position) - 3);
 	}
 
-	[Fact]
-	public void AnEnemyWalksAroundTheCrateByItsFaces()
+	/// <summary>In the level with the thug its only enemy and the heroes far off in the north-west: the thug put at from and sent running to a waypoint at to.</summary>
+	static GameObject ThugRunning(Vector3 from, Vector3 to, out Navigator goal)
 	{
 		Foes.ToLevelWith("Thug");
 		Foes.Put(new Vector3(-18, 0, 15));
 		GameObject thug = Foes.Get("Thug");
-		thug.transform.position = new Vector3(10, 0, -11);
-		Navigator goal = SimpleWaypoint.Create(new Vector3(10, 0, -4));
+		thug.transform.position = from;
+		goal = SimpleWaypoint.Create(to);
 		Host.Step();
 		thug.GetComponent<AIMovement>().SetWaypoint(goal, AIMoveType.run);
+		return thug;
+	}
+
+	[Fact]
+	public void AnEnemyWalksAroundTheCrateByItsFaces()
+	{
+		Navigator goal;
+		GameObject thug = ThugRunning(new Vector3(10, 0, -11), new Vector3(10, 0, -4), out goal);
 		Bounds crate = Level.obstacle.GetComponent<Collider>().bounds;
 		for (int i = 0; i < 60; i++)
 		{
@@ -178,15 +186,10 @@ public class Job21Tests
 	[Fact]
 	public void AnEnemyRoundingTheHedgeKeepsOutOfTheBlockedStrip()
 	{
-		Foes.ToLevelWith("Thug");
-		Foes.Put(new Vector3(-18, 0, 15));
-		GameObject thug = Foes.Get("Thug");
 		// West along the strip's edge to the hedge's south end: only the way round its north end
 		// stays on the open mesh.
-		thug.transform.position = new Vector3(0, 0, -19.8f);
-		Navigator goal = SimpleWaypoint.Create(new Vector3(-10, 0, -19.8f));
-		Host.Step();
-		thug.GetComponent<AIMovement>().SetWaypoint(goal, AIMoveType.run);
+		Navigator goal;
+		GameObject thug = ThugRunning(new Vector3(0, 0, -19.8f), new Vector3(-10, 0, -19.8f), out goal);
 		for (int i = 0; i < 60; i++)
 		{
 			Host.Step();
