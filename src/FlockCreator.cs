@@ -9,7 +9,7 @@ public class FlockCreator : MonoBehaviour {
 
     public bool flockChildren = true;
 
-    public bool piet {
+    public bool hasFlock {
         get {
             if (flock == null) return false;
             return true;
