@@ -519,8 +519,8 @@ public class AIMovement : MonoBehaviour
     {
         // Push falls off quadratically: full at zero distance, 0.25 at half of desiredDistance,
         // none at or beyond it.
-        float multipler = Mathf.Pow(1 - Mathf.Clamp01(dist / desiredDistance), 2);
-        ai.navigation.ApplyRepulseForce(dirN * multipler);
+        float multiplier = Mathf.Pow(1 - Mathf.Clamp01(dist / desiredDistance), 2);
+        ai.navigation.ApplyRepulseForce(dirN * multiplier);
     }
 
     IEnumerator UpdateMelee()

@@ -37,7 +37,7 @@ public class AITurret : AICombat {
 	public Transform sling;
 	public Transform nozzle;
 
-	Transform interuptedTransform;
+	Transform interruptedTransform;
 	float barrelRot;
 	bool targeted;
 
@@ -69,7 +69,7 @@ public class AITurret : AICombat {
 	void Start() {
 		props = Hierarchy.GetComponentInParents<AnimationProperties>(soldierAnimation.transform);
 		StartCoroutine( HandleTargeting() );
-		StartCoroutine( HandleFireing() );
+		StartCoroutine( HandleFiring() );
 		StartCoroutine( RotateBarrel() );
 	}
 
@@ -82,7 +82,7 @@ public class AITurret : AICombat {
 
 	public override Coroutine StopFighting( ) {
 		target = null;
-		interuptedTransform = null;
+		interruptedTransform = null;
 		StopCoroutine("Interupt");
 		return null;
 	}
@@ -91,7 +91,7 @@ public class AITurret : AICombat {
 	{
 		// A second hit while already interrupted keeps the target to resume.
 		if( target != null )
-			interuptedTransform = target;
+			interruptedTransform = target;
 		target = null;
 		StartCoroutine("Interupt");
 		return null;
@@ -100,7 +100,7 @@ public class AITurret : AICombat {
 
 	public override Coroutine ResumeFighting ()
 	{
-		target = interuptedTransform;
+		target = interruptedTransform;
 		return null;
 	}
 
@@ -155,7 +155,7 @@ public class AITurret : AICombat {
 	/// Spins up over barrelRotTime, fires until the burst timer runs out or the target is lost,
 	/// then cools down for burstCooldown; when idle, the barrel spins down and the burst is reset.
 	/// </summary>
-	IEnumerator HandleFireing() {
+	IEnumerator HandleFiring() {
 		Timer burstTimer = new Timer( burstTime );
 		Timer coolDown = new Timer( 0 );
 		while( true ) {
