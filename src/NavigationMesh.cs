@@ -88,18 +88,18 @@ public class NavigationMesh : MonoBehaviour {
     /// <summary>
     /// Polygons are only marked unused, never removed, so list indices held elsewhere stay valid.
     /// </summary>
-    public void RemovePolygon(NavigationPolygon geezer) {
-        if (geezer == selected) {
+    public void RemovePolygon(NavigationPolygon polygon) {
+        if (polygon == selected) {
             selected = null;
         }
 
-        foreach (int edge in geezer.privateEdges) {
+        foreach (int edge in polygon.privateEdges) {
             RemoveEdge(edge);
         }
 
         UpdateUsedVertices();
 
-        geezer.used = false;
+        polygon.used = false;
     }
 
     /// <summary>
@@ -523,7 +523,7 @@ public class NavigationMesh : MonoBehaviour {
                         // polygons are tried, which bounds the cost of the snap-back search.
                         int bestMeshCount = Mathf.Min(3, meshesByDistance.Count);
                         float shortestDistance = float.PositiveInfinity;
-                        NavigationPolygon shortestPlr = null;
+                        NavigationPolygon shortestPolygon = null;
                         NavigationMesh shortestMsh = null;
                         for (int i = 0; i < bestMeshCount; i++) {
                             List<NavigationPolygon> polygonsByDistance = meshesByDistance[i].FindPolygonsByDistance(n);
@@ -540,7 +540,7 @@ public class NavigationMesh : MonoBehaviour {
                                     if (dist < shortestDistance) {
                                         shortestDistance = dist;
                                         newPosition = pt;
-                                        shortestPlr = closestQuad;
+                                        shortestPolygon = closestQuad;
                                         shortestMsh = meshesByDistance[i];
                                     }
                                 }
@@ -551,7 +551,7 @@ public class NavigationMesh : MonoBehaviour {
                         if (shortestDistance < float.PositiveInfinity) {
                             n.position = newPosition;
                             n.currentMesh = shortestMsh;
-                            n.currentPolygon = shortestPlr;
+                            n.currentPolygon = shortestPolygon;
                         }
                     }
                     else if (n.currentPolygon == null) {
