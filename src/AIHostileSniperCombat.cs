@@ -118,13 +118,13 @@ public class AIHostileSniperCombat : AICombat
 			return;
 		}
 		
-		Vector3			hitPoint, hitNormal;
+		Vector3			aimFrom, aimAt;
 		Collider		hitCollider;
 		GameObject		targetGO = target.connectedGameObject;
 		
-		if (aim.GetAim(targetGO, out hitPoint, out hitNormal, out hitCollider))
+		if (aim.GetAim(targetGO, out aimFrom, out aimAt, out hitCollider))
 		{
-			MachineGunTrail.Create(shotQuad, hitPoint, hitNormal);
+			MachineGunTrail.Create(shotQuad, aimFrom, aimAt);
 			
 			string soundName = (string) Arrays.PickRandom(fireSounds);
 			
@@ -139,7 +139,7 @@ public class AIHostileSniperCombat : AICombat
 			
 			if (hitCollider != null)
 			{
-				bi.Impact(hitCollider.tag, hitNormal);
+				bi.Impact(hitCollider.tag, aimAt);
 				
 				CharacterStatus	cs			= Hierarchy.GetComponentInParents<CharacterStatus>(hitCollider.transform);
 				if (cs != null)

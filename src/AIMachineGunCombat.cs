@@ -100,14 +100,14 @@ public class AIMachineGunCombat : AICombat
 		
 		hitFriendly = false;
 		
-		Vector3			hitPoint, hitNormal;
+		Vector3			aimFrom, aimAt;
 		Collider		hitCollider;
 		
-		if (aim.GetAim(out hitPoint, out hitNormal, out hitCollider))
+		if (aim.GetAim(out aimFrom, out aimAt, out hitCollider))
 		{
 			if (hitCollider != null)
 			{
-				bi.Impact(hitCollider.tag, hitNormal);
+				bi.Impact(hitCollider.tag, aimAt);
 				
 				CharacterStatus	cs			= Hierarchy.GetComponentInParents<CharacterStatus>(hitCollider.transform);
 				if (cs != null)
@@ -123,7 +123,7 @@ public class AIMachineGunCombat : AICombat
 				}
 			}
 			
-			MachineGunTrail.Create(shotQuad, hitPoint, hitNormal);
+			MachineGunTrail.Create(shotQuad, aimFrom, aimAt);
 			
 			string soundName = (string) Arrays.PickRandom(fireSounds);
 			
