@@ -34,7 +34,7 @@ public class AIHostileSniperCombat : AICombat
 	
 	public string[]			fireSounds			= new string[] { "enemy_sniperriflefire" };
 	
-	private BulletImpact	bi					= null;
+	private BulletImpact	bulletImpact		= null;
 	
 	private AIHostileSniperMovement _sniperMovement = null;
 	
@@ -56,7 +56,7 @@ public class AIHostileSniperCombat : AICombat
 		normalHeight = capsule.height;
 		
 		aim			= (AIAim) GetComponent<AIAim>();
-		bi			= (BulletImpact) GetComponent<BulletImpact>();
+		bulletImpact	= (BulletImpact) GetComponent<BulletImpact>();
 		muzzleFlash	= (MuzzleFlash) GetComponent<MuzzleFlash>();
 		
 		// The random delay is rolled once per instance, so snipers that spawn together do not fire
@@ -139,7 +139,7 @@ public class AIHostileSniperCombat : AICombat
 			
 			if (hitCollider != null)
 			{
-				bi.Impact(hitCollider.tag, aimAt);
+				bulletImpact.Impact(hitCollider.tag, aimAt);
 				
 				CharacterStatus	cs			= Hierarchy.GetComponentInParents<CharacterStatus>(hitCollider.transform);
 				if (cs != null)

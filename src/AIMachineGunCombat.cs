@@ -30,7 +30,7 @@ public class AIMachineGunCombat : AICombat
 	
 	private bool		_doLuckyShot		= false;
 	
-	private BulletImpact	bi				= null;
+	private BulletImpact	bulletImpact	= null;
 	
 	public bool	doLuckyShot
 	{
@@ -41,7 +41,7 @@ public class AIMachineGunCombat : AICombat
 	private void Awake()
 	{
 		aim			= (AIAim)				GetComponent<AIAim>();
-		bi			= (BulletImpact)		GetComponent<BulletImpact>();
+		bulletImpact	= (BulletImpact)		GetComponent<BulletImpact>();
 	}
 	
 	public override Coroutine StartFighting(Navigator target)
@@ -107,7 +107,7 @@ public class AIMachineGunCombat : AICombat
 		{
 			if (hitCollider != null)
 			{
-				bi.Impact(hitCollider.tag, aimAt);
+				bulletImpact.Impact(hitCollider.tag, aimAt);
 				
 				CharacterStatus	cs			= Hierarchy.GetComponentInParents<CharacterStatus>(hitCollider.transform);
 				if (cs != null)
