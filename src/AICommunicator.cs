@@ -30,18 +30,18 @@ public class AICommunicator : MonoBehaviour
 		}
 		
 		//within transmission distance
-		Vector3 broadcaster = relayer.transform.position;
+		Vector3 relayerPosition = relayer.transform.position;
 		
-		float mag = Vector3.SqrMagnitude(transform.position - broadcaster);
+		float mag = Vector3.SqrMagnitude(transform.position - relayerPosition);
 		float bRange = broadcastRange * broadcastRange;
 		if (mag < bRange)
 		{
 			if (debugTraffic) Debug.Log(this.gameObject.name 
 					+ " was told by " + relayer.gameObject.name + " that " + transmission.broadcaster.gameObject.name + " heard or saw something!");
 			
-			Vector3 actualEnemy = transmission.broadcaster.transform.position;
+			Vector3 broadcasterPosition = transmission.broadcaster.transform.position;
 			
-			mag = Vector3.SqrMagnitude(transform.position - actualEnemy);
+			mag = Vector3.SqrMagnitude(transform.position - broadcasterPosition);
 			float oRange = maximumResponseDistance * maximumResponseDistance;
 			if (mag < oRange)
 			{
