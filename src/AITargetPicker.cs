@@ -201,27 +201,27 @@ public class AITargetPicker : MonoBehaviour
         PlayerEyesAndRange targetEyes = (PlayerEyesAndRange)target;
         PlayerEyesAndRange otherGuy = GetOtherGuy(targetEyes);
         
-        PlayerEyesAndRange newList = targetEyes;
-        PlayerEyesAndRange oldList = otherGuy;
+        PlayerEyesAndRange newTarget = targetEyes;
+        PlayerEyesAndRange oldTarget = otherGuy;
 
         bool allowed = GetRoomForAttack(targetEyes);
 
         // no room on the requested target, so attack the other player instead
         if (!allowed)
         {
-            newList = otherGuy;
-            oldList = targetEyes;
+            newTarget = otherGuy;
+            oldTarget = targetEyes;
         }
         
         // A requester already on the chosen list is left where it is.
-        if (!lists[newList].Contains(requester))
+        if (!lists[newTarget].Contains(requester))
         {
-            lists[newList].Add(requester);
-            if(lists[oldList].Contains(requester))
-                lists[oldList].Remove(requester);
+            lists[newTarget].Add(requester);
+            if(lists[oldTarget].Contains(requester))
+                lists[oldTarget].Remove(requester);
         }
         
-        return newList;
+        return newTarget;
     }
     
 
