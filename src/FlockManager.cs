@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class FlockManager : MonoBehaviour {
-    private List<Flock> impl  = new List<Flock>();
+    private List<Flock> flocks  = new List<Flock>();
 
 	public FlockManager () {
 	}
@@ -13,7 +13,7 @@ public class FlockManager : MonoBehaviour {
     /// </summary>
     public Flock AddFlock(List<GameObject> obs) {
         Flock newFlock = new Flock();
-        impl.Add(newFlock);
+        flocks.Add(newFlock);
         foreach (GameObject o in obs) {
             FlockMember f = (FlockMember)o.GetComponentInChildren(typeof(FlockMember));
             newFlock.AddMember(f);
@@ -22,8 +22,8 @@ public class FlockManager : MonoBehaviour {
     }
 
     public void AddFlock(Flock f) {
-        if (!impl.Contains(f)) {
-            impl.Add(f);
+        if (!flocks.Contains(f)) {
+            flocks.Add(f);
         }
     }
 
@@ -31,7 +31,7 @@ public class FlockManager : MonoBehaviour {
     /// Flocks run once per frame, in the order they were registered.
     /// </summary>
     void Update() {
-        foreach (Flock f in impl) {
+        foreach (Flock f in flocks) {
             f.DoUpdate();
         }
     }
