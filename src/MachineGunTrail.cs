@@ -63,7 +63,7 @@ public class MachineGunTrail : MonoBehaviour
     public	static void Create(GameObject prefab, Vector3 src, Vector3 aimAt)
     {
         GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-        MachineGunTrail gun = go.GetComponent<MachineGunTrail>();
-        gun.SetPosition(src, aimAt);
+        MachineGunTrail trail = go.GetComponent<MachineGunTrail>();
+        trail.SetPosition(src, aimAt);
     }
 }
