@@ -142,7 +142,7 @@ public abstract class AICombat : MonoBehaviour {
 		bool moving = ai.movement.moveType == AIMoveType.walk || ai.movement.moveType == AIMoveType.run;
 		// The animation set depends on whether the AI is walking or running when hit.
 		string[] hitAnims = moving ? movingHitAnimations : hitAnimations;
-		string hitAnim = (string)Arrays.PickRandom(hitAnims);
+		string hitAnim = Arrays.PickRandom(hitAnims);
 		AnimationState anis = ai.anim != null ? ai.anim[hitAnim] : null;
 		if(anis != null) {
 			anis.normalizedTime = 0;

@@ -53,7 +53,7 @@ public class AIDead : MonoBehaviour, AIStateScript {
 		
 		ai.navigation.enabled = false;
 		
-		deathAnim = (string) deathAnimations.PickRandom();
+		deathAnim = deathAnimations.PickRandom();
 		
 		
 		if(ai.anim != null) {

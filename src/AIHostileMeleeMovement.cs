@@ -29,7 +29,7 @@ public class AIHostileMeleeMovement : MonoBehaviour, AIStateScript
 	
 	private void Awake()
 	{
-		ai				= (AIObject) GetComponent<AIObject>();
+		ai				= GetComponent<AIObject>();
 		
 		StartCoroutine("MonitorTarget");
 	}

@@ -22,7 +22,7 @@ public class AIHostileRangedMovement : MonoBehaviour, AIStateScript
 	
 	private void Awake()
 	{
-		ai			= (AIObject) GetComponent<AIObject>();
+		ai			= GetComponent<AIObject>();
 	}
 	
 	private void Start()

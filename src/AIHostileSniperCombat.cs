@@ -55,9 +55,9 @@ public class AIHostileSniperCombat : AICombat
 	{
 		normalHeight = capsule.height;
 		
-		aim			= (AIAim) GetComponent<AIAim>();
-		bulletImpact	= (BulletImpact) GetComponent<BulletImpact>();
-		muzzleFlash	= (MuzzleFlash) GetComponent<MuzzleFlash>();
+		aim			= GetComponent<AIAim>();
+		bulletImpact	= GetComponent<BulletImpact>();
+		muzzleFlash	= GetComponent<MuzzleFlash>();
 		
 		// The random delay is rolled once per instance, so snipers that spawn together do not fire
 		// in sync.
@@ -126,7 +126,7 @@ public class AIHostileSniperCombat : AICombat
 		{
 			MachineGunTrail.Create(shotQuad, aimFrom, aimAt);
 			
-			string soundName = (string) Arrays.PickRandom(fireSounds);
+			string soundName = Arrays.PickRandom(fireSounds);
 			
 			ManagedClip clip		= ManagedAudio.GetClip(soundName);
 			

@@ -114,7 +114,7 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 	
 	private void Awake()
 	{
-		ai							= (AIObject) GetComponent<AIObject>();
+		ai							= GetComponent<AIObject>();
 		
 		spots						= new List<CoverSpot>();
 	}

@@ -36,7 +36,7 @@ public class AIIdle : MonoBehaviour, AIStateScript
 	
 	private void Awake()
 	{
-		ai = (AIObject) GetComponent<AIObject>();
+		ai = GetComponent<AIObject>();
 		
 		// Only the first wait is shortened. For example, factor 0.2 over 2–5 s gives 0.4–1 s;
 		// after that Patrol resets the factor to 1.

@@ -40,8 +40,8 @@ public class AIMachineGunCombat : AICombat
 	
 	private void Awake()
 	{
-		aim			= (AIAim)				GetComponent<AIAim>();
-		bulletImpact	= (BulletImpact)		GetComponent<BulletImpact>();
+		aim			= GetComponent<AIAim>();
+		bulletImpact	= GetComponent<BulletImpact>();
 	}
 	
 	public override Coroutine StartFighting(Navigator target)
@@ -56,7 +56,7 @@ public class AIMachineGunCombat : AICombat
 		
 		ai.navigation.FocusOn(ai.currentTarget);
 		
-		EnemyBattleChatter enemyBattleChatter = (EnemyBattleChatter) Hierarchy.GetComponentWithTag<EnemyBattleChatter>("EnemyBattleChatter");
+		EnemyBattleChatter enemyBattleChatter = Hierarchy.GetComponentWithTag<EnemyBattleChatter>("EnemyBattleChatter");
 		if (enemyBattleChatter != null)
 		{
 			ai.voice.PlayVoice(enemyBattleChatter.GetAttack());
@@ -125,7 +125,7 @@ public class AIMachineGunCombat : AICombat
 			
 			MachineGunTrail.Create(shotQuad, aimFrom, aimAt);
 			
-			string soundName = (string) Arrays.PickRandom(fireSounds);
+			string soundName = Arrays.PickRandom(fireSounds);
 			
 			ManagedClip clip		= ManagedAudio.GetClip(soundName);
 			

@@ -117,7 +117,7 @@ public class AIMeleeCombat : AICombat
 				yield return null;
 			}
 			
-			string attackAnim = (string) Arrays.PickRandom(attackAnimations);
+			string attackAnim = Arrays.PickRandom(attackAnimations);
 			lastAttackAnim = attackAnim;
 			
 			// Rewinds the clip so the completion check below does not see the end state of the

@@ -42,7 +42,7 @@ public class AITargetPicker : MonoBehaviour
         // take ceil(3.5)=4 and the companion floor(3.5)=3.
         fractionMain    = activePlayerPriority;
         fractionBuddy   = 1 - activePlayerPriority;
-        playerToggling	= (PlayerToggling)Hierarchy.GetComponentWithTag<PlayerToggling>("PlayerToggling");
+        playerToggling	= Hierarchy.GetComponentWithTag<PlayerToggling>("PlayerToggling");
         lists			= new Dictionary<PlayerEyesAndRange, List<AIObject>>();
         
         mainPlayerEyes	= playerToggling.mainCharacter.GetComponent<PlayerEyesAndRange>();

@@ -19,8 +19,8 @@ public class SniperTrail : MonoBehaviour
 		// set the trail size to the full length
 		Vector3 bbox = GetComponent<MeshFilter>().sharedMesh.bounds.size;
 		// U picks one of the frames; V tiles along the length.
-		ren.material.SetTextureScale("_Background", new Vector2(1.0f/(float)frames, distance*texturePerMeter));
-		ren.material.SetTextureScale("_Foreground", new Vector2(1.0f/(float)frames, distance*texturePerMeter));
+		ren.material.SetTextureScale("_Background", new Vector2(1.0f/frames, distance*texturePerMeter));
+		ren.material.SetTextureScale("_Foreground", new Vector2(1.0f/frames, distance*texturePerMeter));
 		// Stretches the mesh along z so its x size matches the shot length; a 2 m mesh and 30 m
 		// shot give 15.
 		transform.localScale = new Vector3(trailSize, trailSize, distance/bbox.x);
