@@ -361,9 +361,7 @@ public class AINavigation : NavigatorBase, FlockMember
 				
 				_blocked = false;
 				
-				Vector3 returnVelocity = direction * Time.deltaTime * slow * currentSpeed;
-				
-				return returnVelocity;
+				return direction * Time.deltaTime * slow * currentSpeed;
 				
 			}
 			else
