@@ -120,7 +120,7 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 	}
 	
 	/// <summary>
-	/// Waits one frame, presumably so navigation meshes and currentMesh are set up before the spots
+	/// Waits one frame, so navigation meshes and currentMesh are set up before the spots
 	/// are collected.
 	/// </summary>
 	private IEnumerator Start()

@@ -13,7 +13,7 @@ public class AIMeleeWeapon : Weapon
 	public CombatCollider leftFoot;
 	
 	/// <summary>
-	/// SetAllUnlethal has no receiver named SetUnlethal in the shown code.
+	/// SetAllUnlethal is not reached by the SetUnlethal broadcast, whose name differs.
 	/// </summary>
 	private void SetAllUnlethal()
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Both Unity callbacks are empty, so this component has no behaviour as shown.
+/// Both Unity callbacks are empty, so this component has no behaviour.
 /// </summary>
 public class EnemyMeleeWeapon : MonoBehaviour
 {
