@@ -34,7 +34,7 @@ public class AIHostileSniperCombat : AICombat
 	
 	public string[]			fireSounds			= new string[] { "enemy_sniperriflefire" };
 	
-	private BulletImpact	bi					= null;
+	private BulletImpact	bulletImpact		= null;
 	
 	private AIHostileSniperMovement _sniperMovement = null;
 	
@@ -55,9 +55,9 @@ public class AIHostileSniperCombat : AICombat
 	{
 		normalHeight = capsule.height;
 		
-		aim			= (AIAim) GetComponent<AIAim>();
-		bi			= (BulletImpact) GetComponent<BulletImpact>();
-		muzzleFlash	= (MuzzleFlash) GetComponent<MuzzleFlash>();
+		aim			= GetComponent<AIAim>();
+		bulletImpact	= GetComponent<BulletImpact>();
+		muzzleFlash	= GetComponent<MuzzleFlash>();
 		
 		// The random delay is rolled once per instance, so snipers that spawn together do not fire
 		// in sync.
@@ -118,15 +118,15 @@ public class AIHostileSniperCombat : AICombat
 			return;
 		}
 		
-		Vector3			hitPoint, hitNormal;
+		Vector3			aimFrom, aimAt;
 		Collider		hitCollider;
 		GameObject		targetGO = target.connectedGameObject;
 		
-		if (aim.GetAim(targetGO, out hitPoint, out hitNormal, out hitCollider))
+		if (aim.GetAim(targetGO, out aimFrom, out aimAt, out hitCollider))
 		{
-			MachineGunTrail.Create(shotQuad, hitPoint, hitNormal);
+			MachineGunTrail.Create(shotQuad, aimFrom, aimAt);
 			
-			string soundName = (string) Arrays.PickRandom(fireSounds);
+			string soundName = Arrays.PickRandom(fireSounds);
 			
 			ManagedClip clip		= ManagedAudio.GetClip(soundName);
 			
@@ -139,7 +139,7 @@ public class AIHostileSniperCombat : AICombat
 			
 			if (hitCollider != null)
 			{
-				bi.Impact(hitCollider.tag, hitNormal);
+				bulletImpact.Impact(hitCollider.tag, aimAt);
 				
 				CharacterStatus	cs			= Hierarchy.GetComponentInParents<CharacterStatus>(hitCollider.transform);
 				if (cs != null)

@@ -114,13 +114,13 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 	
 	private void Awake()
 	{
-		ai							= (AIObject) GetComponent<AIObject>();
+		ai							= GetComponent<AIObject>();
 		
 		spots						= new List<CoverSpot>();
 	}
 	
 	/// <summary>
-	/// Waits one frame, presumably so navigation meshes and currentMesh are set up before the spots
+	/// Waits one frame, so navigation meshes and currentMesh are set up before the spots
 	/// are collected.
 	/// </summary>
 	private IEnumerator Start()

@@ -30,7 +30,7 @@ public class AIMachineGunCombat : AICombat
 	
 	private bool		_doLuckyShot		= false;
 	
-	private BulletImpact	bi				= null;
+	private BulletImpact	bulletImpact	= null;
 	
 	public bool	doLuckyShot
 	{
@@ -40,8 +40,8 @@ public class AIMachineGunCombat : AICombat
 	
 	private void Awake()
 	{
-		aim			= (AIAim)				GetComponent<AIAim>();
-		bi			= (BulletImpact)		GetComponent<BulletImpact>();
+		aim			= GetComponent<AIAim>();
+		bulletImpact	= GetComponent<BulletImpact>();
 	}
 	
 	public override Coroutine StartFighting(Navigator target)
@@ -56,7 +56,7 @@ public class AIMachineGunCombat : AICombat
 		
 		ai.navigation.FocusOn(ai.currentTarget);
 		
-		EnemyBattleChatter enemyBattleChatter = (EnemyBattleChatter) Hierarchy.GetComponentWithTag<EnemyBattleChatter>("EnemyBattleChatter");
+		EnemyBattleChatter enemyBattleChatter = Hierarchy.GetComponentWithTag<EnemyBattleChatter>("EnemyBattleChatter");
 		if (enemyBattleChatter != null)
 		{
 			ai.voice.PlayVoice(enemyBattleChatter.GetAttack());
@@ -100,14 +100,14 @@ public class AIMachineGunCombat : AICombat
 		
 		hitFriendly = false;
 		
-		Vector3			hitPoint, hitNormal;
+		Vector3			aimFrom, aimAt;
 		Collider		hitCollider;
 		
-		if (aim.GetAim(out hitPoint, out hitNormal, out hitCollider))
+		if (aim.GetAim(out aimFrom, out aimAt, out hitCollider))
 		{
 			if (hitCollider != null)
 			{
-				bi.Impact(hitCollider.tag, hitNormal);
+				bulletImpact.Impact(hitCollider.tag, aimAt);
 				
 				CharacterStatus	cs			= Hierarchy.GetComponentInParents<CharacterStatus>(hitCollider.transform);
 				if (cs != null)
@@ -123,9 +123,9 @@ public class AIMachineGunCombat : AICombat
 				}
 			}
 			
-			MachineGunTrail.Create(shotQuad, hitPoint, hitNormal);
+			MachineGunTrail.Create(shotQuad, aimFrom, aimAt);
 			
-			string soundName = (string) Arrays.PickRandom(fireSounds);
+			string soundName = Arrays.PickRandom(fireSounds);
 			
 			ManagedClip clip		= ManagedAudio.GetClip(soundName);
 			
