@@ -51,7 +51,7 @@ public class GameSettings {
 	
 	public static AudioMode ToggleAudio() {
 		// CycleEnum steps to the next value, so with two modes it flips between on and off.
-		SetAudio( (AudioMode)Arrays.CycleEnum( audioMode ) );
+		SetAudio( Arrays.CycleEnum( audioMode ) );
 		return audioMode;
 	}
 	
