@@ -41,8 +41,8 @@ public class GameSettings {
 			GetResolutions();
 		}
 		if ( Screen.fullScreen ) {
-			// Leaving fullscreen uses the same 950x500 size as windowedResolution.
-			Screen.SetResolution( 950, 500, false );
+			// Leaving fullscreen goes back to the windowed size.
+			Screen.SetResolution( windowedResolution.width, windowedResolution.height, false );
 		} else {
 			// go fullscreen!
 			Screen.SetResolution( nativeResolution.width, nativeResolution.height, true );
