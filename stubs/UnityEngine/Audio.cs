@@ -84,7 +84,7 @@ namespace UnityEngine
 		/// </summary>
 		internal static void StepAll(float dt)
 		{
-			float real = Time.timeScale > 0f ? dt / Time.timeScale : 1f / 30f;
+			float real = Time.timeScale > 0f ? dt / Time.timeScale : Time.step;
 			Object[] all = Object.FindObjectsOfType(typeof(AudioSource));
 			foreach (Object o in all)
 			{
