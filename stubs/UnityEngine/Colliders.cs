@@ -132,7 +132,7 @@ namespace UnityEngine
 			return bb;
 		}
 
-		/// <summary>Signed distance from p to the surface (negative inside); q = nearest surface point, n = outward normal there.</summary>
+		/// <summary>Signed distance from p to the surface (negative inside); surf = nearest surface point, n = outward normal there.</summary>
 		public float PointDistance(Vector3 p, out Vector3 surf, out Vector3 n)
 		{
 			if (!box)
