@@ -41,8 +41,8 @@ public class GameSettings {
 			GetResolutions();
 		}
 		if ( Screen.fullScreen ) {
-			// Leaving fullscreen uses the same 950x500 size as windowedResolution.
-			Screen.SetResolution( 950, 500, false );
+			// Leaving fullscreen goes back to the windowed size.
+			Screen.SetResolution( windowedResolution.width, windowedResolution.height, false );
 		} else {
 			// go fullscreen!
 			Screen.SetResolution( nativeResolution.width, nativeResolution.height, true );
@@ -51,7 +51,7 @@ public class GameSettings {
 	
 	public static AudioMode ToggleAudio() {
 		// CycleEnum steps to the next value, so with two modes it flips between on and off.
-		SetAudio( (AudioMode)Arrays.CycleEnum( audioMode ) );
+		SetAudio( Arrays.CycleEnum( audioMode ) );
 		return audioMode;
 	}
 	
