@@ -45,12 +45,12 @@ internal class Bez2D {
 		// iterations; the result is then converted to y.
 		float t = x;
 		for (int i = 0; i < refinementIterations; ++i) {
-			float tXr = xFromT (t);
+			float xAtT = xFromT (t);
 			float slope = slopeFromT (t);
 			// The slope is clamped to keep the step finite where dx/dt is zero and 1/dx/dt would
 			// be infinite.
 			slope = Mathf.Clamp (slope,-veryLargeNumber, veryLargeNumber);
-			t -= (tXr - x) * slope;
+			t -= (xAtT - x) * slope;
 			// t is clamped to [0,1] so the iteration cannot leave the curve segment.
 			t = Mathf.Clamp (t, 0, 1);
 		}
