@@ -54,23 +54,19 @@ internal class Bez2D {
 			// t is clamped to [0,1] so the iteration cannot leave the curve segment.
 			t = Mathf.Clamp (t, 0, 1);
 		}
-		float td = yFromT (t);
-		return td;
+		return yFromT (t);
 	}
 	public float slopeFromT (float t) {
 		// This gives dt/dx, the reciprocal of the x derivative 3At²+2Bt+C, not the curve's dy/dx.
-		float dtdx = 1.0f / (3.0f * A * t * t + 2.0f * B * t + C);
-		return dtdx;
+		return 1.0f / (3.0f * A * t * t + 2.0f * B * t + C);
 	}
 	// finds x at t which is parameterized bezier
 	public float xFromT (float t) {
-		float xt = A * (t * t * t) + B * (t * t) + C * t + D;
-		return xt;
+		return A * (t * t * t) + B * (t * t) + C * t + D;
 	}
 	// finds y at t which is parameterized bezier
 	public float yFromT (float t) {
-		float yt = E * (t * t * t) + F * (t * t) + G * t + H;
-		return yt;
+		return E * (t * t * t) + F * (t * t) + G * t + H;
     }
 }
 // a similar helper class. Manages bezier and readers things out and in from it
