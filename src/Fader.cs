@@ -274,10 +274,10 @@ public class Aspect
 				scale.x = Mathf.Pow(1 + aspect.scalePercentage, Mathf.Log(newContext.width/oldContext.width, 2)) * (scaleWithDPI ? aspect.dpiFactor : 1);
 				break;
 			case AspectType.scaleSmart:
-				float oldMinusNew = newContext.width/newContext.height;
+				float contextAspectRatio = newContext.width/newContext.height;
 				// If the new context is narrower than the rect, height drives the scale; otherwise
 				// width does. Both keep the rect's aspect ratio.
-				if (oldMinusNew < aspectRatio)	// Context type diff, so we scale up height
+				if (contextAspectRatio < aspectRatio)	// Context type diff, so we scale up height
 				{
 					scale.y = Mathf.Pow(1 + aspect.scalePercentage, Mathf.Log(newContext.height/oldContext.height, 2)) * (scaleWithDPI ? aspect.dpiFactor : 1);
 					scale.x = oldPixelRect.height * scale.y * aspectRatio / oldPixelRect.width;
