@@ -276,14 +276,14 @@ public class CameraPanAlongSpline : CameraPanToTarget
 
     public override void GetPositionAndLookVector(ref Vector3 pos, ref Vector3 forward, ref Vector3 up)
     {
-        float func = curve.curve.Reparameterize(time, 100);
-        pos = curve.curve.Evaluate(func);
+        float useTime = curve.curve.Reparameterize(time, 100);
+        pos = curve.curve.Evaluate(useTime);
         
         // Rotation points take over the look direction from the curve's tangent.
         if(rotationPoints.Count>0)
             forward = currentRotation* Vector3.forward;
         else
-            forward = curve.curve.Derivative(func);
+            forward = curve.curve.Derivative(useTime);
 
         up = Vector3.up;
     }
