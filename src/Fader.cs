@@ -138,7 +138,7 @@ public class Fader : MonoBehaviour
 		instance.enabled = true;
 		if (_fading)
 			instance.StopAllCoroutines();
-		return instance.StartCoroutine(instance.Fade(fadeColor.a, 1f, time));;
+		return instance.StartCoroutine(instance.Fade(fadeColor.a, 1f, time));
 	}
 
 	public static Coroutine FadeTo(float to, float time)
@@ -147,7 +147,7 @@ public class Fader : MonoBehaviour
 		// runs.
 		if (_fading)
 			instance.StopAllCoroutines();
-		return instance.StartCoroutine(instance.Fade(fadeColor.a, to, time));;
+		return instance.StartCoroutine(instance.Fade(fadeColor.a, to, time));
 	}
 
 	public static void Clear()
