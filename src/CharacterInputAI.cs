@@ -269,9 +269,9 @@ public class CharacterInputAI : CharacterInput {
 	private System.Collections.IEnumerator CheckValidPosition() {
 		// Every 0.2s, records the position while on the navmesh; Update snaps back to it when off.
 		while ( true ) {
-			NavigationPolygon napoligon = navigation.currentPolygon;
+			NavigationPolygon polygon = navigation.currentPolygon;
 			
-			if ( napoligon != null ) {
+			if ( polygon != null ) {
 				lastSafePosition = trans.position;
 			}
 			yield return new WaitForSeconds(0.2f);
