@@ -33,8 +33,8 @@ public class HealthPickup : TriggeredEvent {
 
     // When we pick up health
     public override void Deactivate( ) {
-        TriggerEventOnTrigger tis = GetComponent<TriggerEventOnTrigger>();
-        character = tis.triggerObject;
+        TriggerEventOnTrigger trigger = GetComponent<TriggerEventOnTrigger>();
+        character = trigger.triggerObject;
 		PlayerControl pc = character.GetComponentInChildren<PlayerControl>();
 		if(pc.playerControlMode == PlayerControlMode.player && character.GetComponent<Medic>()) {
             StartCoroutine(Notify("health_watson"));
