@@ -211,7 +211,7 @@ public class CharacterStatus : MonoBehaviour, StatusScript {
 	/// <summary>
 	/// An AI-controlled player takes half damage: a hit of 10 removes 5 health.
 	/// </summary>
-	private readonly float companionHandycap = 0.5f;
+	private readonly float companionHandicap = 0.5f;
 	
 	
 	public void Damage (DamageData damageData) {
@@ -254,7 +254,7 @@ public class CharacterStatus : MonoBehaviour, StatusScript {
 			
 			if( interactorType 		== InteractorType.player 
 			&&  control.playerControlMode == PlayerControlMode.ai) {
-				amount *= companionHandycap;
+				amount *= companionHandicap;
 			}
 			
 			health -= amount;

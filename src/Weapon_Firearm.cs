@@ -43,7 +43,7 @@ public class Weapon_Firearm : PlayerWeapon {
 	public string fireAnimation = "fire1";
 
 	// Damage multiplier for companions controlled by the AI
-	private readonly float companionHandycap = 0.2f;
+	private readonly float companionHandicap = 0.2f;
 
 	// Referenced by children to orient appropriately, and spawn
 	// muzzle flashes after firing
@@ -119,7 +119,7 @@ public class Weapon_Firearm : PlayerWeapon {
 	public float damageAmount {
 		get {
 			// AI companions deal a fifth of the listed damage, e.g. 50 becomes 10.
-			return playerControl.playerControlMode == PlayerControlMode.ai ? damage * companionHandycap : damage;
+			return playerControl.playerControlMode == PlayerControlMode.ai ? damage * companionHandicap : damage;
 		}
 	}
 
