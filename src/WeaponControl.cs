@@ -361,13 +361,13 @@ public class WeaponControl : MonoBehaviour, PlayerControlInterface
 		
 		// nextAnim stays empty for states other than raised or lowered. The indexer runs before
 		// the emptiness check.
-		AnimationState anis = anim[nextAnim];
+		AnimationState animState = anim[nextAnim];
 		
-		if(anis != null && !string.IsNullOrEmpty(nextAnim))
+		if(animState != null && !string.IsNullOrEmpty(nextAnim))
 		{
-			anis.normalizedTime = 0;
+			animState.normalizedTime = 0;
 			// Speed is forced positive because holstering plays clips with negative speed.
-			anis.normalizedSpeed = Mathf.Abs(anis.normalizedSpeed);
+			animState.normalizedSpeed = Mathf.Abs(animState.normalizedSpeed);
 			
 			anim.CrossFade(nextAnim, useFixedTime ? 
 				0.1f : animProps.GetFadeInTime(nextAnim));
@@ -545,18 +545,18 @@ public class WeaponControl : MonoBehaviour, PlayerControlInterface
 
 		if (holsterAnim != string.Empty)
 		{
-			AnimationState anis = anim[holsterAnim];
+			AnimationState animState = anim[holsterAnim];
 			
-			if(anis != null)
+			if(animState != null)
 			{
 				// Holster plays backwards from the end, and the loop exits when time reaches 0.
-				anis.normalizedTime = 1;
-				anis.normalizedSpeed = Mathf.Abs(anis.normalizedSpeed) * -1;
+				animState.normalizedTime = 1;
+				animState.normalizedSpeed = Mathf.Abs(animState.normalizedSpeed) * -1;
 			
 				anim.CrossFade(holsterAnim, animProps.GetFadeInTime(holsterAnim));
 				currentAnimation = holsterAnim;
 				
-				while(anis.normalizedTime > 0)
+				while(animState.normalizedTime > 0)
 				{
 					yield return null;
 				}
@@ -588,17 +588,17 @@ public class WeaponControl : MonoBehaviour, PlayerControlInterface
 
 		if (drawAnim != string.Empty)
 		{
-			AnimationState anis = anim[drawAnim];
+			AnimationState animState = anim[drawAnim];
 			
-			if(anis != null)
+			if(animState != null)
 			{
-				anis.normalizedTime = 0;
-				anis.normalizedSpeed = Mathf.Abs(anis.normalizedSpeed);
+				animState.normalizedTime = 0;
+				animState.normalizedSpeed = Mathf.Abs(animState.normalizedSpeed);
 				// Blend at weight 1 layers the draw clip; the loop waits until it reaches its end.
 				anim.Blend(drawAnim, 1.0F);
 				currentAnimation = drawAnim;
 				
-				while(anis.normalizedTime < 1)
+				while(animState.normalizedTime < 1)
 				{
 					yield return null;
 				}
