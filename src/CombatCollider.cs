@@ -65,8 +65,8 @@ public class CombatCollider : MonoBehaviour {
 	/// switched on for the IgnoreCollision call and then restored.
 	/// </summary>
 	void DisableSelfCollision () {
-		CharacterStatus potentialCollider = Hierarchy.GetComponentInParents<CharacterStatus>(transform);
-		if(potentialCollider != null) {
+		CharacterStatus ownerStatus = Hierarchy.GetComponentInParents<CharacterStatus>(transform);
+		if(ownerStatus != null) {
 			
 			bool wasEnabled = col.enabled;
 			if(wasEnabled == false) {
@@ -74,21 +74,21 @@ public class CombatCollider : MonoBehaviour {
 			}
 			
 			
-			Collider[] colliders = potentialCollider.gameObject.GetComponentsInChildren<Collider>();
+			Collider[] colliders = ownerStatus.gameObject.GetComponentsInChildren<Collider>();
 			
 			foreach(Collider otherCollider in colliders) {
 				
 				if(otherCollider == col) continue;
 				
 				
-				bool wasEnabled2 = otherCollider.enabled;
-				if(wasEnabled2 == false) {
+				bool otherWasEnabled = otherCollider.enabled;
+				if(otherWasEnabled == false) {
 					otherCollider.enabled = true;
 				}
 				
 				Physics.IgnoreCollision(otherCollider,col);
 				
-				if(wasEnabled2 == false) {
+				if(otherWasEnabled == false) {
 					otherCollider.enabled = false;
 				}
 				
@@ -141,8 +141,8 @@ public class CombatCollider : MonoBehaviour {
 		}
 			
 		if(col is SphereCollider) {
-			SphereCollider _col = (SphereCollider)col;
-			Gizmos.DrawSphere(_col.transform.position,_col.radius);
+			SphereCollider sphere = (SphereCollider)col;
+			Gizmos.DrawSphere(sphere.transform.position,sphere.radius);
 		}
 			
 	}
