@@ -22,13 +22,6 @@ public class PlayerTargeting : MonoBehaviour, Targeting {
 
 	public readonly float muzzlePosOffset = 0.5f;
 	
-	WeaponControl _weapponControl;
-	WeaponControl weapponControl {
-		get {
-			if( _weaponControl == null ) _weaponControl = GetComponent<WeaponControl>();
-			return _weaponControl;
-		}
-	}
 	CharacterMovementAnimation _movement;
 	CharacterMovementAnimation movement {
 		get {
