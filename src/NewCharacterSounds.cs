@@ -40,12 +40,12 @@ public class NewCharacterSounds : MonoBehaviour {
 	}
 	
 	public void PlayFootstepSoundLeft () {
-		string footstep = (string)footstepSoundClips.PickRandom();
+		string footstep = footstepSoundClips.PickRandom();
 		ManagedAudio.GetClip(footstep).PlayOnce(leftFoot);
 	}
 	
 	public void PlayFootstepSoundRight () {
-		string footstep = (string)footstepSoundClips.PickRandom();
+		string footstep = footstepSoundClips.PickRandom();
 		ManagedAudio.GetClip(footstep).PlayOnce(rightFoot);
 	}
 	

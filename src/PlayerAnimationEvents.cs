@@ -80,7 +80,7 @@ public class PlayerAnimationEvents : MonoBehaviour
 	
 	void PlaySwooshSound()
 	{
-		var clip = ManagedAudio.GetClip( (string) Arrays.PickRandom( swooshes ) );
+		var clip = ManagedAudio.GetClip( Arrays.PickRandom( swooshes ) );
 		// Missing clips are skipped here, unlike the PlaySound* methods, which call PlayOnce on
 		// the result directly.
 		if( clip == null ) return;
@@ -90,7 +90,7 @@ public class PlayerAnimationEvents : MonoBehaviour
 
 	void PlayPunchSound()
 	{
-		var clip = ManagedAudio.GetClip( (string) Arrays.PickRandom( punches ) );
+		var clip = ManagedAudio.GetClip( Arrays.PickRandom( punches ) );
 		if( clip == null ) return;
 
 		clip.PlayOnce( transform.position );

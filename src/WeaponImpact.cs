@@ -49,7 +49,7 @@ public class WeaponImpact : MonoBehaviour {
 		
 		WeaponImpactSet set = impactDictionary[weaponType];
 		
-		string impactSound = (string) set.associatedImpactSounds.PickRandom();
+		string impactSound = set.associatedImpactSounds.PickRandom();
 		
 		ManagedClip mc = ManagedAudio.GetClip(impactSound);
 		

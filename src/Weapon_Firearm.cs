@@ -149,7 +149,7 @@ public class Weapon_Firearm : PlayerWeapon {
 		
 		Instantiate(fireParticles, muzzle.position, muzzle.rotation);
 
-		fireClip = ManagedAudio.GetClip((string)fireSounds.PickRandom());
+		fireClip = ManagedAudio.GetClip(fireSounds.PickRandom());
 
 		if (fireClip != null) {
 			fireClip.PlayOnce(transform.position);

@@ -106,7 +106,7 @@ public class Weapon_Fists : PlayerWeapon {
 	}
 
 	private void PlaySwooshSound() {
-		swooshClip = ManagedAudio.GetClip((string)fireSounds.PickRandom());
+		swooshClip = ManagedAudio.GetClip(fireSounds.PickRandom());
 		
 		if (swooshClip != null) {
 			swooshClip.PlayOnce(transform.position);
