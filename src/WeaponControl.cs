@@ -280,7 +280,7 @@ public class WeaponControl : MonoBehaviour, PlayerControlInterface
 		}
 	
 		WeaponReadyState s = weaponReadyState;
-		s = (WeaponReadyState) Arrays.CycleEnum(s);
+		s = Arrays.CycleEnum(s);
 	
 		SetWeaponReadiness(s);
 	}
