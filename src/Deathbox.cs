@@ -28,7 +28,7 @@ public class Deathbox : MonoBehaviour
         get
         {
             if (_col == null)
-                _col = GetComponent<Collider>() as Collider;
+                _col = GetComponent<Collider>();
             return _col;
         }
     }
