@@ -11,8 +11,7 @@ public static class Physical {
 	public static LayerMask GetLayer(string layerName)
 	{
 		int layer = LayerMask.NameToLayer(layerName);
-		LayerMask mask = layer < 0 ? 0 : 1 << layer;
-		return mask;
+		return layer < 0 ? 0 : 1 << layer;
 	}
 
 	/// <summary>
