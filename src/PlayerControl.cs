@@ -283,8 +283,7 @@ public class PlayerControl : MonoBehaviour, PlayerControlInterface
 			up = Math.FlattenY( up ).normalized;
 			right = Math.FlattenY( right );
 
-			Vector3 moveDir = up * inputVec.y + right * inputVec.x;
-			moveVector = moveDir;
+			moveVector = up * inputVec.y + right * inputVec.x;
 		}
 		else if( playerControlMode == PlayerControlMode.ai )
 		{
