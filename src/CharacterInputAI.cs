@@ -343,7 +343,7 @@ public class CharacterInputAI : CharacterInput {
 		if ( isActiveChar ) {
 			return;
 		}
-		GetAxis();
+		UpdateAxes();
 		// Emergency
 		if ( navigation.currentPolygon == null ) {
 			trans.position = lastSafePosition;
@@ -513,7 +513,7 @@ public class CharacterInputAI : CharacterInput {
 		}
 	}
 	
-	private void GetAxis() {
+	private void UpdateAxes() {
 		if ( target != null ) {
 			Vector3 dir = (Math.FlattenY(target.transform.position - trans.position));
 			// Lerp, not Slerp, toward an unnormalized flat direction, so forward's length can
