@@ -269,9 +269,9 @@ public class CharacterInputAI : CharacterInput {
 	private System.Collections.IEnumerator CheckValidPosition() {
 		// Every 0.2s, records the position while on the navmesh; Update snaps back to it when off.
 		while ( true ) {
-			NavigationPolygon napoligon = navigation.currentPolygon;
+			NavigationPolygon polygon = navigation.currentPolygon;
 			
-			if ( napoligon != null ) {
+			if ( polygon != null ) {
 				lastSafePosition = trans.position;
 			}
 			yield return new WaitForSeconds(0.2f);
@@ -343,7 +343,7 @@ public class CharacterInputAI : CharacterInput {
 		if ( isActiveChar ) {
 			return;
 		}
-		GetAxis();
+		UpdateAxes();
 		// Emergency
 		if ( navigation.currentPolygon == null ) {
 			trans.position = lastSafePosition;
@@ -513,7 +513,7 @@ public class CharacterInputAI : CharacterInput {
 		}
 	}
 	
-	private void GetAxis() {
+	private void UpdateAxes() {
 		if ( target != null ) {
 			Vector3 dir = (Math.FlattenY(target.transform.position - trans.position));
 			// Lerp, not Slerp, toward an unnormalized flat direction, so forward's length can
