@@ -181,8 +181,8 @@ public class Notifications : MonoBehaviour {
             }
 
             // wait for time
-            Timer tinus = new Timer(time, true);
-            while (tinus)
+            Timer wait = new Timer(time, true);
+            while (wait)
                 yield return null;
 
 
