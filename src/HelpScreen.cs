@@ -53,7 +53,7 @@ public class HelpScreen : MonoBehaviour {
     /// </summary>
     public HelpIcon[] icons;
 
-    private bool initalized = false;
+    private bool initialized = false;
     private Translator translator;
 
     private float _alpha;
@@ -90,13 +90,13 @@ public class HelpScreen : MonoBehaviour {
         yield return LevelInitialization.WaitUntilReady();
         translator = Localization.GetTranslator();
         yield return Localization.WaitForTranslator();
-        initalized = true;
+        initialized = true;
         // Setting alpha to zero also disables the component until FadeIn is called.
         alpha = 0;
     }
     void OnGUI()
     {
-        if (!initalized || alpha <= 0f) return;
+        if (!initialized || alpha <= 0f) return;
 
         // A depth of -100 draws the help above GUI layers that have a higher depth.
         GUI.depth = -100;

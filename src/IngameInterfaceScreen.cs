@@ -166,7 +166,7 @@ public class IngameInterfaceScreen : MonoBehaviour {
         translator = Localization.GetTranslator();
         yield return LevelInitialization.WaitUntilReady();
         yield return Localization.WaitForTranslator();
-        initalized = true;
+        initialized = true;
     }
     protected Coroutine FadeAlpha(float to, float time)
     {
@@ -188,10 +188,10 @@ public class IngameInterfaceScreen : MonoBehaviour {
     {
         // Subclasses should call this base method first so that GUI.color carries the alpha before
         // they draw.
-        if (alpha <= 0f || !initalized) return;
+        if (alpha <= 0f || !initialized) return;
         GUI.color = new Color(1f, 1f, 1f, alpha);
     }
     protected readonly float fadeTime = 0.2f;
-    private bool initalized = false;
+    private bool initialized = false;
     protected Translator translator;
 }
