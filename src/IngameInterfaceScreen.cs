@@ -77,7 +77,7 @@ public class IngameInterfaceScreen : MonoBehaviour {
         }
     }
 
-    private float effectStrenght
+    private float effectStrength
     {
         set
         {
@@ -120,7 +120,7 @@ public class IngameInterfaceScreen : MonoBehaviour {
                 enabled = true;
                 avButtons.enabled = true;
             }
-            effectStrenght = value;
+            effectStrength = value;
             avButtons.alpha = value;
             _alpha = value;
         }
