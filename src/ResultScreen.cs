@@ -15,7 +15,7 @@ public class ResultScreen : IngameInterfaceScreen {
 	private GUIStyle scorePlusStyle;
 	private GUIStyle scoreTotalStyle;
 	
-	private float mulitplier;
+	private float multiplier;
 	private int score;
 	private int accuracy;
 	private int bonus;
@@ -52,8 +52,8 @@ public class ResultScreen : IngameInterfaceScreen {
 		accuracy = Mathf.RoundToInt(scoring.playerAccuracy * 100);
 		// Accuracy as a whole percent turned back into a fraction, e.g. 0.736 gives 74, so
 		// multiplier 0.74; a score of 1000 then gives bonus 740 and total 1740.
-		mulitplier = accuracy * 0.01f;
-		bonus = Mathf.RoundToInt(mulitplier * score);
+		multiplier = accuracy * 0.01f;
+		bonus = Mathf.RoundToInt(multiplier * score);
 		total = score + (bonus);
 	}
 	
