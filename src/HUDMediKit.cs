@@ -97,7 +97,7 @@ public class HUDMediKit : MonoBehaviour
     /// Creates a child icon on this object's layer, placed by the named 2D element. Higher depth
     /// values are drawn over the background at 0.
     /// </summary>
-    HUDIcon CreateHudIcon(string elem, Texture2D texture, float depth, HUDIcon.ContentStretch streching)
+    HUDIcon CreateHudIcon(string elem, Texture2D texture, float depth, HUDIcon.ContentStretch stretching)
     {
         var go = new GameObject("HUDICON: " + elem);
         go.layer = gameObject.layer;
@@ -105,7 +105,7 @@ public class HUDMediKit : MonoBehaviour
         var icon = go.AddComponent<HUDIcon>();
         icon.rectangleSettings.useElement2D = true;
         icon.rectangleSettings.element2DName = elem;
-        icon.stretching = streching;
+        icon.stretching = stretching;
 
         icon.texture = texture;
         icon.depth = depth;

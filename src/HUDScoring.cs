@@ -79,7 +79,7 @@ public class HUDScoring : MonoBehaviour
         accuracyNumbers.UpdateNumber(accuracy);
     }
 
-    HUDIcon CreateHudIcon(string elem, Texture2D texture, float depth, HUDIcon.ContentStretch streching)
+    HUDIcon CreateHudIcon(string elem, Texture2D texture, float depth, HUDIcon.ContentStretch stretching)
     {
         var go = new GameObject("HUDICON: " + elem);
         go.layer = gameObject.layer;
@@ -87,7 +87,7 @@ public class HUDScoring : MonoBehaviour
         var icon = go.AddComponent<HUDIcon>();
         icon.rectangleSettings.useElement2D = true;
         icon.rectangleSettings.element2DName = elem;
-        icon.stretching = streching;
+        icon.stretching = stretching;
 
         icon.texture = texture;
         icon.depth = depth;

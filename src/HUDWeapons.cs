@@ -55,7 +55,7 @@ public class HUDWeapons : MonoBehaviour
         initialized = true;
     }
 
-    HUDIcon CreateHudIcon(string elem, Texture2D texture, float depth, HUDIcon.ContentStretch streching)
+    HUDIcon CreateHudIcon(string elem, Texture2D texture, float depth, HUDIcon.ContentStretch stretching)
     {
         var go = new GameObject("HUDICON: " + elem);
         go.layer = gameObject.layer;
@@ -63,7 +63,7 @@ public class HUDWeapons : MonoBehaviour
         var icon = go.AddComponent<HUDIcon>();
         icon.rectangleSettings.useElement2D = true;
         icon.rectangleSettings.element2DName = elem;
-        icon.stretching = streching;
+        icon.stretching = stretching;
 
         icon.texture = texture;
         icon.depth = depth;
