@@ -65,9 +65,9 @@ public class GUIScreen : MonoBehaviour {
     {
         // Input works only between EnableInput and DisableInput, so the two calls must stay
         // paired, or the buttons remain subscribed or never get subscribed.
-        foreach (string string2D in buttons)
+        foreach (string element2D in buttons)
         {
-            buttonManager.SubscribeButton(string2D, mouseOver, clickSound);
+            buttonManager.SubscribeButton(element2D, mouseOver, clickSound);
         }
         OnEnableScreen();
     }
@@ -75,9 +75,9 @@ public class GUIScreen : MonoBehaviour {
     { }
     public void DisableInput()
     {
-        foreach (string string2D in buttons)
+        foreach (string element2D in buttons)
         {
-            buttonManager.UnsubscribeButton(string2D);
+            buttonManager.UnsubscribeButton(element2D);
         }
         OnDisableScreen();
     }
