@@ -277,8 +277,7 @@ public class ButtonManager : MonoBehaviour {
         }
         // Like the keys, the left mouse button counts the whole time it is held down.
         bool mouseWasClicked = Input.GetMouseButton(0);
-        bool became = IsSelected(s) && (mouseWasClicked|| keyPressed);
-        return became;
+        return IsSelected(s) && (mouseWasClicked|| keyPressed);
     }
 
     /// <summary>

@@ -44,8 +44,7 @@ public class MenuButton : MonoBehaviour{
 		
 		RenderButtonText(element2D, content.text, instance.textStyle, hover);
 		
-		bool clicked = manager.WasClicked(element2D) && active;
-		return clicked;
+		return manager.WasClicked(element2D) && active;
 	}
 	
 	public static bool RenderButtonWithIcon(ButtonManager manager, string backgroundElement2D, string iconElement2D, string textElement2D, GUIContent content, bool active){

@@ -302,7 +302,7 @@ public class FB_LoginRequest : JSRequest<Person>
 		// Braces are doubled for string.Format, and the texts go in as JSON strings, which
 		// JavaScript reads as string literals. The reply returns by SendMessage to this request's
 		// object.
-		string request = string.Format(
+		return string.Format(
 		@"(function() {{
 			var gameObject	= '{0}';
 			var callback	= '{1}';
@@ -319,7 +319,6 @@ public class FB_LoginRequest : JSRequest<Person>
 		JSON.JsonEncode(translator.Translate("fb_login_message")),
 		JSON.JsonEncode(translator.Translate("fb_login_connect")),
 		JSON.JsonEncode(translator.Translate("fb_login_cancel")));
-		return request;
 	}
 	
 	protected override Person ParseResponse (string message)
@@ -347,7 +346,7 @@ public class FB_LogoutRequest : JSRequest<bool>
 	
 	protected override string CreateRequest ()
 	{
-		string request = 
+		return 
 			@"
 			(function(){
 				FB.logout(function(response){
@@ -355,8 +354,6 @@ public class FB_LogoutRequest : JSRequest<bool>
 				});
 			})();
 		";
-		
-		return request;
 	}
 
 	protected override bool ParseResponse (string message)
