@@ -307,11 +307,11 @@ public class ButtonManager : MonoBehaviour {
         }
         // find if teh mouse was clicked
         bool mouseWasClicked = Event.current.type == EventType.MouseUp && Input.GetMouseButtonUp(0);
-        bool became = IsSelected(s) && (mouseWasClicked|| keyPressed);
-        if (became) {
+        bool clicked = IsSelected(s) && (mouseWasClicked|| keyPressed);
+        if (clicked) {
             activeButton.PlayClick();
         }
-        return became;
+        return clicked;
     }
 
     #endregion
