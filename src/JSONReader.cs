@@ -43,7 +43,7 @@ public class JSONReader : MonoBehaviour
 	public static object SearchValueForKey (Hashtable ht, string key)
 	{
 		foreach (DictionaryEntry entry in ht) {
-			object value = SearchValueForKey ((object)entry, key);
+			object value = SearchValueForKey (entry, key);
 			if (value != null) {
 				return value;
 			}
