@@ -20,19 +20,19 @@ public class AudioVideoButtons : MonoBehaviour
 
 	#region Modules
 
-	Texture2D _plainWhite;
+	Texture2D _plainBlack;
 
-	Texture2D plainWhite
+	Texture2D plainBlack
     {
 		get
         {
-			if(_plainWhite == null)
+			if(_plainBlack == null)
 			{
-				_plainWhite = new Texture2D(1, 1, TextureFormat.RGB24, false);
-				_plainWhite.SetPixel(0, 0, Color.black * 0.6f);
-				_plainWhite.Apply();
+				_plainBlack = new Texture2D(1, 1, TextureFormat.RGB24, false);
+				_plainBlack.SetPixel(0, 0, Color.black * 0.6f);
+				_plainBlack.Apply();
 			}
-			return _plainWhite;
+			return _plainBlack;
 		}
 	}
     #endregion
@@ -66,7 +66,7 @@ public class AudioVideoButtons : MonoBehaviour
 		GUI.color = new Color(1f, 1f, 1f, alpha);
 		Color old = GUI.color;
 		GUI.color = Color.black * 0.6f;
-		GUI.DrawTexture(Master2D.Rectangle("AV_BG"), plainWhite);
+		GUI.DrawTexture(Master2D.Rectangle("AV_BG"), plainBlack);
 		GUI.color = old;
 		
 		Texture2D fullscreenDefault = Screen.fullScreen ? icon_goWindowed : icon_goFullScreen;
