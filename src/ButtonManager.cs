@@ -277,8 +277,7 @@ public class ButtonManager : MonoBehaviour {
         }
         // Like the keys, the left mouse button counts the whole time it is held down.
         bool mouseWasClicked = Input.GetMouseButton(0);
-        bool became = IsSelected(s) && (mouseWasClicked|| keyPressed);
-        return became;
+        return IsSelected(s) && (mouseWasClicked|| keyPressed);
     }
 
     /// <summary>
@@ -308,11 +307,11 @@ public class ButtonManager : MonoBehaviour {
         }
         // find if teh mouse was clicked
         bool mouseWasClicked = Event.current.type == EventType.MouseUp && Input.GetMouseButtonUp(0);
-        bool became = IsSelected(s) && (mouseWasClicked|| keyPressed);
-        if (became) {
+        bool clicked = IsSelected(s) && (mouseWasClicked|| keyPressed);
+        if (clicked) {
             activeButton.PlayClick();
         }
-        return became;
+        return clicked;
     }
 
     #endregion
