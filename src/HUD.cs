@@ -156,7 +156,7 @@ public class HUD : MonoBehaviour {
 		if( weapons == null ) {
 			throw new ArgumentNullException("You tried to update a weapon but you didn't assign 'HUDWeapons' in the inspector");
 		}
-		// The flash count is fixed at 2; character and weapon are only checked, not passed on.
+		// The flash lasts a fixed 2 seconds; character and weapon are only checked, not passed on.
 		return weapons.FlashAmmo( 2 );
 	}
 
