@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class HolmesVision : MonoBehaviour {
 	
-	private PlayerMeleeTargeting tgting;
+	private PlayerMeleeTargeting targeting;
 	private	Transform trans;
 	private Animation anim;
 	private AnimationProperties props;
@@ -49,7 +49,7 @@ public class HolmesVision : MonoBehaviour {
 		props = GetComponentInChildren<AnimationProperties>();
 		anim = props.anim;
 		trans = transform;
-		tgting = GetComponentInChildren<PlayerMeleeTargeting>();
+		targeting = GetComponentInChildren<PlayerMeleeTargeting>();
 		playerControl = GetComponentInChildren<PlayerControl>();
 		pct = GetComponent<PlayerControl>();
 	}
@@ -155,9 +155,9 @@ public class HolmesVision : MonoBehaviour {
 		
 		TimeManager.AddTimeModifier(this,0.0f);
 		
-		Notifications nottie = Hierarchy.GetComponentWithTag<Notifications>();
+		Notifications notifications = Hierarchy.GetComponentWithTag<Notifications>();
 		
-		yield return nottie.DisplayMessage(notify,KeyCode.Space);
+		yield return notifications.DisplayMessage(notify,KeyCode.Space);
 		
 		TimeManager.RemoveTimeModifier(this);
 		
@@ -250,15 +250,15 @@ public class HolmesVision : MonoBehaviour {
 			
 			// The first failed prompt ends the sequence and the enemy turns hostile.
 			if(!result.success) {
-				AudioSource piet = ManagedAudio.GetClip(sound_wrong_key).PlayOnce();
-				piet.pitch = Random.Range(0.9f,1.1f);
+				AudioSource sound = ManagedAudio.GetClip(sound_wrong_key).PlayOnce();
+				sound.pitch = Random.Range(0.9f,1.1f);
 				break;
 			} else {
 				
 				EventHandler.CharacterHit(InteractorType.player, InteractorType.enemy, WeaponType.melee);
 				
-				AudioSource piet = ManagedAudio.GetClip(sound_correct_key).PlayOnce();
-				piet.pitch = Random.Range(0.9f,1.1f);
+				AudioSource sound = ManagedAudio.GetClip(sound_correct_key).PlayOnce();
+				sound.pitch = Random.Range(0.9f,1.1f);
 			}
 			
 		}
@@ -340,7 +340,7 @@ public class HolmesVision : MonoBehaviour {
 	void Update () {
 		
 		
-		Transform target = tgting.holmesTarget;
+		Transform target = targeting.holmesTarget;
 		
 		if(target != null) {
 			
