@@ -25,7 +25,7 @@ public class RespawnNotification : MonoBehaviour {
         }
     }
 
-    private Translator trala;
+    private Translator translator;
 
     /// <summary>
     /// The message is translated once, with the player death penalty as its replacement value, and
@@ -35,10 +35,10 @@ public class RespawnNotification : MonoBehaviour {
         yield return LevelInitialization.WaitUntilReady();
         yield return Localization.WaitForTranslator();
 
-        trala = Localization.GetTranslator();
+        translator = Localization.GetTranslator();
         Scoring s = Hierarchy.GetComponentWithTag<Scoring>("Scoring");
 
-        translatedMessage = trala.TranslateReplace(message, new string[] { s.playerDeathPenalty.ToString() });
+        translatedMessage = translator.TranslateReplace(message, new string[] { s.playerDeathPenalty.ToString() });
 
         EventHandler.onGeneralEvent += OnEvent;
     }
