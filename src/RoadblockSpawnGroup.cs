@@ -10,7 +10,7 @@ public class RoadblockSpawnGroup : MonoBehaviour
 	/// never finishes.
 	/// </summary>
 	private Transform[] spawnpoints;
-	private GameObject batbot;
+	private GameObject player;
 	public bool groundAIs = false;
 	public LayerMask surfaceLayers;
 	public List<GameObject> spawned = new List<GameObject>();
@@ -23,7 +23,7 @@ public class RoadblockSpawnGroup : MonoBehaviour
 		for (int i = 0; i < points.Length; i++)
 			spawnpoints[i] = points[i].transform;
 			
-		batbot = GameObject.FindWithTag("Player");
+		player = GameObject.FindWithTag("Player");
 	}
 	
 	/// <summary>
@@ -66,7 +66,7 @@ public class RoadblockSpawnGroup : MonoBehaviour
 				AIObject ai = go.GetComponent(typeof(AIObject)) as AIObject;
 				// Spawned enemies go straight for the player-tagged object's eyes instead of
 				// waiting to notice it.
-				ai.OnTargetAcquired(batbot.GetComponentInChildren<PlayerEyesAndRange>()); 
+				ai.OnTargetAcquired(player.GetComponentInChildren<PlayerEyesAndRange>()); 
             }
             
             // watch the flock
