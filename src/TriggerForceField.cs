@@ -24,16 +24,16 @@ public class TriggerForceField : TriggeredEvent {
     {
         // The renderer.material getter gives this object its own material instance, so changing
         // its color here does not affect other force fields.
-        Material mattie = renderer.material;
-        fieldColor = mattie.color;
+        Material material = renderer.material;
+        fieldColor = material.color;
         // The authored color is kept in fieldColor as the opaque target, and the field starts
         // invisible until a player enters it.
-        mattie.color = Color.clear;
+        material.color = Color.clear;
         
         // Scale the texture so that the uvmap/ texture stretches doesnt
         textureScaleX = transform.localScale.x * scalingPerMeter;
         textureScaleY = transform.localScale.y * scalingPerMeter;
-        mattie.mainTextureScale = new Vector2(textureScaleX, textureScaleY);
+        material.mainTextureScale = new Vector2(textureScaleX, textureScaleY);
         
         // While the field is off its colliders are passthrough triggers on the Trigger layer; when
         // it is on they are solid and sit on the CameraOccluder layer.
@@ -78,21 +78,21 @@ public class TriggerForceField : TriggeredEvent {
     protected IEnumerator Fade(float time, bool fadeIn, bool final)
     {
         fading = true;
-        Material mattie = renderer.material;
-        Color startColor = mattie.color;
+        Material material = renderer.material;
+        Color startColor = material.color;
         Color endColor = fadeIn ? fieldColor : Color.clear;
 
         // On a fade out the flash runs first, going from white back to the current color over 0.2
         // seconds.
-        if(!fadeIn) yield return StartCoroutine(FlashWhite(mattie, startColor, startColor, final));
+        if(!fadeIn) yield return StartCoroutine(FlashWhite(material, startColor, startColor, final));
         Timer timer = new Timer(time);
         while (timer)
         {
-            mattie.color = Color.Lerp(startColor, endColor, timer.progress);
+            material.color = Color.Lerp(startColor, endColor, timer.progress);
             yield return null;
         }
-        mattie.color = endColor;
-        if(fadeIn) yield return StartCoroutine(FlashWhite(mattie, startColor, endColor, final));
+        material.color = endColor;
+        if(fadeIn) yield return StartCoroutine(FlashWhite(material, startColor, endColor, final));
         
         fading = false;
 
@@ -105,7 +105,7 @@ public class TriggerForceField : TriggeredEvent {
             }
         }
     }
-    private IEnumerator FlashWhite(Material mattie, Color startColor, Color endColor, bool final)
+    private IEnumerator FlashWhite(Material material, Color startColor, Color endColor, bool final)
     {
         Timer timer = new Timer(0.2f);
         // The startColor argument is ignored: the flash always starts from white.
@@ -113,7 +113,7 @@ public class TriggerForceField : TriggeredEvent {
         timer = new Timer(0.2f);
         while (timer)
         {
-            mattie.color = Color.Lerp(startColor, endColor, timer.progress);
+            material.color = Color.Lerp(startColor, endColor, timer.progress);
             yield return null;
         }
     }
