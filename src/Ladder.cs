@@ -93,7 +93,7 @@ public class Ladder : MonoBehaviour {
 
     private PlayerControl user;
     private float progress;
-    private float ladderLenght;
+    private float ladderLength;
     private bool climbing;
 
     private Timer exitDelayTimer;
@@ -119,7 +119,7 @@ public class Ladder : MonoBehaviour {
     /// The exit colliders are enabled only while someone is climbing.
     /// </summary>
     private void Awake() {
-        ladderLenght = Vector3.Distance(topClimbPoint.position, bottomClimbPoint.position);
+        ladderLength = Vector3.Distance(topClimbPoint.position, bottomClimbPoint.position);
         SetColliders(false);
     }
 
@@ -284,7 +284,7 @@ public class Ladder : MonoBehaviour {
             // Progress is normalized, so dividing by the length gives the same climb speed in
             // metres per second on every ladder; e.g. on a 4 m ladder, full input adds 0.5 per
             // second.
-            float speed = input * climbSpeed / ladderLenght * Time.deltaTime;
+            float speed = input * climbSpeed / ladderLength * Time.deltaTime;
 
             if (!exitDelayTimer) {
                 // The user leaves only at an end while still pushing past it; otherwise progress
