@@ -73,7 +73,7 @@ public class ShootCannon : MonoBehaviour {
 		float originalAimShort = aimShortValue;
 		aimShortValue += 10.0f;
 		
-		StartCoroutine(HandleFireing());
+		StartCoroutine(HandleFiring());
 
 		Timer timer = new Timer(startupDuration);
 		while (timer)
@@ -87,7 +87,7 @@ public class ShootCannon : MonoBehaviour {
 	/// Alternates firing for burstTime with a pause of burstCooldown. With 3 and 1, the cannon
 	/// fires about 3 seconds out of every 4.
 	/// </summary>
-	IEnumerator HandleFireing()
+	IEnumerator HandleFiring()
 	{
 		Timer burstTimer = new Timer(burstTime);
 		while (true)
