@@ -140,15 +140,15 @@ public class ShootCannon : MonoBehaviour {
 
 	void Fire() {
 		possibleTargets = GameObject.FindGameObjectsWithTag("Player");
-		foreach (GameObject trans in possibleTargets) {
+		foreach (GameObject player in possibleTargets) {
 			Vector3 correctedPosition = Vector3.zero;
 			// Every hero is targeted, in either control mode.
-			if (trans.GetComponent<PlayerControl>() != null)
+			if (player.GetComponent<PlayerControl>() != null)
 			{
-				Transform transform1 = trans.GetComponent<Transform>();
+				Transform playerTransform = player.GetComponent<Transform>();
 				// Aims at a point aimShortValue units from the player toward the cannon, so shots
 				// land short of the player.
-				correctedPosition = transform1.position + (transform.position - transform1.position).normalized * aimShortValue;
+				correctedPosition = playerTransform.position + (transform.position - playerTransform.position).normalized * aimShortValue;
 				// Adds an offset in [-randomOffsetX/2, randomOffsetX/2), e.g. ±2.5 for 5.
 				correctedPosition.x += Random.value * randomOffsetX - randomOffsetX / 2.0f;
 				correctedPosition.z += Random.value * randomOffsetZ - randomOffsetZ / 2.0f;
@@ -166,15 +166,15 @@ public class ShootCannon : MonoBehaviour {
 					cannonBallStartPos = cannonBallEndPos + (transform.position - cannonBallEndPos).normalized * cannonBallHorOffset;
 					cannonBallStartPos.y = correctedPosition.y + cannonBallDropHeight;
 				}
-				GameObject gameObject = Instantiate(cannonBalls, correctedPosition, transform1.rotation) as GameObject;
-				gameObject.transform.forward = transform.position - transform1.position;
-				CannonBall component = gameObject.GetComponentInChildren<CannonBall>();
+				GameObject ballObject = Instantiate(cannonBalls, correctedPosition, playerTransform.rotation) as GameObject;
+				ballObject.transform.forward = transform.position - playerTransform.position;
+				CannonBall ball = ballObject.GetComponentInChildren<CannonBall>();
 			
-				component.target = transform1;
-				component.startPos = cannonBallStartPos;
-				component.endPos = cannonBallEndPos;
-				component.target = transform1;
-				component.fallHeight = cannonBallDropHeight;
+				ball.target = playerTransform;
+				ball.startPos = cannonBallStartPos;
+				ball.endPos = cannonBallEndPos;
+				ball.target = playerTransform;
+				ball.fallHeight = cannonBallDropHeight;
 			}
 		}
 	}
