@@ -158,8 +158,7 @@ public class ShootCannon : MonoBehaviour {
 				// Casts down from 35 units above, reaching 100 units, for ground on useLayers; the
 				// height comes from the hit point.
 				if (Physics.Raycast(castStartPos, -Vector3.up, out info, 100.0f, useLayers.value)) {
-				    float calculatedYValue = info.point.y;
-					correctedPosition.y = calculatedYValue;
+					correctedPosition.y = info.point.y;
 					// If the ray misses, the start and end positions keep their values from the
 					// last hit.
 					cannonBallEndPos = correctedPosition;
