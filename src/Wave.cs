@@ -302,7 +302,7 @@ public class Wave : ScriptableObject
 		}
 		if (wm.startSounds.Length > 0)
 		{
-			ManagedClip start = ManagedAudio.GetClip((string)Arrays.PickRandom(wm.startSounds));
+			ManagedClip start = ManagedAudio.GetClip(Arrays.PickRandom(wm.startSounds));
 			if (start != null)
 			{
 				start.PlayOnce();
