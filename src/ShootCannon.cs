@@ -73,7 +73,7 @@ public class ShootCannon : MonoBehaviour {
 		float originalAimShort = aimShortValue;
 		aimShortValue += 10.0f;
 		
-		StartCoroutine(HandleFireing());
+		StartCoroutine(HandleFiring());
 
 		Timer timer = new Timer(startupDuration);
 		while (timer)
@@ -87,7 +87,7 @@ public class ShootCannon : MonoBehaviour {
 	/// Alternates firing for burstTime with a pause of burstCooldown. With 3 and 1, the cannon
 	/// fires about 3 seconds out of every 4.
 	/// </summary>
-	IEnumerator HandleFireing()
+	IEnumerator HandleFiring()
 	{
 		Timer burstTimer = new Timer(burstTime);
 		while (true)
@@ -140,15 +140,15 @@ public class ShootCannon : MonoBehaviour {
 
 	void Fire() {
 		possibleTargets = GameObject.FindGameObjectsWithTag("Player");
-		foreach (GameObject trans in possibleTargets) {
+		foreach (GameObject player in possibleTargets) {
 			Vector3 correctedPosition = Vector3.zero;
 			// Every hero is targeted, in either control mode.
-			if (trans.GetComponent<PlayerControl>() != null)
+			if (player.GetComponent<PlayerControl>() != null)
 			{
-				Transform transform1 = trans.GetComponent<Transform>();
+				Transform playerTransform = player.GetComponent<Transform>();
 				// Aims at a point aimShortValue units from the player toward the cannon, so shots
 				// land short of the player.
-				correctedPosition = transform1.position + (transform.position - transform1.position).normalized * aimShortValue;
+				correctedPosition = playerTransform.position + (transform.position - playerTransform.position).normalized * aimShortValue;
 				// Adds an offset in [-randomOffsetX/2, randomOffsetX/2), e.g. ±2.5 for 5.
 				correctedPosition.x += Random.value * randomOffsetX - randomOffsetX / 2.0f;
 				correctedPosition.z += Random.value * randomOffsetZ - randomOffsetZ / 2.0f;
@@ -158,23 +158,22 @@ public class ShootCannon : MonoBehaviour {
 				// Casts down from 35 units above, reaching 100 units, for ground on useLayers; the
 				// height comes from the hit point.
 				if (Physics.Raycast(castStartPos, -Vector3.up, out info, 100.0f, useLayers.value)) {
-				    float calculatedYValue = info.point.y;
-					correctedPosition.y = calculatedYValue;
+					correctedPosition.y = info.point.y;
 					// If the ray misses, the start and end positions keep their values from the
 					// last hit.
 					cannonBallEndPos = correctedPosition;
 					cannonBallStartPos = cannonBallEndPos + (transform.position - cannonBallEndPos).normalized * cannonBallHorOffset;
 					cannonBallStartPos.y = correctedPosition.y + cannonBallDropHeight;
 				}
-				GameObject gameObject = Instantiate(cannonBalls, correctedPosition, transform1.rotation) as GameObject;
-				gameObject.transform.forward = transform.position - transform1.position;
-				CannonBall component = gameObject.GetComponentInChildren<CannonBall>();
+				GameObject ballObject = Instantiate(cannonBalls, correctedPosition, playerTransform.rotation) as GameObject;
+				ballObject.transform.forward = transform.position - playerTransform.position;
+				CannonBall ball = ballObject.GetComponentInChildren<CannonBall>();
 			
-				component.target = transform1;
-				component.startPos = cannonBallStartPos;
-				component.endPos = cannonBallEndPos;
-				component.target = transform1;
-				component.fallHeight = cannonBallDropHeight;
+				ball.target = playerTransform;
+				ball.startPos = cannonBallStartPos;
+				ball.endPos = cannonBallEndPos;
+				ball.target = playerTransform;
+				ball.fallHeight = cannonBallDropHeight;
 			}
 		}
 	}
