@@ -58,7 +58,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Half the size of the view at distance 1 (perspective) or in all (orthographic).</summary>
+		/// <summary>Half the size of the view at that distance (perspective) or in all (orthographic).</summary>
 		Vector2 HalfExtent(float distance)
 		{
 			float hh = orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
