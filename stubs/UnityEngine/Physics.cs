@@ -270,7 +270,7 @@ namespace UnityEngine
 				// What it already touches does not hold it back (it may leave it).
 				others.RemoveAll(b => Blocked(own, new List<Collider> { b }));
 
-				// Substeps no longer than half the smallest extent, so thin floors are not passed.
+				// Substeps no longer than the smallest extent, so thin floors are not passed.
 				int steps = Math.Min(50, Math.Max(1, (int)Math.Ceiling(move.magnitude / Math.Max(size, 0.01f))));
 				Vector3 step = move / steps;
 				for (int i = 0; i < steps; i++)
