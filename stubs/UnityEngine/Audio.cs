@@ -85,8 +85,7 @@ namespace UnityEngine
 		internal static void StepAll(float dt)
 		{
 			float real = Time.timeScale > 0f ? dt / Time.timeScale : Time.step;
-			Object[] all = Object.FindObjectsOfType(typeof(AudioSource));
-			foreach (Object o in all)
+			foreach (Object o in Object.FindObjectsOfType(typeof(AudioSource)))
 			{
 				AudioSource s = (AudioSource)o;
 				if (!s.enabled) continue;
