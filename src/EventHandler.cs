@@ -17,7 +17,7 @@ public static class EventHandler {
 	/// </summary>
 	public delegate void GeneralEventHandler( EventType eventType, float timeStamp );
 	public delegate void PlayerSwithEvent( GameObject activePlayer, float timeStamp );
-	public delegate void CharacterHitEvent( InteractorType attacker, InteractorType receiver, WeaponType weaponType, float timeStamp ); //attacker, receiver, timestamp
+	public delegate void CharacterHitEvent( InteractorType attacker, InteractorType receiver, WeaponType weaponType, float timeStamp ); //attacker, receiver, weapon, timestamp
 	public delegate void CharacterAttackEvent( InteractorType attacker, WeaponType weaponType, float timeStamp );
 	public delegate void CharacterDeathEvent( InteractorType deceased, CharacterStatus.CharacterType deceasedType, float timeStamp );
 
