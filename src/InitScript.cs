@@ -10,7 +10,7 @@ public class InitScript : MonoBehaviour {
     public Initializer[] initBeforeLoad = new Initializer[0];
     /// <summary>
     /// When a new scene is loaded (like a gameplay/ GUI scene) and this script is loaded to
-    /// handle initialization, all scripts in the destroyOnAdditiveLoad will be destroyed.
+    /// handle initialization, all objects in the destroyOnAdditiveLoad will be destroyed.
     /// </summary>
     public GameObject[] destroyOnAdditiveLoad = new GameObject[0];
 
