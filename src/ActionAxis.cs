@@ -104,10 +104,10 @@ public class ActionAxis : MonoBehaviour {
 	void Start () {
 		// Starts the camera with the player's facing.
 		GameObject player = GameObject.FindWithTag("Player");
-		Quaternion camToPlayerRotation = player.transform.rotation;
+		Quaternion playerRotation = player.transform.rotation;
 		
-		angleH = camToPlayerRotation.eulerAngles.y;
-		angleV = camToPlayerRotation.eulerAngles.x;
+		angleH = playerRotation.eulerAngles.y;
+		angleV = playerRotation.eulerAngles.x;
 	}
 	
 	// Update is called once per frame
