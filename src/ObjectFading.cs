@@ -119,7 +119,7 @@ public class ObjectFading : MonoBehaviour
         }
     }
 
-    IEnumerator FadeTo(Renderer r, float t, float duration)
+    IEnumerator FadeTo(Renderer r, float to, float duration)
     {
         int fade;
         fades.TryGetValue(r, out fade);
@@ -131,7 +131,7 @@ public class ObjectFading : MonoBehaviour
         {
             // Alpha is interpolated from the value at the start of the fade, so a fade that begins
             // mid-way continues from the current alpha.
-            c.a = Mathf.Lerp(from, t, timer.progress);
+            c.a = Mathf.Lerp(from, to, timer.progress);
             r.material.color = c;
             yield return null;
         }
@@ -139,7 +139,7 @@ public class ObjectFading : MonoBehaviour
             yield break;
         // The target alpha is set exactly once the timer runs out, whatever the progress was on
         // the last frame.
-        c.a = t;
+        c.a = to;
         r.material.color = c;
     }
 }
