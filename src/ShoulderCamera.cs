@@ -163,9 +163,7 @@ public class ShoulderCamera : TargetedCameraScript
 		up = Vector3.up;
 
         // Make the camera look towards the character
-		Vector3 lookDir = (target.position + Vector3.up * actualHeightOff + actionAxis.right.FlattenY ().normalized * actualHorOffset - pos).normalized;
-
-        forward = lookDir;
+		forward = (target.position + Vector3.up * actualHeightOff + actionAxis.right.FlattenY ().normalized * actualHorOffset - pos).normalized;
 
         fading.DoOcclusion (pos, targetPos);
     }

@@ -172,10 +172,7 @@ public class ThirdPersonCamera : TargetedCameraScript
 		up = Vector3.up;
 
         // Make the camera look towards the character
-		Vector3 lookDir = (cpos + Vector3.up * actualHeightOff + actionAxis.right.FlattenY ().normalized * actualHorOffset - pos).normalized;
-
-		
-        forward = lookDir;
+		forward = (cpos + Vector3.up * actualHeightOff + actionAxis.right.FlattenY ().normalized * actualHorOffset - pos).normalized;
 
         fading.DoOcclusion (pos, targetPos);
     }
