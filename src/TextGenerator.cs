@@ -73,14 +73,14 @@ public class TextGenerator : MonoBehaviour {
 	/// The cache key is the text alone, so a later call with another font, size or colour for the
 	/// same text returns the first texture.
 	/// </summary>
-	public Texture2D GetText(string text, Font font, int fontSize, Color foregroundColor, Color backgroundColor, Color gradientBottom, Color gradientTop, params Vector2[] offsets) {
+	public Texture2D GetText(string text, Font font, int fontSize, Color foregroundColor, Color dropshadowColor, Color gradientBottom, Color gradientTop, params Vector2[] offsets) {
 		if(!textures.ContainsKey(text)) {
-			textures.Add(text, CreateText(text, font, fontSize, foregroundColor, backgroundColor, gradientBottom, gradientTop, offsets));
+			textures.Add(text, CreateText(text, font, fontSize, foregroundColor, dropshadowColor, gradientBottom, gradientTop, offsets));
 		}
 		return textures[text];
 	}
 	
-	private Texture2D CreateText(string text, Font font, int fontSize, Color foregroundColor, Color backgroundColor, Color gradientBottom, Color gradientTop, params Vector2[] offsets) {
+	private Texture2D CreateText(string text, Font font, int fontSize, Color foregroundColor, Color dropshadowColor, Color gradientBottom, Color gradientTop, params Vector2[] offsets) {
 		foreground.font = font;
 		foreground.material.color = foregroundColor;
 		foreground.fontSize = fontSize;
@@ -96,7 +96,7 @@ public class TextGenerator : MonoBehaviour {
 			// dropShadowCount would overrun dropshadows below.
 			if(i < offsets.Length) {
 				dropshadow.pixelOffset = offsets[i];
-				dropshadow.material.color = backgroundColor;
+				dropshadow.material.color = dropshadowColor;
 			} else {
 				dropshadow.material.color = Color.clear;
 			}
