@@ -100,10 +100,10 @@ public class LoadingScreen : GUIScreen {
             progress = Application.GetStreamProgressForLevel(levelName);
             yield return null;
         }
-        float timeNow = Time.time - time;
+        float elapsed = Time.time - time;
         // If the load took less than half a second, a fake bar is shown filling over the full half
         // second so the screen does not just flash.
-        if (timeNow < minLoadingTime)
+        if (elapsed < minLoadingTime)
         {
             yield return StartCoroutine("FakeProgress");
         }
