@@ -270,8 +270,8 @@ public class ButtonManager : MonoBehaviour {
     public bool IsBeingClicked(string s) {
         // chances for IsBeingClicked happening is low, manage form here
         bool keyPressed = false;
-        foreach (KeyCode i in selectKeys) {
-            if (Input.GetKey(i)) {
+        foreach (KeyCode key in selectKeys) {
+            if (Input.GetKey(key)) {
                 keyPressed = true;
             }
         }
@@ -298,8 +298,8 @@ public class ButtonManager : MonoBehaviour {
         // The key check also requires a GUI KeyUp event, which limits a keyboard click to the
         // release event rather than every frame a key is held.
         if (Event.current.type == EventType.KeyUp) {
-            foreach (KeyCode i in selectKeys) {
-                if (Input.GetKeyUp(i)) {
+            foreach (KeyCode key in selectKeys) {
+                if (Input.GetKeyUp(key)) {
                     keyPressed = true;
                     break;
                 }
