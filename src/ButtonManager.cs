@@ -276,8 +276,8 @@ public class ButtonManager : MonoBehaviour {
             }
         }
         // Like the keys, the left mouse button counts the whole time it is held down.
-        bool mouseWasClicked = Input.GetMouseButton(0);
-        return IsSelected(s) && (mouseWasClicked|| keyPressed);
+        bool mouseHeld = Input.GetMouseButton(0);
+        return IsSelected(s) && (mouseHeld|| keyPressed);
     }
 
     /// <summary>
