@@ -14,7 +14,7 @@ public abstract class Request<T>
 
 	/// <summary>
 	/// Drawn once per request and then reused. The value is in 0..1000000; for example, raw 2000005
-	/// gives 999003.
+	/// gives 3.
 	/// </summary>
 	protected int seed {
 		get {
