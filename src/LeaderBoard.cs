@@ -253,8 +253,8 @@ public class LeaderBoard:MonoBehaviour
         float duration = 0.25f;
         var t = new Timer(duration);
         
-        // Fades the new rows out over 0.25 s, then in over another 0.25 s, so a page swap takes
-        // about half a second after the request returns.
+        // Fades the loading text out over 0.25 s, then the new rows in over another 0.25 s, so a
+        // page swap takes about half a second after the request returns.
         while (t){
             scoresAlpha = Mathf.Lerp(1.0f,0.0f,t.progress);
             yield return null;
