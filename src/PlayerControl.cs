@@ -277,13 +277,13 @@ public class PlayerControl : MonoBehaviour, PlayerControlInterface
 		// move around in direction character is pointing
 		if( playerControlMode == PlayerControlMode.player )
 		{
-			Vector3 up = actionForward;
+			Vector3 forward = actionForward;
 			Vector3 right = actionRight;
 			
-			up = Math.FlattenY( up ).normalized;
+			forward = Math.FlattenY( forward ).normalized;
 			right = Math.FlattenY( right );
 
-			moveVector = up * inputVec.y + right * inputVec.x;
+			moveVector = forward * inputVec.y + right * inputVec.x;
 		}
 		else if( playerControlMode == PlayerControlMode.ai )
 		{
