@@ -243,15 +243,15 @@ public class Weapon_Firearm : PlayerWeapon {
 		anim.Stop(aimDownAnimation);
 	}
 
-	private float GetWeight(float topAngle, float bottomAngle) {
-		float a = GetAngle();
+	private float GetWeight(float topDot, float bottomDot) {
+		float dot = GetLookDot();
 
 		// Maps the dot product from [-1, 0.5] to [0, 1]; a dot of -0.25 gives 0.5, and values past
 		// either end clamp.
-		return Mathf.Clamp01((a - bottomAngle) / (topAngle - bottomAngle));
+		return Mathf.Clamp01((dot - bottomDot) / (topDot - bottomDot));
 	}
 
-	private float GetAngle() {
+	private float GetLookDot() {
 		Vector3 dir = Camera.main.transform.forward;
 
 		Vector3 weaponUp = playerControl.trans.up;
