@@ -254,14 +254,14 @@ public class Weapon_Firearm : PlayerWeapon {
 	private float GetLookDot() {
 		Vector3 dir = Camera.main.transform.forward;
 
-		Vector3 weaponUp = playerControl.trans.up;
+		Vector3 characterUp = playerControl.trans.up;
 
-		Debug.DrawRay(trans.position, weaponUp, Color.red);
+		Debug.DrawRay(trans.position, characterUp, Color.red);
 		Debug.DrawRay(trans.position, dir, Color.blue);
 
 		// Cosine between the character's up axis and the camera view: positive when looking up,
 		// negative when looking down.
-		return Vector3.Dot(weaponUp, dir);
+		return Vector3.Dot(characterUp, dir);
 	}
 
 	void MuzzleFlash() {
