@@ -87,14 +87,14 @@ public class Character : MonoBehaviour {
 		}
 	}
 	
-	// groundedForJump returns the inverse of isFalling, without the leniency
+	// groundedForJump returns the inverse of falling, with the leniency
 	public bool groundedForJump {
 		get {
 			return !falling;
 		}
 	}
 	
-	// The IsGrounded function also includes a buffer.
+	// falling includes this buffer.
 	public float fallingLeniency = 1.0f;
 	public bool falling {
 		get {
