@@ -10,7 +10,7 @@ public class BulletImpact : MonoBehaviour {
     /// <param name="impactTag"></param>
     /// <param name="impactPoint"></param>
     public void Impact (string impactTag, Vector3 impactPoint) {
-        // Get the SoundSet with the hitPoint's tag
+        // Get the SoundSet with impactTag
         SoundSet impactSet = impactSets.Find ( s => s.surfaceTag == impactTag );
         
         // Only the first set whose surfaceTag matches is used; an unmatched tag plays nothing and
