@@ -97,7 +97,7 @@ public class WeaponControl : MonoBehaviour, PlayerControlInterface
 		}
 	}
 
-    public Animation anim { get; private set; }	// current animation state
+    public Animation anim { get; private set; }	// the character's Animation
 	
 	public WeaponReadyState weaponState 
 	{ get { return this.weaponReadyState; } }
