@@ -55,8 +55,8 @@ public class JumpTrigger : MonoBehaviour {
             return;
 
         if (pc.playerControlMode == PlayerControlMode.ai) {
-            Vector3 toTrigger = (destinationPoint.position - pc.transform.position).normalized;
-            float dot = Vector3.Dot(toTrigger, pc.movementDirection);
+            Vector3 toDestination = (destinationPoint.position - pc.transform.position).normalized;
+            float dot = Vector3.Dot(toDestination, pc.movementDirection);
 
             if (dot > 0)
                 StartCoroutine("MovePlayerToJumpSpot", pc);
