@@ -208,7 +208,7 @@ public class Ladder : MonoBehaviour {
 
     private IEnumerator DoStartLadder(Vector3 point, float time) {
         var startPos = userPos;
-        var startRot = userForward;
+        var startForward = userForward;
 
         anim.Play(climbLoop);
         anim.Blend(climbLoop, 1, animProps.GetFadeInTime(climbLoop));
@@ -216,7 +216,7 @@ public class Ladder : MonoBehaviour {
         Timer t = new Timer(time);
         while (t) {
             userPos = Vector3.Lerp(startPos, point, t.progress);
-            userForward = Vector3.Lerp(startRot, forward, t.progress);
+            userForward = Vector3.Lerp(startForward, forward, t.progress);
             yield return null;
         }
 
@@ -244,7 +244,7 @@ public class Ladder : MonoBehaviour {
 
     private IEnumerator DoExitLadder(Vector3 point, bool setRot) {
         var startPos = userPos;
-        var startRot = userForward;
+        var startForward = userForward;
 
         anim.Blend(climbLoop, 0, exitAnimFade);
 
@@ -252,7 +252,7 @@ public class Ladder : MonoBehaviour {
         while (t) {
             userPos = Vector3.Lerp(startPos, point, t.progress);
             if (setRot)
-                userForward = Vector3.Lerp(startRot, backward, t.progress);
+                userForward = Vector3.Lerp(startForward, backward, t.progress);
             yield return null;
         }
 
