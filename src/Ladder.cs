@@ -284,7 +284,7 @@ public class Ladder : MonoBehaviour {
             // Progress is normalized, so dividing by the length gives the same climb speed in
             // metres per second on every ladder; e.g. on a 4 m ladder, full input adds 0.5 per
             // second.
-            float speed = input * climbSpeed / ladderLength * Time.deltaTime;
+            float step = input * climbSpeed / ladderLength * Time.deltaTime;
 
             if (!exitDelayTimer) {
                 // The user leaves only at an end while still pushing past it; otherwise progress
@@ -300,7 +300,7 @@ public class Ladder : MonoBehaviour {
             // freezes at rest.
             anim[climbLoop].speed = input;
 
-            progress = Mathf.Clamp01(progress + speed);
+            progress = Mathf.Clamp01(progress + step);
             userPos = Vector3.Lerp(bottomClimbPoint.position, topClimbPoint.position, progress);
 
             yield return null;
