@@ -190,7 +190,7 @@ public class HolmesVision : MonoBehaviour {
 		CharacterStatus buddyStatus = GetComponent<CharacterInputAI>().buddy.GetComponent<CharacterStatus>();
 		
 		AnimationProperties enemyProps = tgt.GetComponentInChildren<AnimationProperties>();
-		Animation enemy = enemyProps.anim;
+		Animation enemyAnim = enemyProps.anim;
 		
 		m.Fade(0,0.5f);
 		
@@ -228,9 +228,9 @@ public class HolmesVision : MonoBehaviour {
 		
 		anim.CrossFade(playerAnimation,props.GetFadeInTime(playerAnimation));
 		
-		enemy[enemyAnimation].time = 0;
+		enemyAnim[enemyAnimation].time = 0;
 		
-		enemy.CrossFade(enemyAnimation,enemyProps.GetFadeInTime(enemyAnimation));
+		enemyAnim.CrossFade(enemyAnimation,enemyProps.GetFadeInTime(enemyAnimation));
 		
 		
 		QTE.QTEResult result = new QTE.QTEResult();
@@ -268,7 +268,7 @@ public class HolmesVision : MonoBehaviour {
 			targetAI.allowStateSwitch = true;
 			targetAI.AttemptStateSwitch(AIState.hostile);
 			
-			enemy.Blend(enemyAnimation,0,enemyProps.GetFadeInTime(enemyAnimation));
+			enemyAnim.Blend(enemyAnimation,0,enemyProps.GetFadeInTime(enemyAnimation));
 			
 			
 			// Jumps the player animation to its end.
@@ -291,7 +291,7 @@ public class HolmesVision : MonoBehaviour {
 			yield return StartCoroutine(FadeEffectsTo(0,0,0));
 			
 			anim[playerAnimation].time = 0;
-			enemy[enemyAnimation].time = 0;
+			enemyAnim[enemyAnimation].time = 0;
 			
 			Fader.FadeIn(0.1f);
 			
