@@ -96,8 +96,8 @@ public class CannonBall : MonoBehaviour
             transform.position = Vector3.Lerp (startPos, endPos, timer.progress);
             // The subtracted amount grows from about 1.57 at progress 0 to about 2.57 at progress
             // 1.
-            float frac = 90f * Mathf.Deg2Rad + Mathf.Sin (timer.progress * 90f * Mathf.Deg2Rad);
-            transform.position -= Vector3.up * frac;
+            float lowering = 90f * Mathf.Deg2Rad + Mathf.Sin (timer.progress * 90f * Mathf.Deg2Rad);
+            transform.position -= Vector3.up * lowering;
 
             Vector3 newForward = transform.position - oldPos;
 
@@ -152,10 +152,10 @@ public class CannonBall : MonoBehaviour
 	private IEnumerator DoDamage ()
     {
         Vector3 diff = camera.transform.position - transform.position;
-        float curDistance = diff.sqrMagnitude;
+        float sqrDistance = diff.sqrMagnitude;
 
         // Compares squared distance, so the shake reaches about 9.5 units from the camera.
-        if (curDistance <= 90)
+        if (sqrDistance <= 90)
         {
             GameObject cameraSys = GameObject.FindWithTag ("CameraSystem");
 
