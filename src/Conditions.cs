@@ -180,7 +180,7 @@ using UnityEngine;
 	public class TimerConditionLogic : ConditionLogic{
 		public float time = 0;
 		public Wave relativeTo;
-		public ConditionType startCondition = 0;
+		public ConditionType startCondition = ConditionType.starts;
 		
 		protected float currentTime = 0;
 		
