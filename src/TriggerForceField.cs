@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Activate a forcefield, opaque when active, transparent when player in it.
+/// Activate a forcefield, opaque while a player is in it, transparent otherwise.
 /// </summary>
 public class TriggerForceField : TriggeredEvent {
     public bool activated;
