@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class HolmesVisionEnemy : MonoBehaviour {
 	/// <summary>
-	/// Gizmos only; no entry in bones may be null.
+	/// The QTE prompts show at random ones of these; no entry in bones may be null.
 	/// </summary>
 	public List<Transform>	bones;
 	public bool				useHolmesVision = false;
