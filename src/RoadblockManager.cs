@@ -53,7 +53,7 @@ public class RoadblockManager : MonoBehaviour
 	
 	public void Spawn()
 	{
-		// called by triggerDetector
+		// reached by SendMessage, e.g. from a camera shot's events
 		if (triggered)
 			return;
 			
