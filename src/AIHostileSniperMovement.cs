@@ -95,11 +95,11 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 	{
 		get
 		{
-			return toTarget.magnitude;
+			return fromTarget.magnitude;
 		}
 	}
 	
-	private Vector3 toTarget
+	private Vector3 fromTarget
 	{
 		get
 		{
@@ -171,7 +171,7 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 			return;
 		}
 		
-		// Needs ai.currentTarget to be non-null; toTarget tolerates null, but this line does not.
+		// Needs ai.currentTarget to be non-null; fromTarget tolerates null, but this line does not.
 		CoverSpotSorter comparer = new CoverSpotSorter(trans.position, ai.currentTarget.transform.position, coverAngle, last);
 		spots.Sort(comparer);
 		
@@ -193,7 +193,7 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 		do
 		{
 			yield return new WaitForSeconds(0.5f);
-			dir = toTarget.normalized;
+			dir = fromTarget.normalized;
 		}
 		while (Vector3.Dot(dir, currentSpot.normal) > coverAngle);
 	}
@@ -320,6 +320,6 @@ public class AIHostileSniperMovement : MonoBehaviour, AIStateScript
 		}
 		
 		Gizmos.color = Color.yellow;
-		Gizmos.DrawLine(currentSpot.transform.position, currentSpot.transform.position + toTarget.normalized);
+		Gizmos.DrawLine(currentSpot.transform.position, currentSpot.transform.position + fromTarget.normalized);
 	}
 }
