@@ -500,17 +500,17 @@ public class NavigationMesh : MonoBehaviour {
                 Vector3 pos = n.position;
                 NavigationPolygon oldCurrentPolygon = n.currentPolygon;
                 if (n.currentPolygon == null || !n.currentPolygon.Contains(pos)) {
-                    bool stayedSame = false;
+                    bool foundInNeighbour = false;
                     if (n.currentPolygon != null) {
                         foreach (NavigationPolygon neighbour in n.currentPolygon.neighbours) {
                             if (neighbour.Contains(pos)) {
-                                stayedSame = true;
+                                foundInNeighbour = true;
                                 n.currentPolygon = neighbour;
                                 break;
                             }
                         }
                     }
-                    if (!stayedSame) {
+                    if (!foundInNeighbour) {
                         n.currentPolygon = FindQuadForPoint(pos);
                     }
 
