@@ -120,7 +120,7 @@ public class AINavigation : NavigatorBase, FlockMember
 	
 	public bool lerpRotation = true;
 	
-	private float distanceToTarget;
+	private float distanceToLineEnd;
 	
 	private int stuckCounter;
 	
@@ -344,20 +344,20 @@ public class AINavigation : NavigatorBase, FlockMember
 				direction = currentLine.destination - currentLine.origin;
 				direction.y = 0;
 				
-				distanceToTarget = direction.magnitude;
+				distanceToLineEnd = direction.magnitude;
 				
 				// Guard before dividing to normalise; a zero-length line would produce NaN.
-				if (distanceToTarget == 0f)
+				if (distanceToLineEnd == 0f)
 				{
 					direction = Vector3.zero;
 					return Vector3.zero;
 				}
 				
-				direction /= distanceToTarget;
+				direction /= distanceToLineEnd;
 				
 				// Linear slow-down inside slowDistance: 0.5 away with slowDistance 1 moves at half
 				// speed.
-				float slow = Mathf.Clamp01(distanceToTarget / slowDistance);
+				float slow = Mathf.Clamp01(distanceToLineEnd / slowDistance);
 				
 				_blocked = false;
 				
@@ -582,7 +582,7 @@ public class AINavigation : NavigatorBase, FlockMember
 		externalForce = Vector3.zero;
 		
 		// Compared against the current line length, not the true distance to the target.
-		if (distanceToTarget > minStuckDistance && _actualVelocity.magnitude < minStuckSpeed)
+		if (distanceToLineEnd > minStuckDistance && _actualVelocity.magnitude < minStuckSpeed)
 		{
 			stuckCounter++;
 		}
