@@ -78,7 +78,7 @@ public class AIIdle : MonoBehaviour, AIStateScript
 				
 				// Advances the index to 1, so the first walk goes to the patrol spot rather than
 				// to the start point.
-				GetNextPatrolSpot();
+				SelectNextPatrolSpot();
 			}
 		}
 
@@ -124,11 +124,11 @@ public class AIIdle : MonoBehaviour, AIStateScript
 			yield return new WaitForSeconds(waitTime);
 			yield return StartCoroutine( "WalkToNextSpot");
 			
-			GetNextPatrolSpot();
+			SelectNextPatrolSpot();
 		}
 	}
 	
-	private void GetNextPatrolSpot()
+	private void SelectNextPatrolSpot()
 	{
 		spotIndex++;
 		// With two spots, the index alternates between 0 and 1.
