@@ -21,9 +21,9 @@ public class FlockCreator : MonoBehaviour {
             flockMembers = new List<GameObject>();
             // Only direct children are checked, and only those that are active; the FlockMember
             // itself may sit deeper in the child's hierarchy.
-            foreach (Transform go in transform) {
-                if (go.gameObject.active) {
-                    GameObject goObj = go.gameObject;
+            foreach (Transform child in transform) {
+                if (child.gameObject.active) {
+                    GameObject goObj = child.gameObject;
 
                     // check if its a flockmember
                     FlockMember member = null;
@@ -36,7 +36,7 @@ public class FlockCreator : MonoBehaviour {
                     }
 
                     if (member != null) {
-                        flockMembers.Add(go.gameObject);
+                        flockMembers.Add(child.gameObject);
                     }
                 }
             }
