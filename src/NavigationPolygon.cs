@@ -326,7 +326,7 @@ public class NavigationPolygon : AStarNode {
     /// </summary>
     public Vector3 ClampMoveVector(Vector3 from, Vector3 moveVector, Navigator navigator, bool slide) {
         //Only need to know if was to left or to right
-        Vector2 a, b, c, d, line;
+        Vector2 a, b, c, d, edgeEnd;
         float f, g;
         a = Math.ToYPlane(from - moveVector);
         b = Math.ToYPlane(from + moveVector);
@@ -335,10 +335,10 @@ public class NavigationPolygon : AStarNode {
         for (int i = 0; i < privateEdges.Count; i++) {
             PolygonEdge e = GetEdge(i);
             d = Math.ToYPlane(e.from.position);
-            line = Math.ToYPlane(e.to.position);
+            edgeEnd = Math.ToYPlane(e.to.position);
             
-            f = LineIntersect2D(d, line, a, b, c);
-            g = InverseLineIntersect2D(d, line, a, b);
+            f = LineIntersect2D(d, edgeEnd, a, b, c);
+            g = InverseLineIntersect2D(d, edgeEnd, a, b);
             if (f >= 0 && f <= 1 && g >= 0 && g <= 1) {
                 if (!e.connected || !CanMoveTo(e.neighbour.polygon, navigator)) {
                     // The stop point is backed off along the move by edgeOffset, 0.1 by default,
@@ -383,7 +383,7 @@ public class NavigationPolygon : AStarNode {
 
     //Gets the first intersection point
     public bool GetIntersectPoint(Line l, out Vector3 point) {
-        Vector2 a, b, c, d, line;
+        Vector2 a, b, c, d, edgeEnd;
         float f, g;
         a = Math.ToYPlane(l.origin);
         b = Math.ToYPlane(l.destination);
@@ -392,10 +392,10 @@ public class NavigationPolygon : AStarNode {
         for (int i = 0; i < privateEdges.Count; i++) {
             PolygonEdge e = GetEdge(i);
             d = Math.ToYPlane(e.from.position);
-            line = Math.ToYPlane(e.to.position);
+            edgeEnd = Math.ToYPlane(e.to.position);
 
-            f = LineIntersect2D(d, line, a, b, c);
-            g = InverseLineIntersect2D(d, line, a, b);
+            f = LineIntersect2D(d, edgeEnd, a, b, c);
+            g = InverseLineIntersect2D(d, edgeEnd, a, b);
             if (f >= 0 && f <= 1 && g >= 0 && g <= 1) {
                 point = l.origin + (l.destination - l.origin) * g;
                 return true;
@@ -407,7 +407,7 @@ public class NavigationPolygon : AStarNode {
     }
 
     public PolygonEdge GetEdgeIntersect(Line l, Navigator navigator) {
-        Vector2 a, b, c, d, line;
+        Vector2 a, b, c, d, edgeEnd;
         float f;
         a = Math.ToYPlane(l.origin);
         b = Math.ToYPlane(l.destination);
@@ -416,9 +416,9 @@ public class NavigationPolygon : AStarNode {
         for (int i = 0; i < privateEdges.Count; i++) {
             PolygonEdge e = GetEdge(i);
             d = Math.ToYPlane(e.from.position);
-            line = Math.ToYPlane(e.to.position);
+            edgeEnd = Math.ToYPlane(e.to.position);
 
-            f = LineIntersect2D(d, line, a, b, c);
+            f = LineIntersect2D(d, edgeEnd, a, b, c);
 
             if (f >= 0 && f <= 1) {
                 //Next quad
