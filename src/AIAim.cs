@@ -53,7 +53,6 @@ public class AIAim : MonoBehaviour {
 		
 		if(fireTarget != null) {
 			GetPerfectAim(fireTarget, out aimFrom, out aimAt);
-			Vector3 perfectPosition = aimFrom;
 			
 			Vector3 direction = (aimAt - aimFrom).normalized;
 			
@@ -64,12 +63,12 @@ public class AIAim : MonoBehaviour {
 			
 			direction = Vector3.RotateTowards(direction,noise,error*Mathf.Deg2Rad,0);
 			
-			aimAt = perfectPosition + direction * weaponRange;
+			aimAt = aimFrom + direction * weaponRange;
 			
 			
 			// Returns true whenever a target exists, whether or not the ray hit; the hit collider
 			// is returned through hit.
-			AimHitTest(perfectPosition,ref aimAt, out hit);
+			AimHitTest(aimFrom,ref aimAt, out hit);
 			
 			return true;
 		}
