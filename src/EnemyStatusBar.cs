@@ -22,7 +22,7 @@ public class EnemyStatusBar : MonoBehaviour
 		if (bone == null)
 			bone = transform;
 			
-		status = transform.GetComponentInChildren<CharacterStatus>() as CharacterStatus;
+		status = transform.GetComponentInChildren<CharacterStatus>();
 	}
 	
 	void DrawBar(Vector3 loc, Texture2D front, float frac)
