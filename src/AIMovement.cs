@@ -497,8 +497,8 @@ public class AIMovement : MonoBehaviour
         // No zero guard here; at zero distance dir becomes NaN, but only dist is used afterwards.
         dir /= dist;
 
-        // Band is desiredDistance times (1 ± rerangeFactor); with 10 and 0.4 the character waits
-        // while between 4 and 14 units away.
+        // Band is desiredDistance times rerangeFactor to 1 + rerangeFactor; with 10 and 0.4 the
+        // character waits while between 4 and 14 units away.
         bool isGreaterThanTolerance = dist > desiredDistance * rerangeFactor;
         bool isLessThanTolerance = dist < desiredDistance * (1.0f + rerangeFactor);
 
