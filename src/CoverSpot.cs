@@ -34,7 +34,7 @@ public class CoverSpot : NavigatorBase
         // obstacle's pivot.
         if (!Physics.Raycast(transform.position, fromSpot, out hit, fromSpot.magnitude, Physical.GetLayer ("Obstacle")))
         {
-            // raycast failed due to hitting something else
+            // raycast hit no obstacle
 			throw new System.Exception ("Cannot find obstacle for CoverSpot: " + name 
             + " (shooting at " + obstacle.name + ")");
         }
