@@ -9,7 +9,7 @@ public class Face {
 		a = ptA;
 		b = ptB;
 		dir = (ptB - ptA).normalized;
-		// The normal lies flat and points to the right of a→b; with the winding Obstacle uses,
+		// The normal lies flat and points to the left of a→b; with the winding Obstacle uses,
 		// that is outward.
 		normal = Vector3.Cross(dir, Vector3.up).normalized;
 	}
