@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Sorting order: unreserved spots first, then spots other than the current one, then spots whose
-/// normal faces the target or points upward, then the spots nearest this AI.
+/// normal faces away from the target or points upward, then the spots nearest this AI.
 /// </summary>
 public class CoverSpotSorter : IComparer<CoverSpot>
 {
