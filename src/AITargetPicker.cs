@@ -60,13 +60,13 @@ public class AITargetPicker : MonoBehaviour
 
     void Reevaluate()
     {
-        PlayerEyesAndRange newTarget = playerToggling.activePlayerEyes;
+        PlayerEyesAndRange activePlayer = playerToggling.activePlayerEyes;
         PlayerEyesAndRange otherPlayer = playerToggling.companionPlayerEyes;
         
-        List<AIObject> mainList = lists[newTarget];
+        List<AIObject> mainList = lists[activePlayer];
         List<AIObject> buddyList = lists[otherPlayer];
         
-        int max = GetMax(newTarget);
+        int max = GetMax(activePlayer);
         int bmax = GetMax(otherPlayer);
         
         // Moving to the companion only when it has room avoids pushing attackers onto a list that
@@ -78,7 +78,7 @@ public class AITargetPicker : MonoBehaviour
         }
         
         if (buddyList.Count > bmax)
-            Redistribute(newTarget);
+            Redistribute(activePlayer);
     }
     
     /// <summary>
