@@ -24,9 +24,10 @@ public static partial class Level
 		Pickup<AmmoPickup>("AmmoPickup", new Vector3(-4, 0, 0), level).extraClips = 1;
 		Pickup<HealthPickup>("HealthPickup", new Vector3(4, 0, 0), level);
 
-		// Behind the heroes: the water (a deathbox) across the way, and before it on the left a
+		// Behind the heroes: the water (a deathbox) across the way, ending short of the hedge to the
+		// west so that walkers' ways round the hedge stay dry, and before it on the left a
 		// checkpoint that moves the heroes' respawn to the two spots beside it.
-		CombatTrigger("Deathbox", new Vector3(0, 0, -10), new Vector3(12, 2, 2), level).AddComponent<Deathbox>();
+		CombatTrigger("Deathbox", new Vector3(-1.5f, 0, -10), new Vector3(6, 2, 2), level).AddComponent<Deathbox>();
 		GameObject respawn = CombatTrigger("RespawnPoint", new Vector3(-4, 0, -5), new Vector3(2, 2, 2), level);
 		RespawnPointTrigger point = respawn.AddComponent<RespawnPointTrigger>();
 		point.playerPos = new List<Transform> {
